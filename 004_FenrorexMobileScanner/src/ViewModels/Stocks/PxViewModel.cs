@@ -1,0 +1,28 @@
+using Fenrorex.Mobile.Common.Services.Models.StocksDocuments;
+
+using Fenrorex.Mobile.Common.Services.Models.StocksDocuments.Common;
+
+namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
+{
+    /// <summary>
+    /// Uses the base create and update parameters without changes.
+    /// </summary>
+    public class PxViewModel : StockDocumentsViewModel
+    {
+        public override StockDocumentTypes DocumentType => StockDocumentTypes.PX;
+
+        protected override CreateDocumentParams CreateCreateDocumentParams()
+        {
+            CreateDocumentParams result = base.CreateCreateDocumentParams();
+
+            return result;
+        }
+
+        protected override UpdateDocumentParams CreateUpdateDocumentParams()
+        {
+            UpdateDocumentParams result = base.CreateUpdateDocumentParams();
+
+            return result;
+        }
+    }
+}

@@ -1,0 +1,393 @@
+using Fenrorex.Mobile.Common.Events;
+using Fenrorex.Mobile.Common.Services.Models.StocksDocuments.Common;
+using Fenrorex.Mobile.Common.Mvvm.Commands;
+using Fenrorex.Mobile.Common.ViewModels;
+using Fenrorex.Mobile.Scanner.Common;
+using System;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Fenrorex.Mobile.Scanner.Views.Stocks;
+using Xamarin.Essentials;
+using static Fenrorex.Mobile.Common.Settings;
+using Xamarin.Forms;
+using Fenrorex.Mobile.Common.Localize;
+
+namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
+{
+    /// <summary>
+    /// View Model operacji magazynowych
+    /// </summary>
+    public partial class StockOperationsViewModel : BaseScannerViewModel
+    {
+        private const string _ExceptionMsg = "Unknown document type: ";
+        /// <summary>
+        /// The document type is set once in the constructor. It decides the help identifiers, the
+        /// verify variant and the MM-only actions.
+        /// </summary>
+        private readonly StockDocumentTypes documentType;
+        private CommandAsync newDocumentCommand;
+        private CommandAsync editDocumentCommand;
+        private CommandAsync verifyDocumentCommand;
+        private CommandAsync verifyIssuanceCommand;
+        private CommandAsync verifyAcceptanceCommand;
+
+        /// <summary>
+        /// Nowy dokument
+        /// </summary>
+        public string LabelNewDocument { get => Loc.ByKeyDefault("NowyDokument", "Nowy dokument") + FunctionKey(Keys.F1); }
+
+        /// <summary>
+        /// Edycja dokumentu
+        /// </summary>
+        public string LabelEditDocument { get => Loc.ByKeyDefault("EdycjaDokumentu", "Edycja dokumentu") + FunctionKey(Keys.F2); }
+
+        /// <summary>
+        /// Weryfikacja dokumentu
+        /// </summary>
+        public string LabelVerifyDocument { get => Loc.ByKeyDefault("WeryfikacjaDokumentu", "Weryfikacja dokumentu") + FunctionKey(Keys.F3); }
+
+        /// <summary>
+        /// Weryfikacja wydania
+        /// </summary>
+        public string LabelVerifyIssuance { get => Loc.ByKeyDefault("WeryfikacjaWydania", "Weryfikacja wydania") + FunctionKey(Keys.F3); }
+
+        /// <summary>
+        /// Weryfikacja przyjęcia
+        /// </summary>
+        public string LabelVerifyAcceptance { get => Loc.ByKeyDefault("WeryfikacjaPrzyjecia", "Weryfikacja przyjęcia") + FunctionKey(Keys.F4); }
+
+        /// <summary>
+        /// Czy jest ustawione MM?
+        /// </summary>
+        public bool IsMm { get => documentType == StockDocumentTypes.MM; }
+
+        /// <summary>
+        /// These are resolved on each read from the document type fixed in the constructor.
+        /// </summary>
+        private string NewHelp { get => GetHelpMessageIdentForNew(documentType); }
+        private string EditHelp { get => GetHelpMessageIdentForEdit(documentType); }
+        private string VerifyHelp { get => GetHelpMessageIdentForVerify(documentType); }
+
+        /// <summary>
+        /// Nowy dokument
+        /// </summary>
+        public ICommand NewDocumentCommand { get => newDocumentCommand ?? (newDocumentCommand = new CommandAsync(NewDocumentProc, CanExecute)); }
+
+        /// <summary>
+        /// Edycja dokumentu
+        /// </summary>
+        public ICommand EditDocumentCommand { get => editDocumentCommand ?? (editDocumentCommand = new CommandAsync(EditDocumentProc, CanExecute)); }
+
+        /// <summary>
+        /// Weryfikacja dokumentu
+        /// </summary>
+        public ICommand VerifyDocumentCommand { get => verifyDocumentCommand ?? (verifyDocumentCommand = new CommandAsync(VerifyDocumentProc, CanExecute)); }
+
+        /// <summary>
+        /// Weryfikacja wydania
+        /// </summary>
+        public ICommand VerifyIssuanceCommand { get => verifyIssuanceCommand ?? (verifyIssuanceCommand = new CommandAsync(VerifyIssuanceProc, CanExecute)); }
+
+        /// <summary>
+        /// Weryfikacja przyjęcia
+        /// </summary>
+        public ICommand VerifyAcceptanceCommand { get => verifyAcceptanceCommand ?? (verifyAcceptanceCommand = new CommandAsync(VerifyAcceptanceProc, CanExecute)); }
+
+        /// <summary>
+        /// Konstruktor
+        /// </summary>
+        /// <param name="stockDocumentType">Typ dokumentu</param>
+        public StockOperationsViewModel(StockDocumentTypes stockDocumentType) : this(stockDocumentType, DependencyService.Get<IConfig>())
+        {
+        }
+
+        /// <summary>
+        /// Konstruktor
+        /// </summary>
+        /// <param name="stockDocumentType">Typ dokumentu</param>
+        /// <param name="config">Konfiguracja</param>
+        public StockOperationsViewModel(StockDocumentTypes stockDocumentType, IConfig config)
+        {
+            // The parameterless-config overload resolves IConfig through DependencyService, and
+            // this overload allows another config to be passed in.
+            Config = config;
+            documentType = stockDocumentType;
+        }
+
+        /// <summary>
+        /// Zwraca identyfikator pomocy dla operacji na dokumencie: Nowy dokument
+        /// </summary>
+        /// <param name="documentType">Typ dokumentu</param>
+        /// <returns>Identyfikator pomocy</returns>
+        public static string GetHelpMessageIdentForNew(StockDocumentTypes documentType)
+        {
+            // Each document type has its own help identifier. Types not listed give an empty
+            // string.
+            switch (documentType)
+            {
+                case StockDocumentTypes.MM:
+                    return "25";
+
+                case StockDocumentTypes.PW:
+                    return "28";
+
+                case StockDocumentTypes.WZ:
+                    return "34";
+
+                case StockDocumentTypes.PZ:
+                    return "14";
+
+                case StockDocumentTypes.RW:
+                    return "31";
+
+                case StockDocumentTypes.Transport:
+                    return "37";
+
+                default:
+                    return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Zwraca identyfikator pomocy dla operacji na dokumencie: Edycja dokumentu
+        /// </summary>
+        /// <param name="documentType">Typ dokumentu</param>
+        /// <returns>Identyfikator pomocy</returns>
+        public static string GetHelpMessageIdentForEdit(StockDocumentTypes documentType)
+        {
+            switch (documentType)
+            {
+                case StockDocumentTypes.MM:
+                    return "26";
+
+                case StockDocumentTypes.PW:
+                    return "29";
+
+                case StockDocumentTypes.WZ:
+                    return "35";
+
+                case StockDocumentTypes.PZ:
+                    return "15";
+
+                case StockDocumentTypes.RW:
+                    return "32";
+
+                case StockDocumentTypes.Transport:
+                    return "38";
+
+                default:
+                    return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Zwraca identyfikator pomocy dla operacji na dokumencie: Weryfikacja dokumentu
+        /// </summary>
+        /// <param name="documentType">Typ dokumentu</param>
+        /// <returns>Identyfikator pomocy</returns>
+        public static string GetHelpMessageIdentForVerify(StockDocumentTypes documentType)
+        {
+            switch (documentType)
+            {
+                case StockDocumentTypes.MM:
+                    return "23";
+
+                case StockDocumentTypes.PW:
+                    return "27";
+
+                case StockDocumentTypes.WZ:
+                    return "33";
+
+                case StockDocumentTypes.PZ:
+                    return "16";
+
+                case StockDocumentTypes.RW:
+                    return "30";
+
+                case StockDocumentTypes.Transport:
+                    return "36";
+
+                default:
+                    return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Nowy dokument
+        /// </summary>
+        public async Task NewDocumentProc()
+        {
+            if (!CanExecute())
+                return;
+
+            // IsBusy stays set while the help prompt is shown. Only the callback clears it, after
+            // navigation.
+            IsBusy = true;
+
+            // The new-document page opens only through this callback, after the help prompt.
+            await Common.MessageBox.Help(NewHelp, NewDocumentCallBack);
+        }
+
+        /// <summary>
+        /// Edycja dokumentu
+        /// </summary>
+        public async Task EditDocumentProc()
+        {
+            if (!CanExecute())
+                return;
+
+            IsBusy = true;
+
+            await Common.MessageBox.Help(EditHelp, EditDocumentCallBack);
+        }
+
+        /// <summary>
+        /// Weryfikacja dokumentu
+        /// </summary>
+        public async Task VerifyDocumentProc()
+        {
+            if (!CanExecute())
+                return;
+
+            IsBusy = true;
+
+            await Common.MessageBox.Help(VerifyHelp, VerifyDocumentCallBack);
+        }
+
+        /// <summary>
+        /// Weryfikacja wydania
+        /// </summary>
+        public async Task VerifyIssuanceProc()
+        {
+            if (!CanExecute())
+                return;
+
+            IsBusy = true;
+
+            // This is the same help identifier that GetHelpMessageIdentForVerify returns for MM.
+            await Common.MessageBox.Help("23", VerifyIssuanceCallBack);
+        }
+
+        /// <summary>
+        /// Weryfikacja przyjęcia
+        /// </summary>
+        public async Task VerifyAcceptanceProc()
+        {
+            if (!CanExecute())
+                return;
+
+            IsBusy = true;
+
+            await Common.MessageBox.Help("24", VerifyAcceptanceCallBack);
+        }
+
+        private async Task NewDocumentCallBack(CallBackTypes callBack)
+        {
+            // The page's view model gets the same help identifier as the prompt shown before it.
+            var viewModel = CreateViewModel(NewHelp);
+            viewModel.DocumentOperationType = DocumentOperationTypes.New;
+
+            await detailPage.Navigation.PushAsync(new AddEditStockDocumentsPage()
+            {
+                BindingContext = viewModel
+            }, WithAnimatePage);
+
+            // IsBusy is cleared only after the page has been pushed. If the push throws, it stays
+            // set.
+            IsBusy = false;
+        }
+
+        private async Task EditDocumentCallBack(CallBackTypes callBack)
+        {
+            var viewModel = CreateViewModel(EditHelp);
+            // Edit opens with the document list already shown, so the user can pick an existing
+            // document.
+            viewModel.IsDocumentListOpen = true;
+            viewModel.DocumentOperationType = DocumentOperationTypes.Edit;
+
+            await detailPage.Navigation.PushAsync(new AddEditStockDocumentsPage()
+            {
+                BindingContext = viewModel
+            }, WithAnimatePage);
+
+            IsBusy = false;
+        }
+
+        private async Task VerifyDocumentCallBack(CallBackTypes callBack)
+        {
+            var viewModel = new VerifyStockDocumentsViewModel()
+            {
+                HelpId = VerifyHelp,
+                DocumentTypeSet = documentType,
+                DocumentOperationType = DocumentOperationTypes.Verify
+            };
+
+            await detailPage.Navigation.PushAsync(new VerifyStockDocumentsPage()
+            {
+                BindingContext = viewModel
+            }, WithAnimatePage);
+
+            IsBusy = false;
+        }
+
+        private async Task VerifyIssuanceCallBack(CallBackTypes callBack)
+        {
+            var viewModel = new VerifyStockDocumentsViewModel()
+            {
+                HelpId = "23",
+                DocumentTypeSet = StockDocumentTypes.MM,
+                DocumentWay = StockDocumentWay.Issuance,
+                DocumentOperationType = DocumentOperationTypes.VerifyIssuance
+            };
+
+            await detailPage.Navigation.PushAsync(new VerifyStockDocumentsPage()
+            {
+                BindingContext = viewModel
+            }, WithAnimatePage);
+
+            IsBusy = false;
+        }
+
+        private async Task VerifyAcceptanceCallBack(CallBackTypes callBack)
+        {
+            var viewModel = new VerifyStockDocumentsViewModel()
+            {
+                HelpId = "24",
+                DocumentTypeSet = StockDocumentTypes.MM,
+                DocumentWay = StockDocumentWay.Acceptance,
+                DocumentOperationType = DocumentOperationTypes.VerifyAcceptance
+            };
+
+            await detailPage.Navigation.PushAsync(new VerifyStockDocumentsPage()
+            {
+                BindingContext = viewModel
+            }, WithAnimatePage);
+
+            IsBusy = false;
+        }
+
+        /// <inheritdoc/>
+        protected override async Task OnKeyPress(KeyFenrorexEventArgs e)
+        {
+            // When function keys are disabled in the config, none of the keys trigger an action
+            // here.
+            if (!Config.DisabledFunctionKeys)
+            {
+                if (e.Key == Keys.F1) await NewDocumentProc();
+                else if (e.Key == Keys.F2) await EditDocumentProc();
+                else if (e.Key == Keys.F3)
+                {
+                    // For MM, F3 starts issuance verification instead of general verification.
+                    // That is why both labels show F3.
+                    if (documentType == StockDocumentTypes.MM) await VerifyIssuanceProc();
+                    else await VerifyDocumentProc();
+                }
+                else if (e.Key == Keys.F4 && documentType == StockDocumentTypes.MM) await VerifyAcceptanceProc();
+            }
+
+            // The base handler runs even when function keys are disabled, or when a key has
+            // already been handled above.
+            await base.OnKeyPress(e);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Fenrorex.Mobile.Common.Json;
+using Fenrorex.Mobile.Common.Services.Models;
+using Fenrorex.Mobile.Common.Mvvm.ViewModels;
+using Newtonsoft.Json;
+
+namespace Fenrorex.Mobile.Scanner.Services.Models.Scanner
+{
+	/// <summary>
+	/// Wire values add and remove are sent through the converter below.
+	/// </summary>
+	public enum SetProductAdditionalLocationSettings
+	{
+		add,
+		remove
+	}
+
+	public class SetProductAdditionalLocationSettingsJsonConverter : EnumJsonConverter<SetProductAdditionalLocationSettings>
+	{
+	}
+
+}

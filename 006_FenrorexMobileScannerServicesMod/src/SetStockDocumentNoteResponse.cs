@@ -1,0 +1,12 @@
+using Fenrorex.Mobile.Common.Json;
+using Fenrorex.Mobile.Common.Services.Models;
+
+namespace Fenrorex.Mobile.Scanner.Services.Models.Scanner
+{
+    /// <summary>
+    /// Carries no payload of its own; only BaseResponse fields apply.
+    /// </summary>
+    public class SetStockDocumentNoteResponse : BaseResponse
+    {
+    }
+}
