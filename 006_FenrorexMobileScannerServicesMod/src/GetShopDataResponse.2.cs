@@ -1,19 +1,11 @@
 using Fenrorex.Mobile.Common.Json;
 using Fenrorex.Mobile.Common.Services.Models;
-using Fenrorex.Mobile.Common.Services.Models.StockDocuments;
 using Fenrorex.Mobile.Common.Mvvm.ViewModels;
 using Fenrorex.Mobile.Scanner.Services.Models.Scanner.Common;
 using Newtonsoft.Json;
 
 namespace Fenrorex.Mobile.Scanner.Services.Models.Scanner
 {
-    /// <summary>
-    /// Carries only the BaseResponse fields.
-    /// </summary>
-    public class GetStatusStockDocumentsResponse : BaseResponse
-	{
-	}
-
 	/// <summary>
 	/// Explicit numbers pin each status to a fixed value; undefined is 0, so it is also the default
 	/// value.

@@ -1,6 +1,5 @@
 using Fenrorex.Mobile.Common.Mvvm.ViewModels;
 using Fenrorex.Mobile.Common.Services.Models;
-using Fenrorex.Mobile.Common.Services.Models.Basket;
 
 namespace Fenrorex.Mobile.Scanner.Services.Models.Scanner
 {

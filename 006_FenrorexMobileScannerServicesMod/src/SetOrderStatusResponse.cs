@@ -35,7 +35,7 @@ namespace Fenrorex.Mobile.Scanner.Services.Models.Scanner
     /// <summary>
     /// Derives from Error, so each order carries its own error state alongside its data.
     /// </summary>
-    public class SetOrderStatusResponseOrder : Common.Services.Models.Error
+    public class SetOrderStatusResponseOrder : Error
     {
         private string _order_sn;
         private SetOrderStatuses _order_status;

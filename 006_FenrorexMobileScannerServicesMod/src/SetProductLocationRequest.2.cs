@@ -6,16 +6,12 @@ using Newtonsoft.Json;
 namespace Fenrorex.Mobile.Scanner.Services.Models.Scanner
 {
 	/// <summary>
-	/// Wire values add and remove are sent through the converter below.
+	/// Wire values add and remove are sent through SetProductAdditionalLocationSettingsJsonConverter.
 	/// </summary>
 	public enum SetProductAdditionalLocationSettings
 	{
 		add,
 		remove
-	}
-
-	public class SetProductAdditionalLocationSettingsJsonConverter : EnumJsonConverter<SetProductAdditionalLocationSettings>
-	{
 	}
 
 }

@@ -12,7 +12,7 @@ namespace Fenrorex.Mobile.Common.Services.Api
     /// <summary>
     /// Shared HTTP posting with retry for all API clients.
     /// </summary>
-    public abstract class BaseApi
+    public abstract class BaseApi : IDisposable
     {
         /// <summary>
         /// Switches app version and device info to fixed test values so the code runs without a
@@ -114,7 +114,12 @@ namespace Fenrorex.Mobile.Common.Services.Api
             }
         }
 
-        readonly FenrorexHttpClient client = new FenrorexHttpClient();
+        protected readonly FenrorexHttpClient client = new FenrorexHttpClient();
         public string debug_json_response = string.Empty;
+
+        public void Dispose()
+        {
+            client.Dispose();
+        }
     }
 }

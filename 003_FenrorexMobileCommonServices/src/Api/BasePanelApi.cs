@@ -27,6 +27,7 @@ namespace Fenrorex.Mobile.Common.Services.Api
         {
             _moduleName = moduleName;
             this.session = session;
+            client.Timeout = TimeSpan.FromSeconds(session.Timeout);
         }
 
         private Uri GetPanelUrl(int nrApi, string metodName, bool isDebug)

@@ -21,7 +21,7 @@ namespace Fenrorex.Mobile.Common.Services.Models.StocksDocuments
         /// <summary>
         /// The status filter is written through the converter named here.
         /// </summary>
-        [JsonConverter(typeof(StockDocumentTypesJsonConverter))]
+        [JsonConverter(typeof(StockDocumentStatusesJsonConverter))]
         public StockDocumentStatuses? status { get => _status; set => SetProperty(ref _status, value); }
 
         private int? _stockId;
