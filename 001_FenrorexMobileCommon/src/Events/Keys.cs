@@ -1,7 +1,7 @@
 namespace Fenrorex.Mobile.Common.Events
 {
     /// <summary>
-    /// Function keys F1 to F12, in order, with default values 0 to 11.
+    /// Function keys F1 to F12, in order, with default values 0 to 11, then the other keys the scanner sends.
     /// </summary>
     public enum Keys
     {
@@ -17,5 +17,18 @@ namespace Fenrorex.Mobile.Common.Events
         F10,
         F11,
         F12,
+        Cancel,
+        Delete,
+        End,
+        Esc,
+        EscKey,
+        Exit,
+        Home,
+        Login,
+        Logout,
+        NextProduct,
+        ProductList,
+        StartRecord,
+        StopOrder,
     }
 }

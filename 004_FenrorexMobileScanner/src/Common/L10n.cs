@@ -1,6 +1,7 @@
 using Fenrorex.Mobile.Common.Localize;
 using System.Reflection;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Fenrorex.Mobile.Scanner.Common.L10n))]
 namespace Fenrorex.Mobile.Scanner.Common
 {
     public class L10n : IL10n

@@ -126,7 +126,7 @@ namespace Fenrorex.Mobile.Scanner.Common
 
                     // Caching happens only after every page has loaded, so the cache never holds a
                     // partial list.
-                    config.Locations.Add(stockId, data);
+                    config.Locations[stockId] = data;
 
                     if (displayUndefinedAndClearLocation)
                     {

@@ -5,7 +5,6 @@ using Fenrorex.Mobile.Common.Exceptions;
 using Fenrorex.Mobile.Common.Extensions;
 using Fenrorex.Mobile.Common.Localize;
 using Fenrorex.Mobile.Common.Services.Api;
-using Fenrorex.Mobile.Common.Services.Models.Api;
 using Fenrorex.Mobile.Common.Services.Models.Fiskalizator;
 using Fenrorex.Mobile.Common.Services.Models.Printer;
 using Fenrorex.Mobile.Scanner.Services.Models.Scanner;
@@ -93,7 +92,7 @@ namespace Fenrorex.Mobile.Scanner.Common
 			}
 
 			var userPrinters = config.GetUserPrinters();
-			var printer = userPrinters.TryGetValue(printerType);
+			userPrinters.TryGetValue(printerType, out var printer);
 			if (printer == null)
 			{
 				throw new FenrorexException(printerNotFoundMsg);
@@ -343,19 +342,19 @@ namespace Fenrorex.Mobile.Scanner.Common
 		{
 			switch (orderStatus)
 			{
-				case SetOrderStatuses.Finished:
+				case SetOrderStatuses.finished:
 					return withVerification ? PrinterScenario.verify_finished : PrinterScenario.unverify_finished;
 
-				case SetOrderStatuses.Packed:
+				case SetOrderStatuses.packed:
 					return withVerification ? PrinterScenario.verify_packed : PrinterScenario.unverify_packed;
 
-				case SetOrderStatuses.PackedDone:
+				case SetOrderStatuses.packed_ready:
 					return withVerification ? PrinterScenario.verify_packed_done : PrinterScenario.unverify_packed_done;
 
-				case SetOrderStatuses.Realized:
+				case SetOrderStatuses.on_order:
 					return withVerification ? PrinterScenario.verify_realized : PrinterScenario.unverify_realized;
 
-				case SetOrderStatuses.ReadyToSend:
+				case SetOrderStatuses.ready:
 					return withVerification ? PrinterScenario.verify_ready : PrinterScenario.unverify_ready;
 
 				// Statuses without a print scenario map to empty, which sends no scenario name.

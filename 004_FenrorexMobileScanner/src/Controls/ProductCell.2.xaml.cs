@@ -1,4 +1,3 @@
-using Fenrorex.Mobile.Scanner.Models.Enums;
 using Xamarin.Forms;
 
 namespace Fenrorex.Mobile.Scanner.Controls

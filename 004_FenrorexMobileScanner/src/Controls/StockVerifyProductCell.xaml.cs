@@ -68,6 +68,7 @@ namespace Fenrorex.Mobile.Scanner.Controls
 			nameof(ParentContext),
 			typeof(object),
 			typeof(StockVerifyProductCell),
+			null,
 			BindingMode.OneWay);
 
 		public object ParentContext
@@ -77,7 +78,7 @@ namespace Fenrorex.Mobile.Scanner.Controls
 		}
 
 		public static readonly BindableProperty PageProperty =
-			BindableProperty.Create(nameof(Page), typeof(ProductListPages), typeof(StockVerifyProductCell), ProductListPages.Product, propertyChanged: OnPageChanged);
+			BindableProperty.Create(nameof(Page), typeof(ProductListPages), typeof(StockVerifyProductCell), ProductListPages.Single, propertyChanged: OnPageChanged);
 
 		public ProductListPages Page
 		{
@@ -103,7 +104,7 @@ namespace Fenrorex.Mobile.Scanner.Controls
 		}
 
 		public static readonly BindableProperty TypeProperty =
-			BindableProperty.Create(nameof(Type), typeof(DocumentProductOperationTypes), typeof(StockVerifyProductCell), DocumentProductOperationTypes.InventoryCheck, propertyChanged: OnTypeChanged);
+			BindableProperty.Create(nameof(Type), typeof(DocumentProductOperationTypes), typeof(StockVerifyProductCell), DocumentProductOperationTypes.Stocktaking, propertyChanged: OnTypeChanged);
 
 		public DocumentProductOperationTypes Type
 		{

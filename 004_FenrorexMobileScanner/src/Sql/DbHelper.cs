@@ -11,6 +11,7 @@ using SQLite;
 
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Fenrorex.Mobile.Scanner.Sql.DbHelper))]
 namespace Fenrorex.Mobile.Scanner.Sql
 {
     /// <summary>
@@ -20,6 +21,15 @@ namespace Fenrorex.Mobile.Scanner.Sql
     public class DbHelper : IDbHelper, IDisposable
     {
         const string _ExceptionMsg = "DB downgrade is not allowed.";
+
+        /// <summary>
+        /// Work-in-progress types of versions before 2.0.8.0 that SaveStateTypes no longer has.
+        /// </summary>
+        enum SaveStateType
+        {
+            ProductInventory = 19,
+            StorageCheck
+        }
 
         public static bool IsTest { get; set; } = false;
         public static string appVersion = "1.0.1.0";
@@ -39,7 +49,7 @@ namespace Fenrorex.Mobile.Scanner.Sql
         public string DatabaseBackupName { get; private set; }
         public string DatabaseZipName { get; private set; }
 
-        public DbHelper() : this(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), _databaseName))
+        public DbHelper() : this(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), _databaseName))
         {
         }
 

@@ -12,6 +12,7 @@ using Fenrorex.Mobile.Scanner.Sql.Models;
 using Fenrorex.Mobile.Common.Services.Models.EventLog;
 using Fenrorex.Mobile.Scanner.Common;
 
+[assembly: Dependency(typeof(Fenrorex.Mobile.Scanner.Sql.EventLogSqlHelper))]
 namespace Fenrorex.Mobile.Scanner.Sql
 {
     /// <summary>
@@ -224,7 +225,7 @@ namespace Fenrorex.Mobile.Scanner.Sql
         {
             return new AddEventsEvent
             {
-                module = AddEventsModule.App,
+                module = AddEventsModule.scanner,
                 event_code = eventsLog.EventCodeString,
                 event_datetime = eventsLog.PanelTime,
                 element_id = BaseApi.AppVersion.ToString(),

@@ -11,6 +11,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(Fenrorex.Mobile.Scanner.Sql.ProductsSqlHelper))]
 namespace Fenrorex.Mobile.Scanner.Sql
 {
     public class ProductsSqlHelper : SqlHelper<ProductFull>, IProductsSqlHelper

@@ -5,7 +5,6 @@ using Fenrorex.Mobile.Common.Extensions;
 using Fenrorex.Mobile.Common.Localize;
 using Fenrorex.Mobile.Common.Mvvm.Commands;
 using Fenrorex.Mobile.Common.Mvvm.ViewModels;
-using Fenrorex.Mobile.Common.Popups;
 using Fenrorex.Mobile.Scanner.Common;
 using Fenrorex.Mobile.Scanner.Common.Popups;
 using System;

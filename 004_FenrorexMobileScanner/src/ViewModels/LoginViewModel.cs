@@ -1,4 +1,3 @@
-using Fenrorex.Mobile.Common.Enums;
 using Fenrorex.Mobile.Common.Events;
 using Fenrorex.Mobile.Common.Localize;
 using Fenrorex.Mobile.Common.Mvvm;

@@ -410,7 +410,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels
                     
                     request.@params = new SetActiveParams();
                     request.@params.deviceId = Fenrorex.Mobile.Common.Device.Id;
-                    request.@params.programType = SetActiveProgramType.GarveRel;
+                    request.@params.programType = SetActiveProgramType.normal;
                     request.@params.hash = await api.BuildHashDeviceID(Fenrorex.Mobile.Common.Device.Id);
                     request.@params.info = api.GetInfo();
 
@@ -423,8 +423,8 @@ namespace Fenrorex.Mobile.Scanner.ViewModels
                     {
                         await Common.MessageBox.Show(LabelNoSubscriptionMessage, response?.errors?.faultString, MessageBoxTypes.Error, NoSubscriptionProc);
                     }
-                    else if (response.result?.subscriptionType != SetActiveSubscriptionType.paid
-                        && response.result?.subscriptionType != SetActiveSubscriptionType.trial)
+                    else if (response.result?.subscriptionType != SetActiveSubscriptionType.full
+                        && response.result?.subscriptionType != SetActiveSubscriptionType.demo)
                     {
                         await Common.MessageBox.Show(LabelNoSubscription, LabelNoSubscriptionMessage, MessageBoxTypes.Error, NoSubscriptionProc);
                     }

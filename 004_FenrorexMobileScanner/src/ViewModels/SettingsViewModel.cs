@@ -528,7 +528,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels
                 await OnSynchronizationCompleted(CallBackTypes.Cancel);
                 LabelInProgress = string.Empty;
             }
-            else if (type == ProductCallBackTypes.Progress)
+            else if (type == ProductCallBackTypes.Next)
             {
                 // A zero total means the page count is not known yet, so the label is left
                 // unchanged instead of showing "x of 0".

@@ -361,7 +361,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels
             }
             else
             {
-                if (type == ProductCallBackTypes.Range)
+                if (type == ProductCallBackTypes.Next)
                 {
                     // Progress is shown only once the total page count is known; a zero total
                     // would give a text such as "3 z 0".

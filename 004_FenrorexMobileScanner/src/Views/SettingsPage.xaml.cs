@@ -1,9 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Fenrorex.Proto.Common;
 using Fenrorex.Mobile.Common;
-using Fenrorex.Mobile.Common.Model;
 using Fenrorex.Mobile.Common.Services;
 using Fenrorex.Mobile.Scanner.ViewModels;
 

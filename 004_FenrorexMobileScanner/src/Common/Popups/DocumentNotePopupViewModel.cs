@@ -2,7 +2,6 @@ using Fenrorex.Mobile.Common;
 using Fenrorex.Mobile.Common.Events;
 using Fenrorex.Mobile.Common.Localize;
 using Fenrorex.Mobile.Common.Mvvm.Commands;
-using Fenrorex.Mobile.Common.Services.Extensions;
 using Fenrorex.Mobile.Scanner.ViewModels;
 using Fenrorex.Mobile.Scanner.ViewModels.Stocks;
 using Rg.Plugins.Popup.Services;

@@ -1,4 +1,3 @@
-using Fenrorex.Mobile.Common.Log;
 using Fenrorex.Mobile.Common.Services;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Converters.TypeConverters;

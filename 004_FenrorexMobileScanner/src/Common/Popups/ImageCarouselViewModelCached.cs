@@ -27,7 +27,7 @@ namespace Fenrorex.Mobile.Scanner.Common.Popups
         /// Not read anywhere; the one-ahead preload comes from the "+ 1" in PositionSelectedProc.
         /// </summary>
         private const int numberOfNextImageToCache = 1;
-        private readonly IIsolatedStorageFile store = Device.PlatformServices.GetUserStoreForApplication();
+        private readonly IIsolatedStorageFile store = Xamarin.Forms.Device.PlatformServices.GetUserStoreForApplication();
 
         private readonly Func<IUniqueImageIdentifier, Task<ImageModelCached>> callbackToGetImage;
         private readonly Func<IUniqueImageIdentifier, Task<bool>> callbackToDeleteImage;

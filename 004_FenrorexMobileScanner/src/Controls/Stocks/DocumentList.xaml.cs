@@ -1,12 +1,9 @@
-using Fenrorex.Mobile.Common.Mvvm.Xaml.Behaviors;
-using Fenrorex.Mobile.Scanner.Helpers;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Fenrorex.Mobile.Scanner.Controls.Stocks
 {
-    using ViewModel;
 
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DocumentList : ContentView

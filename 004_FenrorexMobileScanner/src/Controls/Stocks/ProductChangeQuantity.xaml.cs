@@ -1,5 +1,4 @@
 using Fenrorex.Mobile.Common.Services;
-using Fenrorex.Mobile.Scanner.Helpers.Constants;
 using Fenrorex.Mobile.Scanner.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

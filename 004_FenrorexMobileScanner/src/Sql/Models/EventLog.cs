@@ -1,6 +1,5 @@
 using Fenrorex.Mobile.Common;
 using Fenrorex.Mobile.Common.Mvvm.ViewModels;
-using Fenrorex.Mobile.Scanner.Services.Models.Log;
 using System;
 using SQLite;
 

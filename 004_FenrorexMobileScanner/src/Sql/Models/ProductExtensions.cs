@@ -33,7 +33,7 @@ namespace Fenrorex.Mobile.Scanner.Sql.Models
         /// Temporary products have no shop code yet, so the label is shown instead of the code.
         /// </summary>
         [JsonIgnore]
-        public string CodeFenrorexToDisplay => TypeOnDocument == GetProductsFromDocumentTypeOnDocument.Temporary
+        public string CodeFenrorexToDisplay => TypeOnDocument == GetProductsFromDocumentTypeOnDocument.temporaryProduct
             ? LabeltTemporaryProduct
             : CodeFenrorexWithoutUniv;
         public string CodeExtern { get; set; }

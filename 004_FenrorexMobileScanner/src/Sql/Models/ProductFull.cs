@@ -138,9 +138,9 @@ namespace Fenrorex.Mobile.Scanner.Sql.Models {
         private string nameLanguage;
         [SQLite.Ignore]
         public string NameLanguage {
-            // Products typed PRZED_DOSTAWA always show the raw Name, without lookup or caching.
+            // Temporary products (before delivery) always show the raw Name, without lookup or caching.
             get {
-                if (TypeOnDocument == GetProductsFromDocumentTypeOnDocument.PRZED_DOSTAWA)
+                if (TypeOnDocument == GetProductsFromDocumentTypeOnDocument.temporaryProduct)
                     return name;
 
                 if (nameLanguage != null)

@@ -356,7 +356,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                                     // failure is shown with the order-reset callback, and the code
                                     // below still marks the order done and plays the success
                                     // sound.
-                                    await printerManager.PrintDocumentsFromPanel(OrderIdSended, PrinterScenario.set_package_number, transactionType: "order");
+                                    await printerManager.PrintDocumentsFromPanel(OrderIdSended, PrinterScenario.set_package_number, objectType: "order");
                                     await GetPackageOrderCallBack(CallBackTypes.Ok);
                                 }
                                 catch (Exception ex)

@@ -209,7 +209,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         {
             this.Config = config;
             this.eventHelper = eventLogSqlHelper;
-            this.OrderStatus = Services.Models.Scanner.SetOrderStatuses.Open;
+            this.OrderStatus = Services.Models.Scanner.SetOrderStatuses.@new;
             this.printerManager = new PrinterManager();
         }
 
@@ -310,7 +310,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                         return;                        
                     }
                    
-                    if (response.result.products == null || !response.result.products.Where(x => x.serial_number_config != Services.Models.Scanner.Common.SerialNumberStatuses.Required).Any())
+                    if (response.result.products == null || !response.result.products.Where(x => x.serial_number_config != Services.Models.Scanner.Common.SerialNumberStatuses.required).Any())
                     {
                         await MessageBox.Show(LabelError, LabelProductsEmpty(this.OrderIdSend), MessageBoxTypes.Error, AssignSerialNumberCallBack);
                         return;                        

@@ -15,7 +15,6 @@ using Fenrorex.Mobile.Scanner.Services.Models.Scanner;
 using Fenrorex.Mobile.Scanner.Services.Models.Scanner.Common;
 using Fenrorex.Mobile.Scanner.Sql;
 using Fenrorex.Mobile.Scanner.Sql.Models;
-using Fenrorex.Mobile.Scanner.Sql.Models.Panel;
 using Fenrorex.Mobile.Scanner.ViewModels.Products;
 using Fenrorex.Mobile.Scanner.ViewModels.Stocks;
 using Fenrorex.Mobile.Scanner.Views.Orders;
@@ -91,6 +90,8 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         public string LabelProductLocationOnStock => Loc.ByKeyDefault("LokalizacjaWMagazynie", "Lokalizacja w magazynie");
 
         public string LabelGetProductInfoErrorTitle => Loc.ByKeyDefault("PrzyProbiePobraniaInformacjiOTowrzeWystapilBlad", "Przy próbie pobrania informacji o towarze wystąpił błąd") + ".";
+
+        public string LabelGetProductInfoError => Loc.ByKeyDefault("NieUdaloSiePobracInformacjiOTowarze", "Nie udało się pobrać informacji o towarze") + ".";
 
         public string LabelAssignLocationAndPacked => Loc.ByKeyDefault("PrzypiszNowaLokalizacjeISpakuj", "Przypisz nową lokalizację i spakuj");
 
@@ -759,7 +760,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
 
                 foreach (var orderProduct in VerifyProducts)
                 {
-                    if (orderProduct.serial_number_config == SerialNumberStatuses.Disabled)
+                    if (orderProduct.serial_number_config == SerialNumberStatuses.na)
                         removingProducts.Add(orderProduct);
 
                     // In serial assignment a fractional-unit product takes exactly one serial, so
@@ -918,12 +919,37 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
 
         public async Task ProductDetailForLastScanned()
         {
-            ProductsHelper productHelper = new ProductsHelper(LastScannedProduct.Code);
+            ProductsHelper productHelper = new ProductsHelper(LastScannedProduct.CodeFenrorex);
             if (await WaitForInit(productHelper.Init(), productHelper))
             {
                 return;
             }
             detailPage.Navigation.PushAsync(new ProductDetailPage() { BindingContext = new ProductDetailViewModel() { Product = productHelper.Product } }, Settings.WithAnimatePage);
+        }
+
+        /// <summary>
+        /// Awaits a product lookup and clears the busy state. Returns true when no product was found
+        /// or the lookup failed, after the error has been shown, so the caller stops.
+        /// </summary>
+        private async Task<bool> WaitForInit(Task<ProductOperations> init, ProductsHelper productsHelper)
+        {
+            try
+            {
+                var result = await init;
+                IsBusy = false;
+                if (result == ProductOperations.ProductsFound)
+                    return false;
+
+                await MessageBox.Show(LabelGetProductInfoErrorTitle, productsHelper.ErrorProduct?.faultString ?? LabelGetProductInfoError, MessageBoxTypes.Error);
+            }
+            catch (Exception ex)
+            {
+                IsBusy = false;
+                await eventHelper.AddEvent(EventCode.scanner_app_error, ex.InnerException?.Message ?? ex.Message, true);
+                await MessageBox.Show(LabelConnectionError, ex.InnerException?.Message ?? ex.Message, MessageBoxTypes.Error);
+            }
+
+            return true;
         }
 
         public async Task DeleteVerifySave()
@@ -1042,7 +1068,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             var productQuantity = Product.unit_fraction ? 1 : Decimal.ToInt32(Product.quantity);
 
             var productIsAlwaysSerialNumbers =
-                Product.serial_number_config == SerialNumberStatuses.Always;
+                Product.serial_number_config == SerialNumberStatuses.required;
 
             var productIsAlwaysSerialNumbersAndHasTooMuch = productIsAlwaysSerialNumbers &&
                 productSerialNumberCount > productQuantity;
@@ -1056,13 +1082,13 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             if (productIsAlwaysSerialNumbersAndHasToLess)
                 return OrderOperations.SerialNumberToLess;
 
-            var productIsOptionalSerialNumbersAndHasTooMuch = Product.serial_number_config == SerialNumberStatuses.Optional &&
+            var productIsOptionalSerialNumbersAndHasTooMuch = Product.serial_number_config == SerialNumberStatuses.optional &&
                productSerialNumberCount > productQuantity;
 
             if (productIsOptionalSerialNumbersAndHasTooMuch)
                 return OrderOperations.SerialNumberTooMuch;
 
-            var productHasDisableSerialNumbersAndHasSerialNumbers = Product.serial_number_config == SerialNumberStatuses.Disabled &&
+            var productHasDisableSerialNumbersAndHasSerialNumbers = Product.serial_number_config == SerialNumberStatuses.na &&
                 productSerialNumberCount != 0;
 
             if (productHasDisableSerialNumbersAndHasSerialNumbers)
@@ -1070,7 +1096,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
 
             // Any partial scan marks the product as not fully verified. Only VerifyAllOneProduct
             // sets it to FullyVerified, and GetOrderVerificationType relies on that.
-            Product.VerifyType = SetOrderVerificationVerifyTypes.NotFullyVerified;
+            Product.VerifyType = SetOrderVerificationVerifyTypes.scan;
 
             bool serialNumbersRequired = IsSerialNumbersRequired(Product);
 
@@ -1177,7 +1203,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
 
             Product.VerifyQuantity = Product.quantity;
             Product.VerifySerialNumbers = Product.serial_numbers?.Select(x => x)?.ToList() ?? new List<string>();
-            Product.VerifyType = SetOrderVerificationVerifyTypes.FullyVerified;
+            Product.VerifyType = SetOrderVerificationVerifyTypes.button;
 
             #pragma warning disable CS4014 // Because this call is not awaited, execution of the current method continues before the call is completed
             SaveVerifyOrder();
@@ -1250,7 +1276,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             if (!Product.unit_fraction && Product.quantity % 1 != 0)
                 return OrderOperations.QuantityUnitFraction;
 
-            if (Product.serial_number_config == SerialNumberStatuses.Disabled)
+            if (Product.serial_number_config == SerialNumberStatuses.na)
                 return OrderOperations.SerialNumberTooMuch;
 
             // When no serial is passed, the call only starts the sequence: the counter is seeded
@@ -1468,8 +1494,8 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         {
             if (product == null)
                 return false;
-            if (product.serial_number_config == SerialNumberStatuses.Always
-                || product.serial_number_config == SerialNumberStatuses.Optional)
+            if (product.serial_number_config == SerialNumberStatuses.required
+                || product.serial_number_config == SerialNumberStatuses.optional)
                 return true;
 
             return false;
@@ -1482,116 +1508,22 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
 
             IsBusy = true;
 
-            if (Product == null)
+            // The list pages pass which list the product was selected on.
+            GetOrderProductExtend product = mode == "After" ? AfterProductsSelectedItem : BeforeProductsSelectedItem;
+
+            if (product == null)
             {
-                try
-                {
-                    AskDialogAnswer answer;
-                    if (Config.BarcodeType == Services.Models.BarcodeTypes.KeyboardKeyboard)
-                    {
-                        answer = await AskDialog.Show(new[] { LabelGetProductInfoErrorTitle }, ""
-                            , new[]
-                            {
-                                AskDialogButton.Cancel,
-                            }
-                            , AskFor.KeyboardString, false, AskDialogMode.Normal, Product?.Code);
-                    }
-                    else
-                    {
-                        answer = await AskDialog.Show(new[] { LabelGetProductInfoErrorTitle, "", string.Format(LabelScanBarcodeQuestion, LabelProduct.ToLower() + AskDialog.NewLineMessage), "" }, null
-                            , new[]
-                            {
-                            AskDialogButton.Cancel,
-                            AskDialogButton.SearchCode
-                            }
-                            , AskFor.Barcode, false);
-                    }
-
-                    if (answer.IsNull)
-                        return;
-
-                    if (answer.Button == AskDialogButton.SearchCode)
-                    {
-                        Product = await GetProdukt(answer.Value);
-                    }
-                    else if (Config.BarcodeType == Services.Models.BarcodeTypes.Scanner)
-                    {
-                        var iGetProdukt = await WaitIndicatorScan.Run<IGetProduct>(WaitIndicatorType.Product)
-                            .AsyncFunc(async () => await ScannerApi.GetProduct(answer.Value));
-
-                        Product = new GetOrderProductExtend()
-                        {
-                            stock_id = iGetProdukt.stock_id,
-                            id = iGetProdukt.id,
-                            size_id = iGetProdukt.size_id,
-                            name = iGetProdukt.name,
-                            Description = iGetProdukt.DescriptionLanguage,
-                            codes = iGetProdukt.codes,
-                            serial_number_config = iGetProdukt.serial_number_config,
-                            unit_fraction = iGetProdukt.unit_fraction,
-                            aside = iGetProdukt.aside,
-                            quantity = iGetProdukt.quantity,
-                            QuantityReal = iGetProdukt.quantity,
-                            serial_numbers = iGetProdukt.serial_numbers,
-                            OperationType = _type,
-                            SizeName = iGetProdukt.SizeName,
-                            LocationOnStock = iGetProdukt.LocationOnStock,
-                            LocationWithCodeOnStock = iGetProdukt.LocationWithCodeOnStock,
-                            AdditionalLocationsOnStock = iGetProdukt.AdditionalLocationsOnStock,
-                            IsAssignedLocationOnInitialized = !string.IsNullOrEmpty(iGetProdukt.LocationOnStock),
-                            IconPath = iGetProdukt.IconPath,
-                            CodeFenrorex = iGetProdukt.CodeFenrorex,
-                            CodeProducer = iGetProdukt.CodeProducer,
-                            CodeExtern = iGetProdukt.CodeExtern
-                        };
-
-                        // CalcQuantity is refreshed on every product before UpdateProduct merges
-                        // the product fetched from the server into the list.
-                        foreach (GetOrderProductExtend product in VerifyProducts)
-                            product.CalcQuantity = product.quantity - product.aside;
-
-                        if (Product != null)
-                            GetOrderProductExtend.UpdateProduct(Product, VerifyProducts);
-
-                        OnOrderHelperChanged();
-                    }
-
-                    ClearProduct(Product);
-                    ClearSerialNumber(Product);
-
-                    Product.OperationType = _type;
-
-                }
-                catch (Exception ex)
-                {
-                    Console.WriteLine(ex);
-                }
-
-                if (Product == null)
-                {
-                    await Task.Delay(500);
-                    IsBusy = false;
-                    // The retry callback calls ProductDetail again, so the prompt repeats until a
-                    // product is found or the dialog is cancelled.
-                    await MessageBox.Show(LabelError, LabelGetProductInfoError, MessageBoxTypes.Error, async (CallBackTypes obj) => await ProductDetail(mode));
-                    return;
-                }
+                IsBusy = false;
+                return;
             }
 
-            ProductsHelper productHelper = new ProductsHelper(Product.Code);
+            ProductsHelper productHelper = new ProductsHelper(product.CodeFenrorex);
             if (await WaitForInit(productHelper.Init(), productHelper))
             {
                 return;
             }
 
-            if (mode == "barcode")
-            {
-                detailPage.Navigation.PushAsync(new ProductDetailPage() { BindingContext = new ProductDetailViewModel() { Product = productHelper.Product } }, Settings.WithAnimatePage);
-            }
-            else if (mode == "input")
-            {
-                detailPage.Navigation.PushAsync(new ProductDetailPage() { BindingContext = new ProductDetailViewModel() { Product = productHelper.Product } }, Settings.WithAnimatePage);
-            }
+            await detailPage.Navigation.PushAsync(new ProductDetailPage() { BindingContext = new ProductDetailViewModel() { Product = productHelper.Product } }, Settings.WithAnimatePage);
         }
 
         public async Task ProductDetailForFirst()
@@ -1620,7 +1552,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                 }
             }
 
-            ProductsHelper productHelper = new ProductsHelper(product.Code);
+            ProductsHelper productHelper = new ProductsHelper(product.CodeFenrorex);
             if (await WaitForInit(productHelper.Init(), productHelper))
             {
                 return;
@@ -1685,7 +1617,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
 
         public async Task SetNextLocationCallBack(CallBackTypes type)
         {
-            if (Product != null && type == CallBackTypes.Yes)
+            if (Product != null && type == CallBackTypes.Ok)
             {
                 // With no other locations left, the request clears the main location in the
                 // configured stock. Otherwise the first additional location is promoted to main.
@@ -1761,9 +1693,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         {
             var productsNotFullyVerified = VerifyProducts.Any(x => x.quantity != x.VerifyQuantity);
             if (productsNotFullyVerified)
-                return SetReturnStatusOperations.NotFullyVerified;
+                return SetReturnStatusOperations.verify_negative;
 
-            return SetReturnStatusOperations.FullyVerified;
+            return SetReturnStatusOperations.verify_positive;
         }
 
         protected void OnOrderHelperChanged()
@@ -1777,15 +1709,15 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         {
             // A product never scanned keeps its default VerifyType. This returns Mixed only when
             // both full and partial verifications occurred.
-            var notFullVerifyProducts = VerifyProducts.Exists(x => x.VerifyType == SetOrderVerificationVerifyTypes.NotFullyVerified);
-            var fullVerifyProducts = VerifyProducts.Exists(x => x.VerifyType == SetOrderVerificationVerifyTypes.FullyVerified);
+            var notFullVerifyProducts = VerifyProducts.Exists(x => x.VerifyType == SetOrderVerificationVerifyTypes.scan);
+            var fullVerifyProducts = VerifyProducts.Exists(x => x.VerifyType == SetOrderVerificationVerifyTypes.button);
 
             if (notFullVerifyProducts && fullVerifyProducts)
-                return SetOrderVerificationVerifyTypes.MixedOrder;
+                return SetOrderVerificationVerifyTypes.mixed;
             if (fullVerifyProducts)
-                return SetOrderVerificationVerifyTypes.FullyVerified;
+                return SetOrderVerificationVerifyTypes.button;
 
-            return SetOrderVerificationVerifyTypes.NotFullyVerified;
+            return SetOrderVerificationVerifyTypes.scan;
         }
 
         public static List<string> CheckProductsStocks(IEnumerable<IGetProduct> products, int stockId)
@@ -1813,7 +1745,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
 
             foreach (var product in products)
             {
-                if (product.serial_number_config != SerialNumberStatuses.Disabled)
+                if (product.serial_number_config != SerialNumberStatuses.na)
                 {
                     int serialNumbersCount = 0;
                     if (product.serial_numbers != null)
@@ -1942,12 +1874,12 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                 // timestamp does not depend on the handheld's clock.
                 image.name = $"{fileNamePrefix}({serverTime.ToString("yyyy-MM-dd HH:mm")})";
                 image.source = Convert.ToBase64String(imgSource);
-                image.type = OrdersImageTypes.Packaging;
+                image.type = OrdersImageTypes.package;
 
                 images.Add(image);
                 insertParams.images = images;
 
-                insertParams.settings = new InsertSettings() { sourceType = OrdersImagesInsertSourceType.Base64 };
+                insertParams.settings = new InsertSettings() { sourceType = OrdersImagesInsertSourceType.base64 };
                 insertRequest.@params = insertParams;
 
                 InsertResponse response = await ordersImagesApi.Insert(insertRequest);
@@ -1995,24 +1927,24 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         {
             switch (stockDocumentTypes)
             {
-                case StockDocumentTypes.MM:
-                    if (documentWay == StockDocumentWay.From)
+                case StockDocumentTypes.mm:
+                    if (documentWay == StockDocumentWay.Issuance)
                         return SaveStateTypes.MmVerifyIssuance;
                     else
                         return SaveStateTypes.MmVerifyAcceptance;
-                case StockDocumentTypes.PZ:
+                case StockDocumentTypes.pz:
                     return SaveStateTypes.PzVerify;
 
-                case StockDocumentTypes.PW:
+                case StockDocumentTypes.pw:
                     return SaveStateTypes.PwVerify;
 
-                case StockDocumentTypes.PX:
+                case StockDocumentTypes.px:
                     return SaveStateTypes.PxVerify;
 
-                case StockDocumentTypes.RW:
+                case StockDocumentTypes.rw:
                     return SaveStateTypes.RwVerify;
 
-                case StockDocumentTypes.RX:
+                case StockDocumentTypes.rx:
                     return SaveStateTypes.RxVerify;
 
                 default:

@@ -8,7 +8,7 @@ using Fenrorex.Mobile.Common.Localize;
 using Fenrorex.Mobile.Common.Mvvm.Commands;
 using Fenrorex.Mobile.Common.Services.Models.StocksDocuments;
 using Fenrorex.Mobile.Scanner.Common;
-using Fenrorex.Mobile.Scanner.Models;
+using Events = Fenrorex.Mobile.Common.Events;
 using Fenrorex.Mobile.Scanner.Services.Models.Scanner;
 using Fenrorex.Mobile.Scanner.Sql.Models;
 using Fenrorex.Mobile.Scanner.Views.Orders;
@@ -111,7 +111,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         {
             get
             {
-                if (TypeOnDocument == GetProductsFromDocumentTypeOnDocument.Temporary)
+                if (TypeOnDocument == GetProductsFromDocumentTypeOnDocument.temporaryProduct)
                 {
                     return LabeltTemporaryProduct;
                 }
@@ -399,9 +399,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         {
             packedStatusTitleMapping = new Dictionary<SetOrderStatuses, string>
             {
-                { SetOrderStatuses.Packed, LabelChangeStatusToPacked },
-                { SetOrderStatuses.Ready, LabelChangeStatusToReady },
-                { SetOrderStatuses.Sent, LabelChangeStatusToSend }
+                { SetOrderStatuses.packed, LabelChangeStatusToPacked },
+                { SetOrderStatuses.ready, LabelChangeStatusToReady },
+                { SetOrderStatuses.finished, LabelChangeStatusToSend }
             };
         }
 
@@ -515,7 +515,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             await detailPage.Navigation.PushAsync(new VerifyOrderPage()
             {
                 BindingContext = new VerifyOrderViewModel { HelpId = "9",
-                    OrderStatus = SetOrderStatuses.Returns 
+                    OrderStatus = SetOrderStatuses.@false 
                 }
             }, Settings.WithAnimatePage);
             IsBusy = false;

@@ -1,7 +1,6 @@
 using Fenrorex.Mobile.Common;
 using Fenrorex.Mobile.Common.Localize;
 using Fenrorex.Mobile.Common.Mvvm.Commands;
-using Fenrorex.Mobile.Scanner.Services.Interfaces;
 using Plugin.Media;
 using System;
 using System.Threading.Tasks;
@@ -14,7 +13,6 @@ using Plugin.SimpleAudioPlayer.Abstractions;
 using Plugin.SimpleAudioPlayer;
 using Plugin.Permissions.Abstractions;
 using Plugin.Permissions;
-using Fenrorex.Mobile.Scanner.Views.Partial;
 using Rg.Plugins.Popup.Pages;
 using Fenrorex.Mobile.Common.Events;
 

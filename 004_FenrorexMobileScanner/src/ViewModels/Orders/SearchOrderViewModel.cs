@@ -233,7 +233,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         /// </summary>
         private async Task ChangeStatusOrderProcCallBack(CallBackTypes callBack)
         {
-            if (callBack == CallBackTypes.Yes)
+            if (callBack == CallBackTypes.Ok)
                 await ChangeStatusOrderProcPrivate();
             else
                 await ChangeCallBack(callBack);

@@ -10,13 +10,6 @@ using Keys = Fenrorex.Mobile.Common.Events.Keys;
 
 namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
 {
-    public enum VerifyOrderOptionsCallBackTypes
-    {
-        Close,
-        GetPhoto,
-        TakePhoto
-    }
-
     /// <summary>
     /// Popup offering close, browse photos or take a photo, by buttons or F1–F3, reporting the
     /// choice through CallBack.

@@ -7,7 +7,6 @@ using Fenrorex.Mobile.Common.Localize;
 using Fenrorex.Mobile.Scanner.Services;
 using Fenrorex.Mobile.Scanner.Services.Api;
 using Fenrorex.Mobile.Scanner.Services.Models.Scanner;
-using Fenrorex.Mobile.Scanner.Sql.Helpers;
 using Fenrorex.Mobile.Scanner.Sql.Models;
 using System;
 using System.Collections.Generic;
@@ -574,7 +573,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                             // this screen is set to apply, and only when a status is configured at
                             // all (the "_" value means no change). If the staff member declines,
                             // ChangeOrderIdCallBack clears the order.
-                            if (OrderStatus == response.result.status && OrderStatus != SetOrderStatuses._)
+                            if (OrderStatus == response.result.status && OrderStatus != SetOrderStatuses.@false)
                             {
                                 await MessageBox.Show(this.LabelOrderId + ": " + this.OrderIdSend, Loc.ByKey(this.LabelOrderQuestion, Config.MapStatusName(OrderStatus)) + "." + this.LabelAskContinue, MessageBoxTypes.Question, ChangeOrderIdCallBack);
                             }
@@ -641,7 +640,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                     await Helper.DeleteVerifySave();
 
                     // Jeżeli status zamówienia nie będzie zmieniany, to po weryfikacji wysyłamy to zamówienie na drukarkę
-                    if (OrderStatus == SetOrderStatuses._)
+                    if (OrderStatus == SetOrderStatuses.@false)
                     {
                         try
                         {
@@ -685,7 +684,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             }
 
             // Jeżeli status jest NIC, to nie zmieniaj zamówienia
-            if (OrderStatus == SetOrderStatuses._)
+            if (OrderStatus == SetOrderStatuses.@false)
             {
                 await ChangeCallBack(CallBackTypes.Cancel);
                 return;
@@ -714,7 +713,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             this.OrderId = string.Empty;
 
             // Jeżeli status jest NIC, to nie zmieniaj zamówienia
-            if (OrderStatus == SetOrderStatuses._)
+            if (OrderStatus == SetOrderStatuses.@false)
             {
                 await ChangeCallBack(CallBackTypes.Cancel);
                 return;

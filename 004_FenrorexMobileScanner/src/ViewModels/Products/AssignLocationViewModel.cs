@@ -454,7 +454,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Products
                                     // One additional location entry is added per call, with
                                     // add_from_shop, which the option label describes as the next
                                     // entry on the list.
-                                    stockAdditionalLocationSettings = SetProductAdditionalLocationSettings.add_from_shop
+                                    stockAdditionalLocationSettings = SetProductAdditionalLocationSettings.add
                                 }
                             }
                         }

@@ -4,7 +4,6 @@ using Fenrorex.Mobile.Common;
 using Fenrorex.Mobile.Common.Localize;
 using Fenrorex.Mobile.Common.Mvvm.Commands;
 using Fenrorex.Mobile.Scanner.Common;
-using Fenrorex.Mobile.Scanner.Common.Mvvm;
 using Fenrorex.Mobile.Scanner.Sql;
 using Fenrorex.Mobile.Scanner.Sql.Models;
 using Fenrorex.Mobile.Scanner.Views;

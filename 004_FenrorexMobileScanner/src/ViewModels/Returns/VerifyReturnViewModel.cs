@@ -133,7 +133,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Returns
 		/// <summary>
 		/// Any status other than Correct, including a null Helper, reads as the negative message.
 		/// </summary>
-		public string LabelChangedStatus => Helper?.GetVerificationReturnStatus() == SetReturnStatusOperations.Correct
+		public string LabelChangedStatus => Helper?.GetVerificationReturnStatus() == SetReturnStatusOperations.verify_positive
 			? LabelChangedPositively
 			: LabelChangedNegatively;
 

@@ -116,12 +116,12 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         #region Functions Label
 
         public string LabelOptions => Loc.ByKeyDefault("OpcjeDodatkowe", "Opcje dodatkowe");
-        public string LabelSettings => Loc.ByKeyDefault("UstawieniaDokumentu", "Ustawienia dokumentu") + FunctionKey(Keys.F4);
-        public string LabelCorrect => Loc.ByKeyDefault("KorygujDaneTowaru", "Koryguj dane towaru") + FunctionKey(Keys.F3);
-        public string LabelProductList => Loc.ByKeyDefault("ListaTowarow", "Lista towarów") + FunctionKey(Keys.F2);
-        public string LabelNote => Loc.ByKeyDefault("NotatkaDoDokumentu", "Notatka do dokumentu") + FunctionKey(Keys.F1);
-        public string LabelSendResults => Loc.ByKeyDefault("ZsynchronizujDaneZPanelem", "Zsynchronizuj dane z panelem") + FunctionKey(Keys.F0);
-        public string LabelStopDocument => Loc.ByKeyDefault("ZsynchronizujDaneZPanelem", "Zsynchronizuj dane z panelem") + FunctionKey(Keys.F0);
+        public string LabelSettings => Loc.ByKeyDefault("UstawieniaDokumentu", "Ustawienia dokumentu") + FunctionKey(Keys.F5);
+        public string LabelCorrect => Loc.ByKeyDefault("KorygujDaneTowaru", "Koryguj dane towaru") + FunctionKey(Keys.F4);
+        public string LabelProductList => Loc.ByKeyDefault("ListaTowarow", "Lista towarów") + FunctionKey(Keys.F3);
+        public string LabelNote => Loc.ByKeyDefault("NotatkaDoDokumentu", "Notatka do dokumentu") + FunctionKey(Keys.F2);
+        public string LabelSendResults => Loc.ByKeyDefault("ZsynchronizujDaneZPanelem", "Zsynchronizuj dane z panelem") + FunctionKey(Keys.F1);
+        public string LabelStopDocument => Loc.ByKeyDefault("ZsynchronizujDaneZPanelem", "Zsynchronizuj dane z panelem") + FunctionKey(Keys.F1);
         #endregion
 
         #region Product Label
@@ -139,23 +139,24 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         public string LabelDocumentDate => Loc.ByKeyDefault("DataUtworzenia", "Data utworzenia");
         public string LabelDocumentPerson => Loc.ByKeyDefault("UtworzonyPrzez", "Utworzony przez");
         public string LabelNoData => Loc.ByKeyDefault("BrakDanych", "Brak danych");
+        public string LabelSuccess => Loc.ByKeyDefault("Sukces", "Sukces");
 
         public string LabelDocumentWrongNumber => Loc.ByKeyDefault("DokumentNieIstnieje", "Dokument nie istnieje");
         public string LabelProductsEmpty => $"{Loc.ByKeyDefault("DokumentNieZawieraZadnychPozycji", "Dokument nie zawiera żadnych pozycji")}.";
         public string LabelRemoveQuestion => Loc.ByKeyDefault("UsuwanieDokumentu", "Usuwanie dokumentu");
         public string LabelRemoveDocumentQuestion => $"{Loc.ByKeyDefault("CzyJestesPewienZeChceszUsunacDokument", "Czy jesteś pewien, że chcesz usunąć dokument")}?";
         public string LabelDocumentEmpty(string documentCode) => $"{Loc.ByKeyDefault("BrakDokumentuOIdentyfikatorzeLubNumerzeX", "Brak dokumentu o identyfikatorze lub numerze {0}", documentCode)}.";
-        public string LabelDocumentResultBack => DocumentOperationType == DocumentOperationTypes.Create ? Loc.ByKeyDefault("ZakonczOperacje", "Zakończ operację") + FunctionKey(Keys.F0) : Loc.ByKeyDefault("WrocDoListyDokumentow", "Wróć do listy dokumentów") + FunctionKey(Keys.F0);
+        public string LabelDocumentResultBack => DocumentOperationType == DocumentOperationTypes.New ? Loc.ByKeyDefault("ZakonczOperacje", "Zakończ operację") + FunctionKey(Keys.F1) : Loc.ByKeyDefault("WrocDoListyDokumentow", "Wróć do listy dokumentów") + FunctionKey(Keys.F1);
         public string LabelDocumentBackToList => Loc.ByKeyDefault("PrzerwijOperacjeIWyjdx", "Przerwij operacje i wyjdź") + FunctionKey(Keys.F1);
-        public string LabelDocumentResultNext => (DocumentOperationType == DocumentOperationTypes.Create) ? Loc.ByKeyDefault("UtworzKolejnyDokument", "Utwórz kolejny dokument") + FunctionKey(Keys.F1) :
-            (DocumentOperationType == DocumentOperationTypes.Edit) ? Loc.ByKeyDefault("EdytujNastepnyDokumentZListy", "Edytuj następny dokument z listy") + FunctionKey(Keys.F1) :
-            Loc.ByKeyDefault("WeryfikujNastepnyDokumentZListy", "Weryfikuj następny dokument z listy") + FunctionKey(Keys.F1);
+        public string LabelDocumentResultNext => (DocumentOperationType == DocumentOperationTypes.New) ? Loc.ByKeyDefault("UtworzKolejnyDokument", "Utwórz kolejny dokument") + FunctionKey(Keys.F2) :
+            (DocumentOperationType == DocumentOperationTypes.Edit) ? Loc.ByKeyDefault("EdytujNastepnyDokumentZListy", "Edytuj następny dokument z listy") + FunctionKey(Keys.F2) :
+            Loc.ByKeyDefault("WeryfikujNastepnyDokumentZListy", "Weryfikuj następny dokument z listy") + FunctionKey(Keys.F2);
         public string LabelDocumentResultEditThis => Loc.ByKeyDefault("EdytujDokument", "Edytuj dokument") + FunctionKey(Keys.F3);
         public string LabelDocumentResultClose => DocumentOperationType == DocumentOperationTypes.VerifyAcceptance ?
-            Loc.ByKeyDefault("ZamknijDokumentZeStatusemPrzyjetyDoMagazynuDocelowego", "Zamknij dokument ze statusem przyjęty do magazynu docelowego") + FunctionKey(Keys.F2) :
-            DocumentOperationType == DocumentOperationTypes.VerifyIssuance || DocumentType == StockDocumentTypes.MmDocument ?
-                Loc.ByKeyDefault("ZamknijDokumentZeStatusemWDrodzeDoMagazynuDocelowego", "Zamknij dokument ze statusem w drodze do magazynu docelowego") + FunctionKey(Keys.F2) :
-                Loc.ByKeyDefault("ZamknijDokument", "Zamknij dokument") + FunctionKey(Keys.F2);
+            Loc.ByKeyDefault("ZamknijDokumentZeStatusemPrzyjetyDoMagazynuDocelowego", "Zamknij dokument ze statusem przyjęty do magazynu docelowego") + FunctionKey(Keys.F3) :
+            DocumentOperationType == DocumentOperationTypes.VerifyIssuance || DocumentType == StockDocumentTypes.mm ?
+                Loc.ByKeyDefault("ZamknijDokumentZeStatusemWDrodzeDoMagazynuDocelowego", "Zamknij dokument ze statusem w drodze do magazynu docelowego") + FunctionKey(Keys.F3) :
+                Loc.ByKeyDefault("ZamknijDokument", "Zamknij dokument") + FunctionKey(Keys.F3);
         public string LabelDocumentWasClosed(string id, string nr) => $"{Loc.ByKeyDefault("DokumentOKodzieXZostalPoprawnieZamknietyWPaneluGarveRelShopIOtrzymalNumerX", "Dokument o kodzie <b>{0}</b> został poprawnie zamknięty w panelu GarveRel Shop i otrzymał numer <b>{1}</b>", id, nr)}.";
         public string LabelDocumentWasSaved(string nr) => $"{Loc.ByKeyDefault("DokumentOKodzieXZostalPoprawnieZsynchronizowanyZPanelemGarveRelShop", "Dokument o kodzie <b>{0}</b> został poprawnie zsynchronizowany z panelem GarveRel Shop", nr)}.";
         public string LabelDocumentWasDeleted(string nr) => $"{Loc.ByKeyDefault("DokumentOKodzieBXBZostalPoprawnieUsunietyZPaneluGarveRelShop", "Dokument o kodzie <b>{0}</b> został poprawnie usunięty z panelu GarveRel Shop", nr)}.";
@@ -180,17 +181,17 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
         public DocumentOperationTypes DocumentOperationType { get; set; }
 
-        public string LabelProductPrice => WorkDocument?.priceType == StockDocumentPriceType.NetUndefined ? LabelProductPriceNet : LabelProductPriceGross;
+        public string LabelProductPrice => WorkDocument?.priceType == StockDocumentPriceType.netto ? LabelProductPriceNet : LabelProductPriceGross;
 
         public string LabelDocumentTitle => DocumentOperationType == DocumentOperationTypes.VerifyAcceptance ?
             LabelOnTheWayDocument :
             LabelOpenDocument;
 
-        public bool IsVisibleSettings => (DocumentOperationType == DocumentOperationTypes.Create || DocumentOperationType == DocumentOperationTypes.Edit) && !(DocumentType == StockDocumentTypes.Registration || DocumentType == StockDocumentTypes.MmDocument || DocumentType == StockDocumentTypes.IssuanceOnDemand);
+        public bool IsVisibleSettings => (DocumentOperationType == DocumentOperationTypes.New || DocumentOperationType == DocumentOperationTypes.Edit) && DocumentType != StockDocumentTypes.mm;
 
         public bool IsVisibleNote => true;
 
-        public bool IsVisibleCorrect => DocumentOperationType == DocumentOperationTypes.Create || DocumentOperationType == DocumentOperationTypes.Edit;
+        public bool IsVisibleCorrect => DocumentOperationType == DocumentOperationTypes.New || DocumentOperationType == DocumentOperationTypes.Edit;
 
         public string DocumentResultMessage
         {
@@ -299,7 +300,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             }
         }
 
-        public bool IsDocumentResultEditThisVisible => IsDocumentResultCloseVisible && (DocumentOperationType == DocumentOperationTypes.Create || DocumentOperationType == DocumentOperationTypes.Edit);
+        public bool IsDocumentResultEditThisVisible => IsDocumentResultCloseVisible && (DocumentOperationType == DocumentOperationTypes.New || DocumentOperationType == DocumentOperationTypes.Edit);
 
         public bool IsResultVisible
         {
@@ -308,9 +309,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         }
 
         public bool IsPriceVisible => Config.ShopData.result.panelSettings.isKWSPEnabled &&
-            (DocumentType == StockDocumentTypes.PzDocument || DocumentType == StockDocumentTypes.RwDocument);
+            (DocumentType == StockDocumentTypes.pz || DocumentType == StockDocumentTypes.rw);
 
-        public bool IsStockVisible => DocumentType == StockDocumentTypes.MmDocument;
+        public bool IsStockVisible => DocumentType == StockDocumentTypes.mm;
 
         /// <summary>
         /// This is a cache that is filled once. Only MM documents in Create or Edit read
@@ -322,7 +323,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             get
             {
                 if (stocks == null)
-                    if (DocumentType == StockDocumentTypes.MmDocument && (DocumentOperationType == DocumentOperationTypes.Edit || DocumentOperationType == DocumentOperationTypes.Create))
+                    if (DocumentType == StockDocumentTypes.mm && (DocumentOperationType == DocumentOperationTypes.Edit || DocumentOperationType == DocumentOperationTypes.New))
                         stocks = Config.GetStocks();
                     else
                         stocks = Config.GetStocksAvailable();
@@ -343,7 +344,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             get
             {
-                if (DocumentOperationType != DocumentOperationTypes.Create && !IsDocumentListOpen)
+                if (DocumentOperationType != DocumentOperationTypes.New && !IsDocumentListOpen)
                     return Help.Title + " : " + DocumentId;
                 return Help.Title;
             }
@@ -439,27 +440,20 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             {
                 stockId = Config.StockId,
                 stockSourceId = null,
-                status = StockDocumentStatuses.VerificationInProgress,
+                status = StockDocumentStatuses.open,
                 type = DocumentType,
                 resultsLimit = limit,
                 resultsPage = page
             };
 
-            if (DocumentType == StockDocumentTypes.MmDocument)
+            if (DocumentType == StockDocumentTypes.mm)
             {
-                // For MM documents that are on the way, this stock is the source and the status
-                // stays VerificationInProgress. In every other MM case this stock is the target
-                // and the query asks for documents in Issuance.
-                request.stockId = DocumentWay == StockDocumentWay.OnTheWay ? (int?)null : Config.StockId;
-                request.stockSourceId = DocumentWay == StockDocumentWay.OnTheWay ? Config.StockId : (int?)null;
-                request.status = DocumentWay == StockDocumentWay.OnTheWay ? StockDocumentStatuses.VerificationInProgress : StockDocumentStatuses.Issuance;
-            }
-            else if (DocumentType == StockDocumentTypes.RegistrationToStorage || DocumentType == StockDocumentTypes.Registration)
-            {
-                // Registration documents are listed by source stock only, with the target left
-                // open.
-                request.stockId = null;
-                request.stockSourceId = Config.StockId;
+                // For MM documents on the issuing side, this stock is the source and the status
+                // stays open. In every other MM case this stock is the target and the query asks
+                // for documents on the way.
+                request.stockId = DocumentWay == StockDocumentWay.Issuance ? (int?)null : Config.StockId;
+                request.stockSourceId = DocumentWay == StockDocumentWay.Issuance ? Config.StockId : (int?)null;
+                request.status = DocumentWay == StockDocumentWay.Issuance ? StockDocumentStatuses.open : StockDocumentStatuses.on_the_way;
             }
 
             return request;
@@ -494,7 +488,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
         public bool RemoveDocumentCanExecute()
         {
-            return !IsBusy && DocumentOperationType != DocumentOperationTypes.Create;
+            return !IsBusy && DocumentOperationType != DocumentOperationTypes.New;
         }
 
         public bool CloseDocumentNoteCanExecute()
@@ -686,8 +680,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         /// </summary>
         protected async Task GetDocumentListProc()
         {
-            // Nothing is loaded when the subclass has no helper.
-            if (GetHelper() == null) return;
+            // Nothing is loaded while a document is open in the subclass's helper; every caller
+            // drops the helper first.
+            if (GetHelper() != null) return;
 
             const int resultLimit = 100;
             var resultPage = 0;
@@ -735,7 +730,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
                     // RW and PZ documents are filtered again on the client side so only entries
                     // whose stockId is this stock remain. Every list is ordered newest id first.
-                    if (DocumentType == StockDocumentTypes.RwDocument || DocumentType == StockDocumentTypes.PzDocument)
+                    if (DocumentType == StockDocumentTypes.rw || DocumentType == StockDocumentTypes.pz)
                         DocumentList.AddRange(allDocuments.Where(x => x.stockId == Config.StockId).OrderByDescending(x => x.id));
                     else
                         DocumentList.AddRange(allDocuments.OrderByDescending(x => x.id));
@@ -789,9 +784,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 IsBusy = true;
 
                 var text = LabelCloseDocumentQuestion + Environment.NewLine + Environment.NewLine + LabelCloseDocumentQuestionEnd;
-                if (DocumentType == StockDocumentTypes.MmDocument && DocumentWay == StockDocumentWay.Acceptance)
+                if (DocumentType == StockDocumentTypes.mm && DocumentWay == StockDocumentWay.Acceptance)
                     text = LabelAcceptDocumentQuestion + Environment.NewLine + Environment.NewLine + LabelAcceptDocumentQuestionEnd(WorkDocument.StockName);
-                else if (DocumentType == StockDocumentTypes.MmDocument && DocumentWay == StockDocumentWay.OnTheWay)
+                else if (DocumentType == StockDocumentTypes.mm && DocumentWay == StockDocumentWay.Issuance)
                     text = LabelOnTheWayDocumentQuestion + Environment.NewLine + Environment.NewLine + LabelOnTheWayDocumentQuestionEnd(WorkDocument.StockName);
 
                 if (isNew)
@@ -813,7 +808,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 try
                 {
                     IsBusy = true;
-                    if (DocumentType == StockDocumentTypes.MmDocument && DocumentWay == StockDocumentWay.Acceptance)
+                    if (DocumentType == StockDocumentTypes.mm && DocumentWay == StockDocumentWay.Acceptance)
                     {
                         if (!await AcceptMmDocumentRaw())
                             return;
@@ -827,9 +822,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                         return;
 
                     SoundHelper.Play(SoundType.Success);
-                    if (DocumentType == StockDocumentTypes.MmDocument && DocumentWay == StockDocumentWay.Acceptance)
+                    if (DocumentType == StockDocumentTypes.mm && DocumentWay == StockDocumentWay.Acceptance)
                         DocumentResultMessage = LabelDocumentWasAccepted(DocumentId, WorkDocument.StockName);
-                    else if (DocumentType == StockDocumentTypes.MmDocument && DocumentWay == StockDocumentWay.OnTheWay)
+                    else if (DocumentType == StockDocumentTypes.mm && DocumentWay == StockDocumentWay.Issuance)
                         DocumentResultMessage = LabelDocumentWasOnTheWay(DocumentId, WorkDocument.StockName);
                     else
                         DocumentResultMessage = LabelDocumentWasClosed(DocumentId, DocumentNumber);
@@ -881,12 +876,11 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                         @params = new RemoveOpenedDocumentParams()
                         {
                             id = int.Parse(DocumentId),
-                            type = DocumentType,
-                            noteRemoval = false
+                            type = DocumentType
                         }
                     };
 
-                    RemoveOpenedDocumentResponse response = await stocksDocumentsApi.RemoveOpenedDocument(request);
+                    RemoveOpenedDocumentResponse response = await stocksDocumentsApi.RemoveOpenDocument(request);
                     if (await IsError(response.errors))
                     {
                         IsBusy = false;
@@ -924,7 +918,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 IsBusy = true;
                 // Przyjecie dokumentu i weryfikacja
                 Page productsPage;
-                if (DocumentOperationType != DocumentOperationTypes.Create && DocumentOperationType != DocumentOperationTypes.Edit)
+                if (DocumentOperationType != DocumentOperationTypes.New && DocumentOperationType != DocumentOperationTypes.Edit)
                 {
                     productsPage = new StockProductsPage
                     {
@@ -982,14 +976,10 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                         {
                             @params = new GetProductsFromDocumentParams
                             {
-                                stockDocumentId = id,
-                                stockDocumentType = DocumentType,
-                                externalStocktakingId = (DocumentOperationType == DocumentOperationTypes.Verify ||
-                                    (DocumentOperationType == DocumentOperationTypes.VerifyAcceptance) ||
-                                    (DocumentOperationType == DocumentOperationTypes.VerifyIssuance)) ?
-                                    ".+" : null,
-                                resultsLimit = resultLimit,
-                                resultsPage = resultPage
+                                id = id,
+                                type = DocumentType,
+                                results_limit = resultLimit,
+                                results_page = resultPage
                             }
                         };
 
@@ -1003,7 +993,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                         if (response.products != null)
                             allDocuments.AddRange(response.products);
 
-                        if (response.resultsPage + 1 < response.resultsNumberPage)
+                        if (response.results_page + 1 < response.results_number_page)
                         {
                             resultPage += 1;
                             response = null;
@@ -1234,11 +1224,11 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             var document = new DocumentModel
                                    {
                                        saleDocumentCreationDate = DateTime.Now,
-                                       priceType = StockDocumentPriceType.NetUndefined,
+                                       priceType = StockDocumentPriceType.netto,
                                        currencyForPurchasePrice = "PLN",
-                                       productsInPreorder = StockDocumentProductsInPreorder.AllowExceed,
-                                       queueType = StockDocumentQueueType.OrdersDeliveryDate,
-                                       purchaseDocument = new StockDocumentPurchaseDocument() { type = StockDocumentPurchaseDocumentTypes.VatInvoice },
+                                       productsInPreorder = StockDocumentProductsInPreorder.y,
+                                       queueType = StockDocumentQueueType.fifo,
+                                       purchaseDocument = new StockDocumentPurchaseDocument() { type = StockDocumentPurchaseDocumentTypes.national_VAT_invoice },
                                        DocumentType = this.DocumentType
                 };
 

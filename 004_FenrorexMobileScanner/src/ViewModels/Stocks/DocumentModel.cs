@@ -49,15 +49,15 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             {
                 // When no name is set, the first configured warehouse is picked and the id is
                 // overwritten to match, so name and id always describe the same warehouse.
-                // OrderOut documents choose from the full list and other types only from the
+                // MM documents choose from the full list and other types only from the
                 // available list. If the list is empty, both end up at their defaults (null and
                 // the key type's default).
                 if (string.IsNullOrEmpty(stockName))
                 {
-                    stockName = DocumentType == StockDocumentTypes.OrderOut ?
+                    stockName = DocumentType == StockDocumentTypes.mm ?
                                     Config.GetStocks().Select(x => x.Value).FirstOrDefault() :
                                     Config.GetStocksAvailable().Select(x => x.Value).FirstOrDefault();
-                    stockId = DocumentType == StockDocumentTypes.OrderOut ?
+                    stockId = DocumentType == StockDocumentTypes.mm ?
                                     Config.GetStocks().Select(x => x.Key).FirstOrDefault() :
                                     Config.GetStocksAvailable().Select(x => x.Key).FirstOrDefault();
                 }
@@ -70,7 +70,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 // found in the list sets the id to the key type's default.
                 if (!string.IsNullOrEmpty(value) && stockName != value)
                 {
-                    stockId = DocumentType == StockDocumentTypes.OrderOut ?
+                    stockId = DocumentType == StockDocumentTypes.mm ?
                                     Config.GetStocks().Where(x => x.Value == value).Select(x => x.Key).FirstOrDefault() :
                                     Config.GetStocksAvailable().Where(x => x.Value == value).Select(x => x.Key).FirstOrDefault();
                 }
@@ -129,7 +129,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 // not update it, but an explicit set overrides it.
                 return isSetDeliveryOnTheWayPlannedDeliveryDate ??
                        (isSetDeliveryOnTheWayPlannedDeliveryDate =
-                            stockDocumentStatus == StockDocumentStatuses.DeliveryOnTheWayPlannedDeliveryDate).Value;
+                            stockDocumentStatus == StockDocumentStatuses.on_the_way).Value;
             }
             set
             {

@@ -65,13 +65,13 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             get
             {
-                // VerifyAcceptance is tested first, so it wins over an OrderOut document type.
-                // VerifyIssuance or any OrderOut document gets the in-transit wording.
+                // VerifyAcceptance is tested first, so it wins over an MM document type.
+                // VerifyIssuance or any MM document gets the in-transit wording.
                 if (documentOperationType == DocumentOperationTypes.VerifyAcceptance)
                 {
                     return Loc.ByKeyDefault("ZamknijDokumentZeStatusemPrzyjetyDoMagazynuDocelowego", "Zamknij dokument ze statusem przyjęty do magazynu docelowego") + FunctionKey(Keys.F3);
                 }
-                else if (documentOperationType == DocumentOperationTypes.VerifyIssuance || documentType == StockDocumentTypes.OrderOut)
+                else if (documentOperationType == DocumentOperationTypes.VerifyIssuance || documentType == StockDocumentTypes.mm)
                 {
                     return Loc.ByKeyDefault("ZamknijDokumentZeStatusemWDrodzeDoMagazynuDocelowego", "Zamknij dokument ze statusem w drodze do magazynu docelowego") + FunctionKey(Keys.F3);
                 }
@@ -103,8 +103,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             get
             {
-                return (documentType == StockDocumentTypes.Inbound
-                        || documentType == StockDocumentTypes.Remanent)
+                return documentType == StockDocumentTypes.pz
                     && Config.ShopData.result.panelSettings.isKWSPEnabled;
             }
         }
@@ -113,13 +112,11 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             get
             {
-                // Settings are offered only when no operation is running or while editing, and
-                // never for Inventory, Deployment or OrderOut documents.
-                return (documentOperationType == DocumentOperationTypes.None
+                // Settings are offered only for a new document or while editing, and
+                // never for MM documents.
+                return (documentOperationType == DocumentOperationTypes.New
                             || documentOperationType == DocumentOperationTypes.Edit)
-                    && (documentType != StockDocumentTypes.Inventory
-                        && documentType != StockDocumentTypes.Deployment
-                        && documentType != StockDocumentTypes.OrderOut);
+                    && documentType != StockDocumentTypes.mm;
             }
         }
 
@@ -135,7 +132,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             get
             {
-                return documentOperationType == DocumentOperationTypes.None
+                return documentOperationType == DocumentOperationTypes.New
                     || documentOperationType == DocumentOperationTypes.Edit;
             }
         }
@@ -144,9 +141,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             get
             {
-                // Close and delete are offered only within an operation. That is the complement of
+                // Close and delete are offered only for an existing document. That is the complement of
                 // the condition that shows the correction option.
-                return documentOperationType != DocumentOperationTypes.None;
+                return documentOperationType != DocumentOperationTypes.New;
             }
         }
 
@@ -154,7 +151,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             get
             {
-                return documentOperationType != DocumentOperationTypes.None;
+                return documentOperationType != DocumentOperationTypes.New;
             }
         }
 

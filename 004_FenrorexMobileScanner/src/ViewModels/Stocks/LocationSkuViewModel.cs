@@ -191,7 +191,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             if (Page == null) return;
 
             IsBusy = true;
-            LocationList = await LocationHelper.GetLocationListProc(callback: ApiErrorCallback, isOnlyAvailable: true);
+            LocationList = await LocationHelper.GetLocationListProc(callbackError: ApiErrorCallback);
             IsBusy = false;
 
             if (LocationList == null) return;
@@ -222,7 +222,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             if (Helper != null)
                 Helper.StockHelperChanged -= Helper_StockHelperChanged;
 
-            Helper = new StockHelper(string.Empty, SelectedLocation.products.Convert(), HelpId, Sql.Models.SaveStateTypes.No);
+            Helper = new StockHelper(string.Empty, SaveStateExtend.Convert(SelectedLocation.products), HelpId, Sql.Models.SaveStateTypes.No);
             Helper.StockHelperChanged += Helper_StockHelperChanged;
             // The list is marked open only after the helper has finished initializing.
             await Helper.Init();

@@ -11,7 +11,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
     /// </summary>
     public class MmViewModel : StockDocumentsViewModel
     {
-        public override StockDocumentTypes DocumentType => StockDocumentTypes.MM;
+        public override StockDocumentTypes DocumentType => StockDocumentTypes.mm;
 
         protected override GetOpenedDocumentsParams CreateGetOpenedDocumentsParams(int limit, int page)
         {

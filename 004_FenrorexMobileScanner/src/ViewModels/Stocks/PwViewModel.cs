@@ -9,7 +9,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
     /// </summary>
     public class PwViewModel : StockDocumentsViewModel
     {
-        public override StockDocumentTypes DocumentType => StockDocumentTypes.PW;
+        public override StockDocumentTypes DocumentType => StockDocumentTypes.pw;
 
         protected override CreateDocumentParams CreateCreateDocumentParams()
         {

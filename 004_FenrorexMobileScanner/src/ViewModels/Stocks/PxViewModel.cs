@@ -9,7 +9,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
     /// </summary>
     public class PxViewModel : StockDocumentsViewModel
     {
-        public override StockDocumentTypes DocumentType => StockDocumentTypes.PX;
+        public override StockDocumentTypes DocumentType => StockDocumentTypes.px;
 
         protected override CreateDocumentParams CreateCreateDocumentParams()
         {

@@ -9,7 +9,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
     /// </summary>
     public class PzViewModel : StockDocumentsViewModel
     {
-        public override StockDocumentTypes DocumentType => StockDocumentTypes.PZ;
+        public override StockDocumentTypes DocumentType => StockDocumentTypes.pz;
 
         protected override CreateDocumentParams CreateCreateDocumentParams()
         {
@@ -25,8 +25,8 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             // A document with a planned delivery date is created awaiting confirmation; one
             // without is confirmed at once.
             result.confirmed = WorkDocument.IsSetDeliveryOnTheWayPlannedDeliveryDate ? 
-                StockDocumentStatuses.ToConfirm : 
-                StockDocumentStatuses.Confirmed;
+                StockDocumentStatuses.on_the_way : 
+                StockDocumentStatuses.open;
             result.priceType = WorkDocument.priceType;
             result.currencyForPurchasePrice = WorkDocument.currencyForPurchasePrice;
             result.productsInPreorder = WorkDocument.productsInPreorder;
@@ -46,8 +46,8 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             result.wnt = WorkDocument.purchaseDocument.type;
             result.deliveryOnTheWayPlannedDeliveryDate = WorkDocument.IsSetDeliveryOnTheWayPlannedDeliveryDate ? WorkDocument.deliveryOnTheWayPlannedDeliveryDate : null;
             result.confirmed = WorkDocument.IsSetDeliveryOnTheWayPlannedDeliveryDate ?
-                StockDocumentStatuses.ToConfirm :
-                StockDocumentStatuses.Confirmed;
+                StockDocumentStatuses.on_the_way :
+                StockDocumentStatuses.open;
             result.priceType = WorkDocument.priceType;
             result.currencyForPurchasePrice = WorkDocument.currencyForPurchasePrice;
             result.productsInPreorder = WorkDocument.productsInPreorder;

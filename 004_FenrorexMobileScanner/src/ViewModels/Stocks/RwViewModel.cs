@@ -9,6 +9,6 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
     /// </summary>
     public class RwViewModel : StockDocumentsViewModel
     {
-        public override StockDocumentTypes DocumentType => StockDocumentTypes.RW;
+        public override StockDocumentTypes DocumentType => StockDocumentTypes.rw;
     }
 }

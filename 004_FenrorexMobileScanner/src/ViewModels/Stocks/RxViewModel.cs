@@ -9,6 +9,6 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
     /// </summary>
     public class RxViewModel: StockDocumentsViewModel
     {
-        public override StockDocumentTypes DocumentType => StockDocumentTypes.RX;
+        public override StockDocumentTypes DocumentType => StockDocumentTypes.rx;
     }
 }

@@ -21,11 +21,11 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         public string LabelTitle => Loc.ByKeyDefault("ZsynchronizujDokumentZPanelemIOznaczGoJako", "Zsynchronizuj dokument z panelem i oznacz go jako") + ":";
         public string LabelSave => Loc.ByKeyDefault("DokumentOtwartyZMozliwosciaDalszejJegoEdycji", "Dokument otwarty z możliwością dalszej jego edycji") + FunctionKey(Keys.F3);
         /// <summary>
-        /// In verify-acceptance mode, or for any type other than PW_ExternalWz, closing means
-        /// received at the target warehouse; only PW_ExternalWz outside verification closes as in
+        /// In verify-acceptance mode, or for any type other than MM, closing means
+        /// received at the target warehouse; only MM outside verification closes as in
         /// transit.
         /// </summary>
-        public string LabelCloseDoc => documentOperationType == DocumentOperationTypes.VerifyAcceptance || documentType != StockDocumentTypes.PW_ExternalWz
+        public string LabelCloseDoc => documentOperationType == DocumentOperationTypes.VerifyAcceptance || documentType != StockDocumentTypes.mm
                 ? Loc.ByKeyDefault("DokumentZamknietyZeStatusemPrzyjetyDoMagazynuDocelowego", "Dokument zamknięty ze statusem przyjęty do magazynu docelowego") + FunctionKey(Keys.F2)
                 : Loc.ByKeyDefault("DokumentZamknietyZeStatusemWDrodzeDoMagazynuDocelowego", "Dokument zamknięty ze statusem w drodze do magazynu docelowego") + FunctionKey(Keys.F2);
         /// <summary>
@@ -103,7 +103,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             switch (e.Key)
             {
-                case Keys.Escape:
+                case Keys.F5:
                     if (!Config.DisabledFunctionKeys)
                         await BackProc();
                     break;

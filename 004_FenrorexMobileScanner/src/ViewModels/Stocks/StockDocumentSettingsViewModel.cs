@@ -16,7 +16,6 @@ using Fenrorex.Mobile.Common.Services.Models.Suppliers;
 using Fenrorex.Mobile.Scanner.Common;
 using Fenrorex.Mobile.Scanner.Common.Popups;
 using Fenrorex.Mobile.Scanner.Sql.Models;
-using Fenrorex.Mobile.Scanner.Common.KeyFunctions;
 using Fenrorex.Mobile.Scanner.Sql;
 using Xamarin.Forms;
 using Fenrorex.Mobile.Common.Services.Models;
@@ -165,31 +164,31 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             // The list is rebuilt on every get so the labels follow the current localization. The
             // getters above search a fresh list each time.
             get => new List<KeyValuePair<string, StockDocumentPriceType>> {
-                new KeyValuePair<string, StockDocumentPriceType>(LabelBrutto, StockDocumentPriceType.Brutto),
-                new KeyValuePair<string, StockDocumentPriceType>(LabelNetto, StockDocumentPriceType.Netto)
+                new KeyValuePair<string, StockDocumentPriceType>(LabelBrutto, StockDocumentPriceType.brutto),
+                new KeyValuePair<string, StockDocumentPriceType>(LabelNetto, StockDocumentPriceType.netto)
             };
         }
 
         public List<KeyValuePair<string, StockDocumentPurchaseDocumentTypes>> DocumentTypeOptions {
             get => new List<KeyValuePair<string, StockDocumentPurchaseDocumentTypes>> {
-                new KeyValuePair<string, StockDocumentPurchaseDocumentTypes>(LabelNationalVatInvoice, StockDocumentPurchaseDocumentTypes.National),
-                new KeyValuePair<string, StockDocumentPurchaseDocumentTypes>(LabelOtherPurchaseDocument, StockDocumentPurchaseDocumentTypes.Other),
-                new KeyValuePair<string, StockDocumentPurchaseDocumentTypes>(LabelInvoiceWithoutVat, StockDocumentPurchaseDocumentTypes.WNT),
-                new KeyValuePair<string, StockDocumentPurchaseDocumentTypes>(LabelImportsFromOutsideEu, StockDocumentPurchaseDocumentTypes.Import)
+                new KeyValuePair<string, StockDocumentPurchaseDocumentTypes>(LabelNationalVatInvoice, StockDocumentPurchaseDocumentTypes.national_VAT_invoice),
+                new KeyValuePair<string, StockDocumentPurchaseDocumentTypes>(LabelOtherPurchaseDocument, StockDocumentPurchaseDocumentTypes.other_purchase_document),
+                new KeyValuePair<string, StockDocumentPurchaseDocumentTypes>(LabelInvoiceWithoutVat, StockDocumentPurchaseDocumentTypes.invoice_without_VAT),
+                new KeyValuePair<string, StockDocumentPurchaseDocumentTypes>(LabelImportsFromOutsideEu, StockDocumentPurchaseDocumentTypes.imports_from_outside_the_EU)
             };
         }
 
         public List<KeyValuePair<string, StockDocumentQueueType>> QueueTypeOptions {
             get => new List<KeyValuePair<string, StockDocumentQueueType>> {
-                new KeyValuePair<string, StockDocumentQueueType>(LabelQueueFifo, StockDocumentQueueType.FIFO),
-                new KeyValuePair<string, StockDocumentQueueType>(LabelQueueLifo, StockDocumentQueueType.LIFO)
+                new KeyValuePair<string, StockDocumentQueueType>(LabelQueueFifo, StockDocumentQueueType.fifo),
+                new KeyValuePair<string, StockDocumentQueueType>(LabelQueueLifo, StockDocumentQueueType.lifo)
             };
         }
 
         public List<KeyValuePair<string, StockDocumentProductsInPreorder>> ProductsInPreorderOptions {
             get => new List<KeyValuePair<string, StockDocumentProductsInPreorder>> {
-                new KeyValuePair<string, StockDocumentProductsInPreorder>(LabelYes, StockDocumentProductsInPreorder.TRUE),
-                new KeyValuePair<string, StockDocumentProductsInPreorder>(LabelNo, StockDocumentProductsInPreorder.FALSE)
+                new KeyValuePair<string, StockDocumentProductsInPreorder>(LabelYes, StockDocumentProductsInPreorder.y),
+                new KeyValuePair<string, StockDocumentProductsInPreorder>(LabelNo, StockDocumentProductsInPreorder.n)
             };
         }
 
@@ -213,12 +212,12 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         }
 
         /// <summary>
-        /// Price type is shown only for PD and PZ documents, and only when the shop's panel
+        /// Price type is shown only for PW and PZ documents, and only when the shop's panel
         /// settings enable it. When the shop data or panel settings are missing, it stays hidden.
         /// </summary>
         public bool IsPriceTypeVisible {
             get {
-                if (documentType != StockDocumentTypes.PD && documentType != StockDocumentTypes.PZ) return false;
+                if (documentType != StockDocumentTypes.pw && documentType != StockDocumentTypes.pz) return false;
 
                 if (Config.ShopData.result != null && Config.ShopData.result.panelSettings != null)
                     return Config.ShopData.result.panelSettings.isKWSPEnabled;
@@ -228,26 +227,26 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         }
 
         /// <summary>
-        /// Location can be assigned only on PD, ZD, PZ and PU documents.
+        /// Location can be assigned only on PW, PX, PZ and MM documents.
         /// </summary>
-        public bool IsLocationAssignEnable => documentType == StockDocumentTypes.PD || documentType == StockDocumentTypes.ZD || documentType == StockDocumentTypes.PZ || documentType == StockDocumentTypes.PU;
+        public bool IsLocationAssignEnable => documentType == StockDocumentTypes.pw || documentType == StockDocumentTypes.px || documentType == StockDocumentTypes.pz || documentType == StockDocumentTypes.mm;
 
-        public bool IsNumberVisible => documentType == StockDocumentTypes.PZ;
+        public bool IsNumberVisible => documentType == StockDocumentTypes.pz;
 
-        public bool IsSaleDocumentCreationDateVisible => documentType == StockDocumentTypes.PZ;
+        public bool IsSaleDocumentCreationDateVisible => documentType == StockDocumentTypes.pz;
 
-        public bool IsDocumentTypeVisible => documentType == StockDocumentTypes.PZ;
+        public bool IsDocumentTypeVisible => documentType == StockDocumentTypes.pz;
 
-        public bool IsDeliveryDateVisible => documentType == StockDocumentTypes.PZ;
+        public bool IsDeliveryDateVisible => documentType == StockDocumentTypes.pz;
 
-        public bool IsPreorderVisible => documentType == StockDocumentTypes.PZ;
+        public bool IsPreorderVisible => documentType == StockDocumentTypes.pz;
 
         /// <summary>
-        /// The queue method, FIFO or LIFO, applies only to IN documents.
+        /// The queue method, FIFO or LIFO, applies only to RW documents.
         /// </summary>
-        public bool IsQueueTypeVisible => documentType == StockDocumentTypes.IN;
+        public bool IsQueueTypeVisible => documentType == StockDocumentTypes.rw;
 
-        public bool IsDelivererVisible => documentType == StockDocumentTypes.PZ;
+        public bool IsDelivererVisible => documentType == StockDocumentTypes.pz;
 
         public ObservableCollection<GetCurrencies> CurrencyList {
             get => currencyList;
@@ -310,7 +309,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             // Only an OK confirmation changes the document. Any other callback type leaves the
             // currency as it was.
-            if (type == CallBackTypes.OkBox)
+            if (type == CallBackTypes.Ok)
             {
                 GetCurrencies currency = item as GetCurrencies;
                 StockDocument.currencyForPurchasePrice = currency.id;
@@ -325,7 +324,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
         public async Task DelivererAutoCompleteSearchCallBack(CallBackTypes type, object item)
         {
-            if (type == CallBackTypes.OkBox)
+            if (type == CallBackTypes.Ok)
             {
                 GetSuppliers selectedDeliverer = item as GetSuppliers;
                 // The id and the name are copied together so the stored supplier and the displayed

@@ -10,7 +10,6 @@ using Fenrorex.Mobile.Common.Services.Models.Products;
 using Fenrorex.Mobile.Common.Services.Models.StocksDocuments;
 using Fenrorex.Mobile.Common.Services.Models.StocksDocuments.Common;
 using Fenrorex.Mobile.Scanner.Common;
-using Fenrorex.Mobile.Scanner.Golds;
 using Fenrorex.Mobile.Scanner.Services.Api;
 using Fenrorex.Mobile.Scanner.Sql.Models;
 using Fenrorex.Mobile.Scanner.Views.Stocks;
@@ -123,7 +122,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             OriginalDocument = null;
             // After a new document has been created, the screen switches to edit mode on that same
             // document. The list is reloaded first so the new document can be found in it.
-            if (DocumentOperationType == DocumentOperationTypes.Add)
+            if (DocumentOperationType == DocumentOperationTypes.New)
             {
                 // The handler is detached before the reference is dropped, so the old document no
                 // longer raises events into this view model.
@@ -169,7 +168,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 WorkDocument.PropertyChanged -= WorkDocument_PropertyChanged;
             WorkDocument = null;
             // In add mode, "next" starts another new document instead of moving through the list.
-            if (DocumentOperationType == DocumentOperationTypes.Add)
+            if (DocumentOperationType == DocumentOperationTypes.New)
             {
                 IsDocumentListOpen = false;
                 IsResultVisible = false;
@@ -211,7 +210,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             WorkDocument = null;
             // In add mode there is no list to return to, so the page is closed. In edit mode the
             // document list is reopened and reloaded.
-            if (DocumentOperationType == DocumentOperationTypes.Add)
+            if (DocumentOperationType == DocumentOperationTypes.New)
             {
                 await detailPage.Navigation.PopAsync(Settings.WithAnimatePage);
             }
@@ -451,7 +450,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             if (stockProducts == null || stockProducts.Count <= 0)
             {
                 IsBusy = false;
-                DocumentResultMessage = DocumentOperationType == DocumentOperationTypes.Add ? LabelDocumentWasCreated(DocumentNumber) : LabelDocumentWasSaved(DocumentNumber);
+                DocumentResultMessage = DocumentOperationType == DocumentOperationTypes.New ? LabelDocumentWasCreated(DocumentNumber) : LabelDocumentWasSaved(DocumentNumber);
                 return;
             }
 
@@ -524,7 +523,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 // again, so no half-filled document stays in the panel.
                 if (!res)
                 {
-                    if (DocumentOperationType == DocumentOperationTypes.Add)
+                    if (DocumentOperationType == DocumentOperationTypes.New)
                         await RemoveDocumentCallBack(CallBackTypes.Ok);
                     return;
                 }
@@ -700,7 +699,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 // A new document asks for confirmation before closing. An edited document is
                 // saved, filled with products and closed in this order, because products can only
                 // be added to an existing header.
-                if (DocumentOperationType == DocumentOperationTypes.Add)
+                if (DocumentOperationType == DocumentOperationTypes.New)
                 {
                     await MessageBox.Show(LabelCloseQuestion,
                         LabelCloseDocumentQuestion + Environment.NewLine + Environment.NewLine +
@@ -718,7 +717,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             {
                 await RemoveDocumentProc();
             }
-            else if (callBack == SaveDocumentOptionsCallBackTypes.SendDoc)
+            else if (callBack == SaveDocumentOptionsCallBackTypes.SaveDoc)
             {
                 // The success sound and result view follow the send no matter how it ended.
                 await SendResultCallBack(CallBackTypes.Ok);
@@ -747,7 +746,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             {
                 await ShowNote();
             }
-            else if (callBack == DocumentOptionsCallBackTypes.Options)
+            else if (callBack == DocumentOptionsCallBackTypes.Settings)
             {
                 await DocumentSettingsProc();
             }
@@ -781,38 +780,38 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 // editing otherwise.
                 if (IsResultVisible)
                 {
-                    if (e.Key == Keys.KEY_F1)
+                    if (e.Key == Keys.F1)
                     {
                         await DocumentResultBackProc();
                     }
-                    else if (e.Key == Keys.KEY_F2)
+                    else if (e.Key == Keys.F2)
                     {
                         await DocumentResultNextProc();
                     }
-                    else if (e.Key == Keys.KEY_F3)
+                    else if (e.Key == Keys.F3)
                     {
                         await DocumentResultCloseProc();
                     }
                 }
                 else
                 {
-                    if (e.Key == Keys.KEY_F1)
+                    if (e.Key == Keys.F1)
                     {
                         await SendResultsProc();
                     }
-                    else if (e.Key == Keys.KEY_F2)
+                    else if (e.Key == Keys.F2)
                     {
                         await NoteProc();
                     }
-                    else if (e.Key == Keys.KEY_F3)
+                    else if (e.Key == Keys.F3)
                     {
                         await ProductListProc();
                     }
-                    else if (e.Key == Keys.KEY_F4)
+                    else if (e.Key == Keys.F4)
                     {
                         await CorrectProc();
                     }
-                    else if (e.Key == Keys.KEY_F5)
+                    else if (e.Key == Keys.F5)
                     {
                         await SettingsProc();
                     }

@@ -6,9 +6,8 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Fenrorex.Mobile.Common.Exceptions;
 using Fenrorex.Mobile.Common.Localize;
-using Fenrorex.Mobile.Common.Services.Models.ApiResults;
+using Fenrorex.Mobile.Common.Mvvm.Commands;
 using Fenrorex.Mobile.Common.Services.Models.Locations;
-using Fenrorex.Mobile.Common.Services.Models.SettingsApp;
 using Fenrorex.Mobile.Common.Services.Models.StocksDocuments;
 using Fenrorex.Mobile.Common.Services.Models.StocksDocuments.Common;
 using Fenrorex.Mobile.Scanner.Common;
@@ -197,18 +196,18 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
         public string ProductCurrencyPrice => WorkDocument?.currencyForPurchasePrice;
 
-        public string LabelProductPrice => WorkDocument?.priceType == StockDocumentPriceType.Net ? LabelProductPriceNet : LabelProductPriceGross;
-        public string LabelProductPriceNow => WorkDocument?.priceType == StockDocumentPriceType.Net ? LabelProductPriceNetNow : LabelProductPriceGrossNow;
-        public string LabelProductPriceNew => WorkDocument?.priceType == StockDocumentPriceType.Net ? LabelProductPriceNetNew : LabelProductPriceGrossNew;
+        public string LabelProductPrice => WorkDocument?.priceType == StockDocumentPriceType.netto ? LabelProductPriceNet : LabelProductPriceGross;
+        public string LabelProductPriceNow => WorkDocument?.priceType == StockDocumentPriceType.netto ? LabelProductPriceNetNow : LabelProductPriceGrossNow;
+        public string LabelProductPriceNew => WorkDocument?.priceType == StockDocumentPriceType.netto ? LabelProductPriceNetNew : LabelProductPriceGrossNew;
 
         /// <summary>
         /// Prices are editable only for Pw and Pz, and only when the panel enables it.
         /// </summary>
         public bool IsPriceVisible => Config.ShopData.result.panelSettings.isKWSPEnabled && (_type == Scanner.Sql.Models.SaveStateTypes.Pw || _type == Scanner.Sql.Models.SaveStateTypes.Pz);
 
-        public decimal? PriceGrossNet => WorkDocument?.priceType == StockDocumentPriceType.Net ? QuantityChangeSelectedItem?.ProductExtensions.PriceNet : QuantityChangeSelectedItem?.ProductExtensions.PriceGross;
+        public decimal? PriceGrossNet => WorkDocument?.priceType == StockDocumentPriceType.netto ? QuantityChangeSelectedItem?.ProductExtensions.PriceNet : QuantityChangeSelectedItem?.ProductExtensions.PriceGross;
 
-        public bool IsPriceGrossVisible => WorkDocument?.priceType == StockDocumentPriceType.Gross;
+        public bool IsPriceGrossVisible => WorkDocument?.priceType == StockDocumentPriceType.brutto;
 
         public string LabelBefore
         {
@@ -773,20 +772,41 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
         public async Task ProductDetailForLastScanned()
         {
-            var productHelper = new ProductsHelper(LastProduct);
-            var result = await productHelper.Init();
-            if (result == ProductOperations.No)
-            {
+            await ShowProductDetail(LastScannedProduct?.Code);
+        }
+
+        /// <summary>
+        /// Looks the product up in the panel as the product search does: a found product opens its
+        /// details, a missing one or an API error gives its message.
+        /// </summary>
+        async Task ShowProductDetail(string code)
+        {
+            if (!CanExecute() || string.IsNullOrEmpty(code))
                 return;
-            }
-            else if (result == ProductOperations.List)
+
+            try
             {
-                await detailPage.Navigation.PushAsync(new Views.ProductBrowserListPage() { BindingContext = new ProductBrowserListViewModel(productHelper.Products, true) }, Fenrorex.Mobile.Common.Settings.WithAnimatePage);
+                IsBusy = true;
+                var productHelper = new ProductsHelper();
+                switch (await productHelper.GetProductsInfo(code))
+                {
+                    case ProductOperations.ProductsFound:
+                        await detailPage.Navigation.PushAsync(new Views.Products.ProductDetailPage { BindingContext = new ViewModels.Products.ProductDetailViewModel { Product = productHelper.Product } }, Fenrorex.Mobile.Common.Settings.WithAnimatePage);
+                        break;
+                    case ProductOperations.ProductNotFound:
+                        await MessageBox.Show(LabelError, LabelEmpty, MessageBoxTypes.ErrorProductNotFound);
+                        break;
+                    case ProductOperations.ProductApiError:
+                        await MessageBox.Show(LabelGetProductInfoErrorTitle(code), productHelper.ErrorProduct.faultString, MessageBoxTypes.Error);
+                        break;
+                }
             }
-            else if (result == ProductOperations.Detail)
+            catch (Exception e)
             {
-                await detailPage.Navigation.PushAsync(new Views.Products.ProductDetailPage { BindingContext = new ViewModels.Products.ProductDetailViewModel { Product = productHelper.Product, DetailProductCommandEnable = true } }, Fenrorex.Mobile.Common.Settings.WithAnimatePage);
+                await eventHelper.AddEvent(Scanner.Sql.Models.EventCode.scanner_app_error, e.InnerException?.Message ?? e.Message, true);
+                await MessageBox.Show(LabelConnectionError, e.InnerException?.Message ?? e.Message, MessageBoxTypes.Error);
             }
+            IsBusy = false;
         }
 
         /// <summary>
@@ -815,7 +835,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
         public async Task LocationAutoCompleteSearchCallBack(CallBackTypes type, object item)
         {
-            if (type == CallBackTypes.CompleteSearch)
+            if (type == CallBackTypes.Ok)
             {
                 var location = item as GetLocations;
                 LocationOnStockToAssigne = location.LocationPathCode;
@@ -838,7 +858,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             }
 
             ProductCount = QuantityChangeSelectedItem?.Quantity.ToString("F6").TrimEnd('0').TrimEnd('.').TrimEnd(',');
-            ProductPrice = WorkDocument?.priceType == StockDocumentPriceType.Net ? QuantityChangeSelectedItem?.ProductExtensions.PriceNet?.ToString("F2") : QuantityChangeSelectedItem?.ProductExtensions.PriceGross?.ToString("F2");
+            ProductPrice = WorkDocument?.priceType == StockDocumentPriceType.netto ? QuantityChangeSelectedItem?.ProductExtensions.PriceNet?.ToString("F2") : QuantityChangeSelectedItem?.ProductExtensions.PriceGross?.ToString("F2");
             FindProduct = true;
             await EntryFocus(nameof(ProductCount));
         }
@@ -1012,7 +1032,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
             foreach (var item in ProductList)
             {
-                if (item.ProductExtensions.TypeOnDocument == GetProductsFromDocumentTypeOnDocument.Others)
+                if (item.ProductExtensions.TypeOnDocument == GetProductsFromDocumentTypeOnDocument.temporaryProduct)
                 {
                     continue;
                 }
@@ -1066,7 +1086,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                     continue;
                 }
 
-                if (item.ProductExtensions.TypeOnDocument == GetProductsFromDocumentTypeOnDocument.Others)
+                if (item.ProductExtensions.TypeOnDocument == GetProductsFromDocumentTypeOnDocument.temporaryProduct)
                 {
                     continue;
                 }
@@ -1549,7 +1569,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         /// Products listed on the document as Others cannot be corrected or removed. The same type
         /// is skipped during Init lookups.
         /// </summary>
-        public bool ChangeQuantityCanExecute(object code) => !IsBusy && !ProductList.Where(product => product.Code == code?.ToString().ToLower() && product.ProductExtensions.TypeOnDocument == GetProductsFromDocumentTypeOnDocument.Others).Any();
+        public bool ChangeQuantityCanExecute(object code) => !IsBusy && !ProductList.Where(product => product.Code == code?.ToString().ToLower() && product.ProductExtensions.TypeOnDocument == GetProductsFromDocumentTypeOnDocument.temporaryProduct).Any();
 
         public async Task ChangeQuantityProc(object code)
         {
@@ -1576,22 +1596,13 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             await PopupNavigation.Instance.PushAsync(new Views.Stocks.ChangeQuantityQuestion() { BindingContext = this }, Fenrorex.Mobile.Common.Settings.WithAnimatePage);
         }
 
+        /// <summary>
+        /// The mode names the list whose selected item is shown (Before, After or Single).
+        /// </summary>
         public async Task ProductDetail(string mode)
         {
-            var productHelper = new ProductsHelper(lastProduct);
-            var result = await productHelper.Init();
-            if (result == ProductOperations.No)
-            {
-                return;
-            }
-            else if (result == ProductOperations.List)
-            {
-                await detailPage.Navigation.PushAsync(new Views.ProductBrowserListPage() { BindingContext = new ProductBrowserListViewModel(productHelper.Products, true) }, Fenrorex.Mobile.Common.Settings.WithAnimatePage);
-            }
-            else if (result == ProductOperations.Detail)
-            {
-                await detailPage.Navigation.PushAsync(new Views.Products.ProductDetailPage { BindingContext = new ViewModels.Products.ProductDetailViewModel { Product = productHelper.Product, DetailProductCommandEnable = true } }, Fenrorex.Mobile.Common.Settings.WithAnimatePage);
-            }
+            var item = mode == "Before" ? BeforeProductsSelectedItem : mode == "After" ? AfterProductsSelectedItem : SingleProductsSelectedItem;
+            await ShowProductDetail(item?.Code);
         }
 
         /// <summary>
@@ -1617,7 +1628,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 // 3.000000 becomes "3" after the separator is trimmed (period or comma depending
                 // on culture).
                 ProductCount = QuantityChangeSelectedItem?.Quantity.ToString("F6").TrimEnd('0').TrimEnd('.').TrimEnd(',');
-                ProductPrice = WorkDocument?.priceType == StockDocumentPriceType.Net ? QuantityChangeSelectedItem?.ProductExtensions.PriceNet?.ToString("F2") : QuantityChangeSelectedItem?.ProductExtensions.PriceGross?.ToString("F2");
+                ProductPrice = WorkDocument?.priceType == StockDocumentPriceType.netto ? QuantityChangeSelectedItem?.ProductExtensions.PriceNet?.ToString("F2") : QuantityChangeSelectedItem?.ProductExtensions.PriceGross?.ToString("F2");
                 return;
             }
 
@@ -1723,17 +1734,17 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             switch (stockDocumentTypes)
             {
-                case StockDocumentTypes.Pw:
+                case StockDocumentTypes.pw:
                     return Scanner.Sql.Models.SaveStateTypes.Pw;
-                case StockDocumentTypes.Px:
+                case StockDocumentTypes.px:
                     return Scanner.Sql.Models.SaveStateTypes.Px;
-                case StockDocumentTypes.Rw:
+                case StockDocumentTypes.rw:
                     return Scanner.Sql.Models.SaveStateTypes.Rw;
-                case StockDocumentTypes.Rx:
+                case StockDocumentTypes.rx:
                     return Scanner.Sql.Models.SaveStateTypes.Rx;
-                case StockDocumentTypes.Mm:
+                case StockDocumentTypes.mm:
                     return Scanner.Sql.Models.SaveStateTypes.Mm;
-                case StockDocumentTypes.Pz:
+                case StockDocumentTypes.pz:
                     return Scanner.Sql.Models.SaveStateTypes.Pz;
             }
             return Scanner.Sql.Models.SaveStateTypes.No;

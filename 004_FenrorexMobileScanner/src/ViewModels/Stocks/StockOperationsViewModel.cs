@@ -1,7 +1,6 @@
 using Fenrorex.Mobile.Common.Events;
 using Fenrorex.Mobile.Common.Services.Models.StocksDocuments.Common;
 using Fenrorex.Mobile.Common.Mvvm.Commands;
-using Fenrorex.Mobile.Common.ViewModels;
 using Fenrorex.Mobile.Scanner.Common;
 using System;
 using System.Threading.Tasks;
@@ -59,7 +58,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         /// <summary>
         /// Czy jest ustawione MM?
         /// </summary>
-        public bool IsMm { get => documentType == StockDocumentTypes.MM; }
+        public bool IsMm { get => documentType == StockDocumentTypes.mm; }
 
         /// <summary>
         /// These are resolved on each read from the document type fixed in the constructor.
@@ -125,22 +124,22 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             // string.
             switch (documentType)
             {
-                case StockDocumentTypes.MM:
+                case StockDocumentTypes.mm:
                     return "25";
 
-                case StockDocumentTypes.PW:
+                case StockDocumentTypes.pw:
                     return "28";
 
-                case StockDocumentTypes.WZ:
+                case StockDocumentTypes.px:
                     return "34";
 
-                case StockDocumentTypes.PZ:
+                case StockDocumentTypes.pz:
                     return "14";
 
-                case StockDocumentTypes.RW:
+                case StockDocumentTypes.rw:
                     return "31";
 
-                case StockDocumentTypes.Transport:
+                case StockDocumentTypes.rx:
                     return "37";
 
                 default:
@@ -157,22 +156,22 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             switch (documentType)
             {
-                case StockDocumentTypes.MM:
+                case StockDocumentTypes.mm:
                     return "26";
 
-                case StockDocumentTypes.PW:
+                case StockDocumentTypes.pw:
                     return "29";
 
-                case StockDocumentTypes.WZ:
+                case StockDocumentTypes.px:
                     return "35";
 
-                case StockDocumentTypes.PZ:
+                case StockDocumentTypes.pz:
                     return "15";
 
-                case StockDocumentTypes.RW:
+                case StockDocumentTypes.rw:
                     return "32";
 
-                case StockDocumentTypes.Transport:
+                case StockDocumentTypes.rx:
                     return "38";
 
                 default:
@@ -189,22 +188,22 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             switch (documentType)
             {
-                case StockDocumentTypes.MM:
+                case StockDocumentTypes.mm:
                     return "23";
 
-                case StockDocumentTypes.PW:
+                case StockDocumentTypes.pw:
                     return "27";
 
-                case StockDocumentTypes.WZ:
+                case StockDocumentTypes.px:
                     return "33";
 
-                case StockDocumentTypes.PZ:
+                case StockDocumentTypes.pz:
                     return "16";
 
-                case StockDocumentTypes.RW:
+                case StockDocumentTypes.rw:
                     return "30";
 
-                case StockDocumentTypes.Transport:
+                case StockDocumentTypes.rx:
                     return "36";
 
                 default:
@@ -335,7 +334,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             var viewModel = new VerifyStockDocumentsViewModel()
             {
                 HelpId = "23",
-                DocumentTypeSet = StockDocumentTypes.MM,
+                DocumentTypeSet = StockDocumentTypes.mm,
                 DocumentWay = StockDocumentWay.Issuance,
                 DocumentOperationType = DocumentOperationTypes.VerifyIssuance
             };
@@ -353,7 +352,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             var viewModel = new VerifyStockDocumentsViewModel()
             {
                 HelpId = "24",
-                DocumentTypeSet = StockDocumentTypes.MM,
+                DocumentTypeSet = StockDocumentTypes.mm,
                 DocumentWay = StockDocumentWay.Acceptance,
                 DocumentOperationType = DocumentOperationTypes.VerifyAcceptance
             };
@@ -379,10 +378,10 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 {
                     // For MM, F3 starts issuance verification instead of general verification.
                     // That is why both labels show F3.
-                    if (documentType == StockDocumentTypes.MM) await VerifyIssuanceProc();
+                    if (documentType == StockDocumentTypes.mm) await VerifyIssuanceProc();
                     else await VerifyDocumentProc();
                 }
-                else if (e.Key == Keys.F4 && documentType == StockDocumentTypes.MM) await VerifyAcceptanceProc();
+                else if (e.Key == Keys.F4 && documentType == StockDocumentTypes.mm) await VerifyAcceptanceProc();
             }
 
             // The base handler runs even when function keys are disabled, or when a key has

@@ -68,11 +68,11 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
         public string ProductCurrencyPrice => WorkDocument?.currencyForPurchasePrice;
 
-        public bool IsPriceGrossVisible => WorkDocument?.priceType == StockDocumentPriceType.Gross_0;
+        public bool IsPriceGrossVisible => WorkDocument?.priceType == StockDocumentPriceType.brutto;
 
         /// <summary>
         /// The label follows the document's price type and shows gross only when priceType is
-        /// Gross_0.
+        /// brutto.
         /// </summary>
         public string LabelProductPrice => IsPriceGrossVisible ? LabelProductPriceGross : LabelProductPriceNet;
 
@@ -108,12 +108,12 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             // Only income items go through the product database update. The returned collection is
             // keyed by the API item, so its Key holds the document data and its Value holds the
             // product details.
-            var products = await UpdateAndGetProductDatabase(productListFromApi.Where(product => product.typeOnDocument == GetProductsFromDocumentTypeOnDocument.Income));
+            var products = await UpdateAndGetProductDatabase(productListFromApi.Where(product => product.typeOnDocument == GetProductsFromDocumentTypeOnDocument.existingProduct));
 
-            // Issue items skip the database update. Their ProductFull is built straight from the
+            // Temporary items skip the database update. Their ProductFull is built straight from the
             // API data, and they join the same collection as the income items so both are grouped
             // together.
-            foreach (var product in productListFromApi.Where(product => product.typeOnDocument == GetProductsFromDocumentTypeOnDocument.Issue))
+            foreach (var product in productListFromApi.Where(product => product.typeOnDocument == GetProductsFromDocumentTypeOnDocument.temporaryProduct))
                 products.Add(product, new ProductFull(product, Config.PanelName));
 
             if (productListFromApi == null || productListFromApi.Count() <= 0)
@@ -129,7 +129,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                             codes = new List<string> { g.First().Key.CodeFenrorexWithoutUniv },
                             quantity = g.Sum(z => z.Key.quantity),
                             QuantityReal = g.Sum(z => z.Key.quantity),
-                            serial_number_config = SerialNumberStatuses.Required,
+                            serial_number_config = SerialNumberStatuses.required,
                             unit_fraction = true,
                             OperationType = _type,
                             SizeName = g.First().Value.SizeName,
@@ -154,9 +154,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 return null;
 
             code = code.ToLower();
-            // Issue items are matched first by external or producer code. The comparison uses the
+            // Temporary items are matched first by external or producer code. The comparison uses the
             // code after ToLower, exactly as stored on the item.
-            var product = VerifyProducts.FirstOrDefault(product => product.TypeOnDocument == GetProductsFromDocumentTypeOnDocument.Issue && (product.CodeExtern == code || product.CodeProducer == code));
+            var product = VerifyProducts.FirstOrDefault(product => product.TypeOnDocument == GetProductsFromDocumentTypeOnDocument.temporaryProduct && (product.CodeExtern == code || product.CodeProducer == code));
             if (product != null)
                 return product;
 

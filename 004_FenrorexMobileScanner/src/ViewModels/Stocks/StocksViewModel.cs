@@ -1,7 +1,7 @@
 using Fenrorex.Mobile.Common.Events;
 using Fenrorex.Mobile.Common.Localize;
 using Fenrorex.Mobile.Common.Mvvm.Commands;
-using Fenrorex.Mobile.Common.Services.BarCode.Common;
+using Fenrorex.Mobile.Common.Services;
 using Fenrorex.Mobile.Common.Services.Models.StocksDocuments.Common;
 using Fenrorex.Mobile.Scanner.Common;
 using Fenrorex.Mobile.Scanner.Services.Api;
@@ -143,7 +143,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             IsBusy = true;
             // Each document screen shares one page type. The document kind passed here selects PZ
             // behaviour, and the title reuses the label without its F-key suffix.
-            await detailPage.Navigation.PushAsync(new StockOperationsPage() { BindingContext = new StockOperationsViewModel(StockDocumentTypes.Pz) { Title = LabelPz } }, Settings.WithAnimatePage);
+            await detailPage.Navigation.PushAsync(new StockOperationsPage() { BindingContext = new StockOperationsViewModel(StockDocumentTypes.pz) { Title = LabelPz } }, Settings.WithAnimatePage);
             IsBusy = false;
         }
 
@@ -155,7 +155,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             }
 
             IsBusy = true;
-            await detailPage.Navigation.PushAsync(new StockOperationsPage() { BindingContext = new StockOperationsViewModel(StockDocumentTypes.Pw) { Title = LabelPw } }, Settings.WithAnimatePage);
+            await detailPage.Navigation.PushAsync(new StockOperationsPage() { BindingContext = new StockOperationsViewModel(StockDocumentTypes.pw) { Title = LabelPw } }, Settings.WithAnimatePage);
             IsBusy = false;
         }
 
@@ -167,7 +167,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             }
 
             IsBusy = true;
-            await detailPage.Navigation.PushAsync(new StockOperationsPage() { BindingContext = new StockOperationsViewModel(StockDocumentTypes.Mm) { Title = LabelMm } }, Settings.WithAnimatePage);
+            await detailPage.Navigation.PushAsync(new StockOperationsPage() { BindingContext = new StockOperationsViewModel(StockDocumentTypes.mm) { Title = LabelMm } }, Settings.WithAnimatePage);
             IsBusy = false;
         }
 
@@ -179,7 +179,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             }
 
             IsBusy = true;
-            await detailPage.Navigation.PushAsync(new StockOperationsPage() { BindingContext = new StockOperationsViewModel(StockDocumentTypes.Rw) { Title = LabelRw } }, Settings.WithAnimatePage);
+            await detailPage.Navigation.PushAsync(new StockOperationsPage() { BindingContext = new StockOperationsViewModel(StockDocumentTypes.rw) { Title = LabelRw } }, Settings.WithAnimatePage);
             IsBusy = false;
         }
 
@@ -191,7 +191,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             }
 
             IsBusy = true;
-            await detailPage.Navigation.PushAsync(new StockOperationsPage() { BindingContext = new StockOperationsViewModel(StockDocumentTypes.Px) { Title = LabelPx } }, Settings.WithAnimatePage);
+            await detailPage.Navigation.PushAsync(new StockOperationsPage() { BindingContext = new StockOperationsViewModel(StockDocumentTypes.px) { Title = LabelPx } }, Settings.WithAnimatePage);
             IsBusy = false;
         }
 
@@ -203,7 +203,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             }
 
             IsBusy = true;
-            await detailPage.Navigation.PushAsync(new StockOperationsPage() { BindingContext = new StockOperationsViewModel(StockDocumentTypes.Rx) { Title = LabelRx } }, Settings.WithAnimatePage);
+            await detailPage.Navigation.PushAsync(new StockOperationsPage() { BindingContext = new StockOperationsViewModel(StockDocumentTypes.rx) { Title = LabelRx } }, Settings.WithAnimatePage);
             IsBusy = false;
         }
 
@@ -233,13 +233,14 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         }
 
         /// <summary>
-        /// Not referenced anywhere in this class. If the dialog is answered Yes after
+        /// Answer to the question whether to open a new stocktake. If it is answered Yes after
         /// StocktakingCallBack has already stored a result, it opens the stocktake screen without
-        /// calling the service again. IsBusy is cleared whatever the answer.
+        /// calling the service again; the screen then opens the stocktake in the panel. IsBusy is
+        /// cleared whatever the answer.
         /// </summary>
         async Task GetStocktakingCallBack(CallBackTypes callBack)
         {
-            if(callBack == CallBackTypes.Yes && StocktakingResult != null)
+            if(callBack == CallBackTypes.Ok && StocktakingResult != null)
             {
                 await detailPage.Navigation.PushAsync(new StocktakingPage() { BindingContext = new StocktakingViewModel() { HelpId = "18", StocktakingResult = StocktakingResult } }, Settings.WithAnimatePage);
             }
@@ -248,50 +249,42 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         }
 
         /// <summary>
-        /// Runs when the stocktake confirmation dialog is answered. Only Yes calls the service. Any
-        /// other answer just clears the IsBusy flag that StocktakingProc left set.
+        /// Runs when the stocktake help is closed, whatever the answer. The stock's open stocktake
+        /// is read from the panel; when there is none, the user is asked whether to open one, and
+        /// GetStocktakingCallBack takes the answer. Every other path clears IsBusy here.
         /// </summary>
         async Task StocktakingCallBack(CallBackTypes callBack)
         {
-            if (callBack == CallBackTypes.Yes)
+            try
             {
-                try
+                var request = new GetStocktakingRequest() { @params = new GetStocktakingParams() { stock_id = Config.StockId.ToString() } };
+                var scanner = new ScannerApi(new Session(Config.User, Config.Password, Config.PanelName));
+                var response = await scanner.GetStocktaking(request);
+                if (response.errors == null || response.errors.faultCode == 0)
                 {
-                    // The request carries the client key from the cached client settings and the
-                    // current session token. The service URL is read from Config on every call.
-                    var request = new GetStocktakingRequest() { ClientKey = Config.Settings.ClientMaster.ClientKey, UserToken = Config.Token };
-                    var scanner = new Services.Api.Scanner(Config.ScannerServiceUrl);
-                    var response = await scanner.GetIssueStockLocationSkuData(request);
-                    var result = new ApiResult<GetStocktakingResponse>(response);
-                    // The stocktake screen opens only when the response reports NoError. Any other
-                    // code, or a missing error block, falls through to Exceptions(), which is
-                    // skipped when result is null.
-                    if (result?.ResponseError?.Code == ResponseError.NoError)
+                    // The result is kept in a field so that GetStocktakingCallBack can open the
+                    // stocktake screen without another request.
+                    StocktakingResult = response.result ?? new GetStocktakingResult();
+                    if (StocktakingResult.id == null)
                     {
-                        // The result is kept in a field so that GetStocktakingCallBack can reopen
-                        // the same stocktake without another request.
-                        StocktakingResult = result.Result.Stocktaking;
-                        await detailPage.Navigation.PushAsync(new StocktakingPage() { BindingContext = new StocktakingViewModel() { HelpId = "18", StocktakingResult = StocktakingResult } }, Settings.WithAnimatePage);
+                        await MessageBox.Show(LabelQuestion, LabelNewStocktakingQuestion, MessageBoxTypes.Question, GetStocktakingCallBack);
+                        return;
                     }
-                    else
-                        result?.Exceptions();
+                    await detailPage.Navigation.PushAsync(new StocktakingPage() { BindingContext = new StocktakingViewModel() { HelpId = "18", StocktakingResult = StocktakingResult } }, Settings.WithAnimatePage);
                 }
-                catch (Exception ex)
-                {
-                    // Network and parsing failures are shown to the user as a message box instead
-                    // of propagating out of the dialog callback.
-                    await MessageBox.Show(null, ex.Message, Loc.I.Error);
-                }
-                finally
-                {
-                    // This runs on success, on API error and on exception. Every path through the
-                    // Yes branch pops the loading indicator once.
-                    Loading.I.Pop();
-                }
+                else
+                    await MessageBox.Show(LabelError, response.errors.faultString, MessageBoxTypes.Error);
+            }
+            catch (Exception ex)
+            {
+                // Network and parsing failures are shown to the user as a message box instead
+                // of propagating out of the dialog callback.
+                await eventHelper.AddEvent(Sql.Models.EventCode.scanner_app_error, ex.InnerException?.Message ?? ex.Message, true);
+                await MessageBox.Show(LabelConnectionError, ex.InnerException?.Message ?? ex.Message, MessageBoxTypes.Error);
             }
 
-            // This is reached for every answer, including after an exception, so the menu never
-            // stays locked once the dialog closes.
+            // This is reached for every path but the question, so the menu never stays locked
+            // once the dialog closes.
             IsBusy = false;
         }
 

@@ -12,14 +12,11 @@ using Fenrorex.Mobile.Common.Services.Models;
 using Fenrorex.Mobile.Common.Services.Models.StocksDocuments;
 using Fenrorex.Mobile.Common.Services.Models.StocksDocuments.Common;
 using Fenrorex.Mobile.Scanner.Common;
-using Fenrorex.Mobile.Scanner.Resources.Languages;
 using Fenrorex.Mobile.Scanner.Sql.Models;
-using Fenrorex.Mobile.Scanner.Validators;
 using Fenrorex.Mobile.Scanner.ViewModels.Orders;
 using Fenrorex.Mobile.Scanner.Views.Stocks;
 using Rg.Plugins.Popup.Extensions;
 using Newtonsoft.Json;
-using Fenrorex.Mobile.Common.Services.Helpers;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -36,7 +33,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             {
                 switch (DocumentType)
                 {
-                    case StockDocumentTypes.MM:
+                    case StockDocumentTypes.mm:
                         return LabelTitleTransfer;
                     default:
                         return LabelTitleDelivery;
@@ -53,7 +50,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             {
                 switch (DocumentType)
                 {
-                    case StockDocumentTypes.MM:
+                    case StockDocumentTypes.mm:
                         // For MM, only the VerifyAcceptance operation gets the number/identifier
                         // label; every other case shows the document code label.
                         return DocumentOperationType == DocumentOperationTypes.VerifyAcceptance ? LabelMMIdBig : LabelPZIdBig;
@@ -69,7 +66,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             {
                switch (DocumentType)
                 {
-                    case StockDocumentTypes.MM:
+                    case StockDocumentTypes.mm:
                         return DocumentOperationType == DocumentOperationTypes.VerifyAcceptance ? LabelMMIdSmall : LabelPZIdSmall;
                     default:
                         return LabelPZIdSmall;
@@ -89,7 +86,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             {
                 switch (DocumentType)
                 {
-                      case StockDocumentTypes.MM:
+                      case StockDocumentTypes.mm:
                         return LabelTransferEmpty;
                     default:
                         return LabelDeliveryEmpty;
@@ -286,7 +283,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                     // The server-side reject is called only for an MM document in the Acceptance
                     // direction. For any other document only the local saved verification is
                     // deleted.
-                    if ((DocumentType == StockDocumentTypes.MM) &&
+                    if ((DocumentType == StockDocumentTypes.mm) &&
                         (DocumentWay == StockDocumentWay.Acceptance))
                     {
                         var mmRejectResult = await RejectMmDocumentRaw();
@@ -585,7 +582,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             IsBusy = false;
             if (callBack == DocumentOptionsCallBackTypes.DeleteDoc)
             {
-                if ((DocumentType == StockDocumentTypes.MM) &&
+                if ((DocumentType == StockDocumentTypes.mm) &&
                     (DocumentWay == StockDocumentWay.Acceptance))
                     await RejectMmDocumentProc();
                 else

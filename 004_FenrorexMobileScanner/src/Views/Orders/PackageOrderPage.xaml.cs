@@ -10,6 +10,7 @@ namespace Fenrorex.Mobile.Scanner.Views.Orders
         {
             // Builds the XAML controls; named elements stay null until this runs.
             InitializeComponent();
+            OrderList.ItemTemplate = new DataTemplate(CreateOrderListCell);
         }
     }
 }

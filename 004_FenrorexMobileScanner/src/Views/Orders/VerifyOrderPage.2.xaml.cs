@@ -11,17 +11,17 @@ using Fenrorex.Mobile.Common.Controls;
 
 namespace Fenrorex.Mobile.Scanner.Views.Orders
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
+    /// <summary>
+    /// Builds the scanner's order verification screen in code; every binding path resolves against
+    /// the view model set as BindingContext. The constructor is in VerifyOrderPage.xaml.cs.
+    /// </summary>
     public partial class VerifyOrderPage : ContentPage
     {
-        /// <summary>
-        /// Builds the scanner's order verification screen in code; every binding path resolves
-        /// against the view model set as BindingContext.
-        /// </summary>
-        public VerifyOrderPage ()
-        {
-            InitializeComponent();
-        }
+        private VerifyOrderPage VerifyOrderPageName;
+        private ScanEntry OrderId;
+        private NumericEntry ProductCount;
+        private ScanEntry ProductId;
+        private ScanEntry SerialNumber;
 
         /// <summary>
         /// Resource keys must exist in Application.Current.Resources, or the lookups throw before
@@ -60,6 +60,14 @@ namespace Fenrorex.Mobile.Scanner.Views.Orders
             ProductCount = new NumericEntry();
             ProductId = new ScanEntry();
             SerialNumber = new ScanEntry();
+
+            // The view model finds the entries by name, as it would x:Name entries of a XAML page.
+            Xamarin.Forms.Internals.INameScope nameScope = new Xamarin.Forms.Internals.NameScope();
+            Xamarin.Forms.Internals.NameScope.SetNameScope(this, nameScope);
+            nameScope.RegisterName(nameof(OrderId), OrderId);
+            nameScope.RegisterName(nameof(ProductCount), ProductCount);
+            nameScope.RegisterName(nameof(ProductId), ProductId);
+            nameScope.RegisterName(nameof(SerialNumber), SerialNumber);
 
             OrderId.SetBinding(ScanEntry.CleanCommandProperty, "CleanCommand");
             OrderId.SetBinding(VisualElement.IsEnabledProperty, new Binding("IsVerificationOpen", converter: invertBoolen));
@@ -379,7 +387,7 @@ namespace Fenrorex.Mobile.Scanner.Views.Orders
                 Spacing = 5,
                 Style = (Style)resources["StackLayoutContent"]
             };
-            contentLayout.SetBinding(VisualElement.IsEnabledProperty, "IsNoBusy");
+            contentLayout.SetBinding(VisualElement.IsEnabledProperty, "IsNotBusy");
             contentLayout.Children.Add(OrderId);
             contentLayout.Children.Add(verificationLayout);
             contentLayout.Children.Add(noticeFrame);

@@ -1,10 +1,8 @@
 using Xamarin.Essentials;
-using Fenrorex.Mobile.Scanner.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Fenrorex.Mobile.Scanner.Services;
 using Fenrorex.Mobile.Scanner.Controls;
-using Fenrorex.Mobile.Scanner.ViewModels.Base;
 
 namespace Fenrorex.Mobile.Scanner.Views.Stocks
 {
