@@ -103,7 +103,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             switch (e.Key)
             {
-                case Keys.F5:
+                case Keys.Esc:
                     if (!Config.DisabledFunctionKeys)
                         await BackProc();
                     break;
