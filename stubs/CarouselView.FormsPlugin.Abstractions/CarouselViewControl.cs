@@ -37,6 +37,9 @@ namespace CarouselView.FormsPlugin.Abstractions
 			if (newValue is INotifyCollectionChanged newItems)
 				newItems.CollectionChanged += carousel.OnItemsChanged;
 			carousel.ShowItem();
+			// The items are shown at the current position, which counts as selected, as on a device.
+			if (carousel.Content != null)
+				carousel.PositionSelected?.Invoke(carousel, new PositionSelectedEventArgs { NewValue = carousel.Position });
 		}
 
 		private static void OnPositionChanged(BindableObject bindable, object oldValue, object newValue)

@@ -24,14 +24,18 @@ namespace Fenrorex.Mobile.Scanner.Tests
 
         public static MainThread Main { get; private set; }
 
-        public static Task Start() => started ?? (started = StartApp());
+        /// <summary>Starts the app once, and again (same device, same data) when it was closed.</summary>
+        public static Task Start() => started != null && Main?.HasExited != true ? started : (started = StartApp());
 
         static async Task StartApp()
         {
             await Panel.Host;
-            var data = Directory.CreateTempSubdirectory("scanner-tests").FullName;
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
-            Environment.SetEnvironmentVariable("SCANNER_DOCUMENTS", Path.Combine(data, "Documents"));
+            if (Main == null)
+            {
+                var data = Directory.CreateTempSubdirectory("scanner-tests").FullName;
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+                Environment.SetEnvironmentVariable("SCANNER_DOCUMENTS", Path.Combine(data, "Documents"));
+            }
             Main = HeadlessPlatform.Init();
             await Ui(() => HeadlessPlatform.LoadApplication(new App()));
         }

@@ -46,13 +46,12 @@ namespace Fenrorex.Mobile.Scanner.Controls
         }
 
         /// <summary>
-        /// Defaults to OneWayToSource. Text typed into the inner entry, which binds to this
-        /// property, flows out to a bound view model. A value set by the view model is not pushed
-        /// back into the field unless the binding mode is overridden.
+        /// Defaults to TwoWay: text typed into the inner entry, which binds to this property,
+        /// flows out to a bound view model, and a value set by the view model shows in the field.
         /// </summary>
         public static readonly BindableProperty TextProperty =
           BindableProperty.Create("Text", typeof(string), typeof(NumericEntry),
-            null, BindingMode.OneWayToSource);
+            null, BindingMode.TwoWay);
         public string Text
         {
             get { return (string)GetValue(TextProperty); }

@@ -175,7 +175,7 @@ namespace Fenrorex.Mobile.Scanner.Sql
                     this.ProductsResponse = new GetAllProductsResponse() { errors = response.errors };
                     if (callBack != null)
                         await callBack(ProductCallBackTypes.Error);
-                    break;
+                    return false;
                 }
 
                 await this.Database.RunInTransactionAsync((connection) =>

@@ -12,12 +12,15 @@ namespace Fenrorex.Mobile.Scanner.Host.Platform
 
 		public static MainThread MainThread { get; private set; }
 
-		/// <summary>Sets up Xamarin.Forms and the head's services (ILocale, IDevice) once; returns the main thread.</summary>
+		/// <summary>
+		/// Sets up Xamarin.Forms and the head's services (ILocale, IDevice); returns the main thread, a new one when the
+		/// previous one has ended (the app was closed).
+		/// </summary>
 		public static MainThread Init()
 		{
 			lock (gate)
 			{
-				if (MainThread != null)
+				if (MainThread != null && !MainThread.HasExited)
 					return MainThread;
 
 				var main = new MainThread();

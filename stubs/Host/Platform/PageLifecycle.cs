@@ -1,6 +1,6 @@
 // Stand-in for the Android head (no Android here): without renderers Xamarin.Forms fires Appearing only for the
 // page it is asked to, so this plays the renderers' part: pages that come on screen appear, pages that leave it
-// disappear (main page, flyout and detail, navigation pushes and pops, modal pages). A popup is drawn over the
+// disappear (main page, flyout and detail, navigation pushes and pops, modal pages, tabs). A popup is drawn over the
 // page below it, which stays on screen.
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -117,6 +117,8 @@ namespace Fenrorex.Mobile.Scanner.Host.Platform
 				Disappear(application.MainPage);
 			else if (sender is MasterDetailPage masterDetail && e.PropertyName == nameof(MasterDetailPage.Detail) && shown.Contains(masterDetail))
 				Disappear(masterDetail.Detail);
+			else if (sender is MultiPage<Page> tabs && e.PropertyName == nameof(MultiPage<Page>.CurrentPage) && shown.Contains(tabs))
+				tabs.CurrentPage?.SendDisappearing();
 		}
 
 		private void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -132,6 +134,8 @@ namespace Fenrorex.Mobile.Scanner.Host.Platform
 				if (shown.Contains(masterDetail))
 					Appear(masterDetail.Detail);
 			}
+			else if (sender is MultiPage<Page> tabs && e.PropertyName == nameof(MultiPage<Page>.CurrentPage) && shown.Contains(tabs))
+				tabs.CurrentPage?.SendAppearing();
 		}
 	}
 }

@@ -958,12 +958,8 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                 return;
 
             string panelName = Config.PanelName;
-            // The list is reloaded only when it is non-null and empty. When it is null the
-            // comparison is false and nothing is deleted.
-            if (VerifySave?.Count <= 0)
-            {
-                VerifySave = await VerifyOrderSqlHelper.GetItemsAsync(x => x.PanelName == panelName && x.Type == _type && x.DocumentCode == DocumentNr);
-            }
+            // The list is always reloaded, so rows saved after a resumed verification go as well.
+            VerifySave = await VerifyOrderSqlHelper.GetItemsAsync(x => x.PanelName == panelName && x.Type == _type && x.DocumentCode == DocumentNr);
 
             await Task.Run(() =>
             {
@@ -1312,9 +1308,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             SaveVerifyOrder();
             #pragma warning restore CS4014 // Because this call is not awaited, execution of the current method continues before the call is completed
 
-            // Assignment reports NextProduct only while some product has more assigned than
+            // Assignment reports NextProduct while some product still has fewer assigned than
             // ordered. Otherwise it reports NextOrder.
-            if (VerifyProducts.Where(x => x.quantity < x.VerifyQuantity).Any())
+            if (VerifyProducts.Where(x => x.quantity > x.VerifyQuantity).Any())
                 return OrderOperations.NextProduct;
 
             return OrderOperations.NextOrder;

@@ -55,8 +55,8 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Products
                 }
             });
 
-            // A fault of the whole call and a fault reported for the product are both API errors;
-            // only an answer with neither and no product means the code is unknown.
+            // A fault of the whole call is an API error; a code that the panel lists in
+            // errorProducts, or does not answer at all, is unknown.
             if (response.errors?.faultCode > 0)
             {
                 ErrorProduct = response.errors;
@@ -68,7 +68,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Products
                 return ProductOperations.ProductsFound;
 
             ErrorProduct = response.errorProducts?.FirstOrDefault()?.error;
-            return ErrorProduct?.faultCode > 0 ? ProductOperations.ProductApiError : ProductOperations.ProductNotFound;
+            return ProductOperations.ProductNotFound;
         }
 
         public void CleanProduct()

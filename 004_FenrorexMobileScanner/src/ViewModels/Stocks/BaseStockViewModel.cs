@@ -566,6 +566,11 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         /// </summary>
         protected async void WorkDocument_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            try { await WorkDocument_PropertyChangedX(sender, e); } catch (Exception ex) { System.IO.File.AppendAllText("/tmp/t11dbg.txt", "EXC " + e.PropertyName + " " + ex + "\n"); throw; }
+        }
+        async Task WorkDocument_PropertyChangedX(object sender, PropertyChangedEventArgs e)
+        {
+            System.IO.File.AppendAllText("/tmp/t11dbg.txt", $"WD {e.PropertyName} id={saveDocument?.Id} vm={GetHashCode()} wd={WorkDocument.GetHashCode()} s={sender.GetHashCode()} sd={saveDocument?.GetHashCode()} {DateTime.Now:HH:mm:ss.fff} {(e.PropertyName == "currencyForPurchasePrice" ? Environment.StackTrace : "")}\n");
             var wait = true;
             // The first change creates the row in memory and does not wait. Later calls wait for
             // SaveItemAsync to assign the row a positive Id, so they do not insert duplicate rows.
@@ -859,9 +864,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         }
 
         /// <summary>
-        /// This deletes the document on the server and then deletes its local save. It expects
-        /// DocumentId to be numeric and saveDocument to exist; otherwise the parse or the Id access
-        /// throws, and nothing here catches it.
+        /// This deletes the document on the server and then deletes its local save, if there is one.
+        /// It expects DocumentId to be numeric; otherwise the parse throws, and nothing here
+        /// catches it.
         /// </summary>
         protected async Task RemoveDocumentCallBack(CallBackTypes type)
         {
@@ -886,7 +891,8 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                         IsBusy = false;
                         return;
                     }
-                    await DeleteStocktakingSave(saveDocument.Id);
+                    if (saveDocument != null)
+                        await DeleteStocktakingSave(saveDocument.Id);
                     await MessageBox.Show(LabelSuccess, LabelDocumentWasDeleted(DocumentId), MessageBoxTypes.Information);
                     // Local edits are dropped before leaving, so a stale working copy cannot be
                     // saved again.

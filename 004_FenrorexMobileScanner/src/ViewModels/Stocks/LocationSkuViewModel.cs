@@ -37,6 +37,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         private List<string> locationSetOptions;
         private int locationProductCount;
         private int locationSkuCount;
+        private decimal locationUnitsCount;
         private string locationName;
         private bool isSkuListOpen;
         #endregion
@@ -71,7 +72,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         }
 
         /// <summary>
-        /// Setting this recomputes both counts; null gives zero for each.
+        /// Setting this recomputes the counts; null gives zero for each.
         /// </summary>
         public GetLocations SelectedLocation
         {
@@ -83,6 +84,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 // entries over 2 products give 2 and 3.
                 LocationProductCount = SelectedLocation == null ? 0 : SelectedLocation.products.GroupBy(p => p.productId).Count();
                 LocationSkuCount = SelectedLocation == null ? 0 : SelectedLocation.products.Count();
+                LocationUnitsCount = SelectedLocation == null ? 0 : SelectedLocation.products.Sum(p => p.quantity);
             }
         }
 
@@ -118,6 +120,12 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             get { return locationSkuCount; }
             set { SetProperty(ref locationSkuCount, value); }
+        }
+
+        public decimal LocationUnitsCount
+        {
+            get { return locationUnitsCount; }
+            set { SetProperty(ref locationUnitsCount, value); }
         }
 
         /// <summary>

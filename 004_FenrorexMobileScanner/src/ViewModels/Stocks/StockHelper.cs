@@ -542,8 +542,8 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         }
 
         /// <summary>
-        /// Counts distinct codes whose saved deltas do not cancel out. A product scanned and then
-        /// fully corrected back to zero is not counted.
+        /// Counts distinct products and sizes whose saved deltas do not cancel out. A product
+        /// scanned and then fully corrected back to zero is not counted.
         /// </summary>
         public int ToSendProductCount
         {
@@ -553,7 +553,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                     return 0;
 
                 return StockProducts
-                    .GroupBy(x => x.Code)
+                    .GroupBy(x => new { x.ProductExtensions.ProductId, x.ProductExtensions.SizeId })
                     .Where(g => g.Sum(x => x.Quantity) != decimal.Zero).Count();
             }
         }

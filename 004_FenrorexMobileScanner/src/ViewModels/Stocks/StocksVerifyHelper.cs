@@ -129,7 +129,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                             codes = new List<string> { g.First().Key.CodeFenrorexWithoutUniv },
                             quantity = g.Sum(z => z.Key.quantity),
                             QuantityReal = g.Sum(z => z.Key.quantity),
-                            serial_number_config = SerialNumberStatuses.required,
+                            serial_number_config = SerialNumberStatuses.na,
                             unit_fraction = true,
                             OperationType = _type,
                             SizeName = g.First().Value.SizeName,
@@ -169,7 +169,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
             // codes always holds exactly one entry set in Init, so codes[0] is that product's own
             // code.
-            return VerifyProducts.FirstOrDefault(product => product.codes[0] == localProduct.CodeFenrorex);
+            return VerifyProducts.FirstOrDefault(product => product.codes[0] == localProduct.CodeFenrorexWithoutUniv);
         }
     }
 }

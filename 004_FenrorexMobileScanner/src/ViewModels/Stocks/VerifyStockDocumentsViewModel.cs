@@ -393,7 +393,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             if (callBack == SaveDocumentOptionsCallBackTypes.CloseDoc)
                 await CloseDocumentProc(false);
             else if (callBack == SaveDocumentOptionsCallBackTypes.DeleteDoc)
-                await RemoveDocumentProc();
+                await DocumentOptionsCallBack(DocumentOptionsCallBackTypes.DeleteDoc);
 
         }
 
