@@ -566,11 +566,6 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         /// </summary>
         protected async void WorkDocument_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            try { await WorkDocument_PropertyChangedX(sender, e); } catch (Exception ex) { System.IO.File.AppendAllText("/tmp/t11dbg.txt", "EXC " + e.PropertyName + " " + ex + "\n"); throw; }
-        }
-        async Task WorkDocument_PropertyChangedX(object sender, PropertyChangedEventArgs e)
-        {
-            System.IO.File.AppendAllText("/tmp/t11dbg.txt", $"WD {e.PropertyName} id={saveDocument?.Id} vm={GetHashCode()} wd={WorkDocument.GetHashCode()} s={sender.GetHashCode()} sd={saveDocument?.GetHashCode()} {DateTime.Now:HH:mm:ss.fff} {(e.PropertyName == "currencyForPurchasePrice" ? Environment.StackTrace : "")}\n");
             var wait = true;
             // The first change creates the row in memory and does not wait. Later calls wait for
             // SaveItemAsync to assign the row a positive Id, so they do not insert duplicate rows.
