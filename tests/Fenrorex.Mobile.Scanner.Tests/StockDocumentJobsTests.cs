@@ -401,6 +401,17 @@ namespace Fenrorex.Mobile.Scanner.Tests
             return rows.Count == 0 ? null : JsonConvert.DeserializeObject<GetOpenedDocumentsDocument>(rows.Single().Extension);
         }
 
+        /// <summary>Waits until the new PZ's local draft holds the change, as a user's pace lets it.</summary>
+        static async Task Kept(Func<GetOpenedDocumentsDocument, bool> kept)
+        {
+            var draft = await Draft(SaveStateTypes.Pz);
+            for (var until = DateTime.Now.AddSeconds(10); !(draft != null && kept(draft)) && DateTime.Now < until; draft = await Draft(SaveStateTypes.Pz))
+            {
+                await Task.Delay(50);
+            }
+            Assert.True(draft != null && kept(draft), JsonConvert.SerializeObject(draft));
+        }
+
         [Fact]
         public async Task HeaderSettingsAreKeptInTheDraftAndSent()
         {
@@ -410,15 +421,6 @@ namespace Fenrorex.Mobile.Scanner.Tests
             var settings = await TheApp.Shown<StockDocumentSettingsViewModel>();
             await Until(() => settings.DelivererList?.Count > 0 && settings.IsNotBusy);
             // Each change is kept in the local draft (written in the background).
-            async Task Kept(Func<GetOpenedDocumentsDocument, bool> kept)
-            {
-                var draft = await Draft(SaveStateTypes.Pz);
-                for (var until = DateTime.Now.AddSeconds(10); !(draft != null && kept(draft)) && DateTime.Now < until; draft = await Draft(SaveStateTypes.Pz))
-                {
-                    await Task.Delay(50);
-                }
-                Assert.True(draft != null && kept(draft), JsonConvert.SerializeObject(draft));
-            }
             await TheApp.Ui(() => settings.StockDocument.IsSetDelivererId = true);
             await TheApp.Tap(settings.DelivererTapCommand);
             await Pick("Dostawca");
@@ -511,6 +513,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
             var note = await TheApp.Shown<DocumentNotePopupViewModel>();
             await TheApp.Ui(() => note.WorkDocument.note = "Pilne: sprawdzić kartony");
             await TheApp.Tap(note.DocumentNoteCloseCommand);
+            await Kept(d => d.note == "Pilne: sprawdzić kartony");
 
             await TheApp.Until(() => TheApp.Top.BindingContext == vm);
             await TheApp.Key("F1");
@@ -527,6 +530,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
                 Assert.Equal(("L", 2m, (decimal?)11m, (int?)12), (l.Size, l.Quantity, l.Price, l.LocationId));
                 Assert.Equal(0m, d.Lines.Where(x => x.Product == 3).Sum(x => x.Quantity));
             }
+            Assert.Null(await Draft(SaveStateTypes.Pz));
         }
     }
 }
