@@ -301,11 +301,10 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             }
             else
             {
+                IsBusy = false;
                 OrderId = string.Empty;
                 await OpenNextOrder();
             }
-
-            IsBusy = false;
         }
 
         async Task OrderSelectedProc()

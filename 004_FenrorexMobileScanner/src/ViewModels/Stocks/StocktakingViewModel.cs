@@ -184,19 +184,21 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 Helper.StockHelperChanged += Helper_StockHelperChanged;
                 await Helper.Init(true);
                 await Helper.CheckStockSave();
-
-                IsBusy = false;
-                await EntryFocus(nameof(ProductId));
             }
             catch (Exception e)
             {
                 await eventHelper.AddEvent(EventCode.scanner_app_error, e.InnerException?.Message ?? e.Message, true);
                 await MessageBox.Show(LabelConnectionError, e.InnerException?.Message ?? e.Message, MessageBoxTypes.Error, LeaveCallBack);
+                return;
             }
             finally
             {
                 IsBusy = false;
             }
+
+            // Focused after the busy state ends for good: a scan begun once the page is enabled
+            // must not have its busy state cleared by the end of the load.
+            await EntryFocus(nameof(ProductId));
         }
 
         /// <summary>
