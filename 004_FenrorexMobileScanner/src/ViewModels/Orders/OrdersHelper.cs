@@ -618,6 +618,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
 
         List<SaveState> VerifySave = null;
 
+        // The saves that Verify starts without awaiting them; DeleteVerifySave waits for them first.
+        Task pendingSaves = Task.CompletedTask;
+
         private CommandAsync<string> productDetailCommand;
         public ICommand ProductDetailCommand => productDetailCommand ?? (productDetailCommand = new CommandAsync<string>(ProductDetail, CanExecute));
 
@@ -957,6 +960,8 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             if (!IsSaveTyp(_type))
                 return;
 
+            // A save still running would write its row after the delete.
+            await Task.WhenAny(pendingSaves);
             string panelName = Config.PanelName;
             // The list is always reloaded, so rows saved after a resumed verification go as well.
             VerifySave = await VerifyOrderSqlHelper.GetItemsAsync(x => x.PanelName == panelName && x.Type == _type && x.DocumentCode == DocumentNr);
@@ -1019,7 +1024,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                 )
             };
 
-            await VerifyOrderSqlHelper.SaveItemAsync(verifyOrder, x => x.PanelName == verifyOrder.PanelName && x.Type == verifyOrder.Type && x.DocumentCode == verifyOrder.DocumentCode && x.Code == verifyOrder.Code);
+            var save = VerifyOrderSqlHelper.SaveItemAsync(verifyOrder, x => x.PanelName == verifyOrder.PanelName && x.Type == verifyOrder.Type && x.DocumentCode == verifyOrder.DocumentCode && x.Code == verifyOrder.Code);
+            pendingSaves = Task.WhenAll(pendingSaves, save);
+            await save;
 
             Product.SaveId = verifyOrder.Id;
             // Only saved products become the last scanned one, so non-save types never update
