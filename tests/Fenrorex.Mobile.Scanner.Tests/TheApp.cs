@@ -36,6 +36,11 @@ namespace Fenrorex.Mobile.Scanner.Tests
                 Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
                 Environment.SetEnvironmentVariable("SCANNER_DOCUMENTS", Path.Combine(data, "Documents"));
             }
+            else
+            {
+                // On the device a closed app's process ends; here the closed app would still answer the title's "?".
+                MessagingCenter.Unsubscribe<object, string>(Application.Current, Fenrorex.Mobile.Common.Controls.Title.HelpMessageName);
+            }
             Main = HeadlessPlatform.Init();
             await Ui(() => HeadlessPlatform.LoadApplication(new App()));
         }
