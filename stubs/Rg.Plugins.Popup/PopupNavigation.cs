@@ -1,5 +1,6 @@
-// Stand-in for Rg.Plugins.Popup's PopupNavigation: a real stack of popup pages, each shown as a
-// modal page of the application's main page.
+// Stand-in for Rg.Plugins.Popup's PopupNavigation: a real stack of popup pages of its own, apart from
+// Navigation.ModalStack, shown over the current page, which stays shown. As the package does, a popup's
+// parent is the main page while it is shown, so that its Appearing, Disappearing and alerts reach the app.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,17 +21,19 @@ namespace Rg.Plugins.Popup.Services
 
             public IReadOnlyList<PopupPage> PopupStack => stack.ToList();
 
-            INavigation Navigation => Application.Current?.MainPage?.Navigation
+            Page MainPage => Application.Current?.MainPage
                 ?? throw new InvalidOperationException("No main page to show the popup on");
 
-            public async Task PushAsync(PopupPage page, bool animate = true)
+            public Task PushAsync(PopupPage page, bool animate = true)
             {
                 if (page == null)
                     throw new ArgumentNullException(nameof(page));
                 if (stack.Contains(page))
                     throw new InvalidOperationException("The page is already on the popup stack");
+                page.Parent = MainPage;
                 stack.Add(page);
-                await Navigation.PushModalAsync(page, animate);
+                page.SendAppearing();
+                return Task.CompletedTask;
             }
 
             public Task PopAsync(bool animate = true)
@@ -40,14 +43,15 @@ namespace Rg.Plugins.Popup.Services
                 return RemovePageAsync(stack.Last(), animate);
             }
 
-            public async Task RemovePageAsync(PopupPage page, bool animate = true)
+            public Task RemovePageAsync(PopupPage page, bool animate = true)
             {
                 if (page == null)
                     throw new ArgumentNullException(nameof(page));
                 if (!stack.Remove(page))
                     throw new InvalidOperationException("The page is not on the popup stack");
-                if (Navigation.ModalStack.LastOrDefault() == page)
-                    await Navigation.PopModalAsync(animate);
+                page.SendDisappearing();
+                page.Parent = null;
+                return Task.CompletedTask;
             }
         }
     }

@@ -1,5 +1,5 @@
-// Stand-in for Xamarin.Essentials' Launcher: a device without a browser, which keeps the last
-// address it was asked to open.
+// Stand-in for Xamarin.Essentials' Launcher: a device without a browser, which prints one line with
+// the address it is asked to open and keeps the last one.
 using System;
 using System.Threading.Tasks;
 
@@ -12,6 +12,7 @@ namespace Xamarin.Essentials
         public static Task OpenAsync(Uri uri)
         {
             LastOpenedUri = uri ?? throw new ArgumentNullException(nameof(uri));
+            Console.WriteLine($"[browser] {uri}");
             return Task.CompletedTask;
         }
     }

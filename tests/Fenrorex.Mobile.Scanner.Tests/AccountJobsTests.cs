@@ -180,12 +180,13 @@ namespace Fenrorex.Mobile.Scanner.Tests
                 await TheApp.Tap(fault.CancelCommand, null, fault);
                 Assert.True(await LoginFormShown());
 
-                // The right one: saved, the form closes, the menu shows.
+                // The right one: saved, the form closes (nothing is left over the page below), the menu shows.
                 await TheApp.Ui(() => form.Password = "jan123");
                 await TheApp.Tap(form.LoginCommand, null, form);
                 await TheApp.Until(() => !TheApp.Shell.Navigation.ModalStack.Any(p => p is LoginPage));
                 await TheApp.Ui(() =>
                 {
+                    Assert.Same((TheApp.Shell.Detail as NavigationPage)?.CurrentPage ?? TheApp.Shell.Detail, TheApp.Top);
                     Assert.Equal("jan", TheApp.Config.User);
                     Assert.Equal(1, TheApp.Config.StockId);
                     Assert.Equal("jan123", TheApp.Config.Password);

@@ -1,11 +1,10 @@
 // Stand-in for the Android head (no Android here): without renderers Xamarin.Forms fires Appearing only for the
 // page it is asked to, so this plays the renderers' part: pages that come on screen appear, pages that leave it
-// disappear (main page, flyout and detail, navigation pushes and pops, modal pages, tabs). A popup is drawn over the
-// page below it, which stays on screen.
+// disappear (main page, flyout and detail, navigation pushes and pops, modal pages, tabs). Popups are not modal
+// pages: the popup stand-in shows them over the page below, which stays on screen, and sends their Appearing itself.
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 
 namespace Fenrorex.Mobile.Scanner.Host.Platform
@@ -55,22 +54,20 @@ namespace Fenrorex.Mobile.Scanner.Host.Platform
 			page.SendDisappearing();
 		}
 
-		/// <summary>The page under the popups: the top modal page that is no popup, else the main page.</summary>
+		/// <summary>The page under a modal page: the modal page below it, else the main page.</summary>
 		private Page PageBelow(Page except) =>
-			application.MainPage?.Navigation.ModalStack.LastOrDefault(p => p != except && !(p is PopupPage)) ?? application.MainPage;
+			application.MainPage?.Navigation.ModalStack.LastOrDefault(p => p != except) ?? application.MainPage;
 
 		private void OnModalPushed(Page modal)
 		{
-			if (!(modal is PopupPage))
-				Disappear(PageBelow(modal));
+			Disappear(PageBelow(modal));
 			Appear(modal);
 		}
 
 		private void OnModalPopped(Page modal)
 		{
 			Disappear(modal);
-			if (!(modal is PopupPage))
-				Appear(PageBelow(modal));
+			Appear(PageBelow(modal));
 		}
 
 		private void Watch(Page page)
