@@ -380,8 +380,8 @@ namespace PanelServer
 		}
 
 		/// <summary>
-		/// Puts a package of counted lines into the buffer (a package sent again replaces itself);
-		/// the lines come back, added = the product is known.
+		/// Puts a package of counted lines into the buffer (a package sent again by the same user and
+		/// device replaces itself); the lines come back, added = the product is known.
 		/// </summary>
 		object SetStocktakingProducts(string body, User user)
 		{
@@ -398,12 +398,12 @@ namespace PanelServer
 				product.added = product.id != null && store.FindSku(product.id.Value, product.size_id) != null;
 				product.creation_date = product.creation_date ?? DateTime.Now;
 			}
-			stocktaking.Packages.RemoveAll(x => x.Id == p.package_id && x.User == login && !x.Confirmed);
+			stocktaking.Packages.RemoveAll(x => x.Id == p.package_id && x.User == login && x.Device == p.device_id && !x.Confirmed);
 			stocktaking.Packages.Add(new StocktakingPackage { Id = p.package_id, User = login, Device = p.device_id, Products = products.Where(x => x.added).ToList() });
 			return new SetStocktakingProductsResponse { errors = Ok(), results = products };
 		}
 
-		/// <summary>Confirms or clears the user's buffered packages (all of them when none are listed).</summary>
+		/// <summary>Confirms or clears the buffered packages of the user and device (all of them when none are listed).</summary>
 		object SetStocktakingBuffer(string body, User user)
 		{
 			var p = Read<SetStocktakingBufferRequest>(body).@params;
@@ -414,7 +414,7 @@ namespace PanelServer
 			}
 			var login = p.user_login ?? user.Login;
 			var ids = p.packages_ids ?? new List<int>();
-			var packages = stocktaking.Packages.Where(x => x.User == login && !x.Confirmed && (ids.Count == 0 || ids.Contains(x.Id))).ToList();
+			var packages = stocktaking.Packages.Where(x => x.User == login && x.Device == p.device_id && !x.Confirmed && (ids.Count == 0 || ids.Contains(x.Id))).ToList();
 			foreach (var package in packages)
 			{
 				if (p.operation == SetStocktakingBufferOperationType.confirm)

@@ -1,7 +1,9 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Fenrorex.Mobile.Scanner.Common.Popups;
 using Fenrorex.Mobile.Scanner.Sql;
+using Fenrorex.Mobile.Scanner.Sql.Models;
 using Fenrorex.Mobile.Scanner.ViewModels.Stocks;
 using Fenrorex.Mobile.Scanner.Views.Stocks;
 using Xamarin.Forms;
@@ -44,6 +46,13 @@ namespace Fenrorex.Mobile.Scanner.Tests
         public async Task ACountedStocktakingIsOpenedKeptAndSentToThePanel()
         {
             var host = await Panel.Host;
+            // A product of 101 sizes, synchronised with the catalogue: counted whole, more lines than a page of 100.
+            int many;
+            lock (host.Store)
+            {
+                many = host.Store.Products.Max(x => x.Id) + 1;
+                host.Store.Products.Add(new PanelServer.Product { Id = many, Name = "Rozmiarówka", Modified = DateTime.Now, Sizes = Enumerable.Range(1, 101).Select(i => new PanelServer.Sku { Size = "R" + i }).ToList() });
+            }
             await OpenStocktaking(1);
 
             // Stock 1 has no open stocktaking: the user is asked, and yes opens one in the panel.
@@ -93,8 +102,12 @@ namespace Fenrorex.Mobile.Scanner.Tests
             page = await Loaded();
             Assert.Equal(4m, await TheApp.Ui(() => page.Helper.ToSendProductQuantityCount));
             Assert.Equal(2, await TheApp.Ui(() => page.Helper.ToSendProductCount));
+            for (var i = 1; i <= 101; i++)
+            {
+                await Scan(page, $"{many}-R{i}");
+            }
 
-            // Sent: the lines are confirmed in the panel's stocktaking, and nothing is left to send.
+            // Sent in two pages: all 103 lines are confirmed in the panel's stocktaking, and the counted rows are gone.
             await TheApp.Key("F1");
             var sent = await TheApp.Shown<InformationMessageViewModel>();
             Assert.Equal("Wyniki inwentaryzacji zostały przesłane do panelu.", sent.Message);
@@ -105,13 +118,17 @@ namespace Fenrorex.Mobile.Scanner.Tests
                 var lines = host.Store.Stocktakings.Single(x => x.Id == id).Packages.Where(x => x.Confirmed && x.User == "jan").SelectMany(x => x.Products).ToList();
                 Assert.Equal(2m, lines.Single(x => x.id == 9 && x.size_id == "uniw").quantity);
                 Assert.Equal(2m, lines.Single(x => x.id == 10 && x.size_id == "uniw").quantity);
+                Assert.Equal(101, lines.Count(x => x.id == many && x.quantity == 1m));
+                Assert.Equal(103, lines.Count);
             }
+            var code = id.ToString();
+            Assert.Empty(await await TheApp.Ui(() => new SqlHelper<SaveState>().GetItemsAsync(x => x.Type == SaveStateTypes.Stocktaking && x.DocumentCode == code)));
 
             await TheApp.Key("F7");
             await TheApp.Tap((await TheApp.Shown<HelpMessageViewModel>()).CancelCommand);
             page = await Loaded();
             Assert.Equal(0m, await TheApp.Ui(() => page.Helper.ToSendProductQuantityCount));
-            Assert.Equal(4m, await TheApp.Ui(() => page.Helper.AllProductFullQuantityCount));
+            Assert.Equal(105m, await TheApp.Ui(() => page.Helper.AllProductFullQuantityCount));
         }
 
         [Fact]

@@ -284,10 +284,11 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         }
 
         /// <summary>
-        /// Sends the unsent counts as one package into the stocktake's buffer in the panel, in
-        /// pages of pageSize lines, and confirms the package. A failed page clears the package from
-        /// the buffer again. The sent counts are marked as sent and the screen is left; coming back
-        /// reads them from the panel.
+        /// Sends the unsent counts into the stocktake's buffer in the panel, in pages of pageSize
+        /// lines, each page a package of its own (a page sent again replaces its package), and
+        /// confirms the packages. A failed page clears the packages from the buffer again. Once
+        /// confirmed, the counted rows are deleted from the device and the screen is left; coming
+        /// back reads them from the panel.
         /// </summary>
         private async Task SendResultsProc()
         {
@@ -315,8 +316,10 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                     .ToList();
 
                 var packageId = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                var packagesIds = new List<int>();
                 foreach (var page in products.MakePage(pageSize))
                 {
+                    packagesIds.Add(packageId + packagesIds.Count);
                     var response = await api.SetStocktakingProducts(new SetStocktakingProductsRequest
                     {
                         @params = new SetStocktakingProductsParams
@@ -324,25 +327,25 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                             stocktaking_id = StocktakingResult.id.Value,
                             user_login = Config.User,
                             device_id = Fenrorex.Mobile.Common.Device.Id,
-                            package_id = packageId,
+                            package_id = packagesIds.Last(),
                             products = page.ToList()
                         }
                     });
                     if (await IsError(response.errors))
                     {
-                        await SetStocktakingBuffer(api, packageId, SetStocktakingBufferOperationType.clear);
+                        await SetStocktakingBuffer(api, packagesIds, SetStocktakingBufferOperationType.clear);
                         IsBusy = false;
                         return;
                     }
                 }
 
-                if (products.Count > 0 && await IsError((await SetStocktakingBuffer(api, packageId, SetStocktakingBufferOperationType.confirm)).errors))
+                if (products.Count > 0 && await IsError((await SetStocktakingBuffer(api, packagesIds, SetStocktakingBufferOperationType.confirm)).errors))
                 {
                     IsBusy = false;
                     return;
                 }
 
-                await Helper.UpdateToSend(saved);
+                await Helper.DeleteStocktakingSave();
 
                 SoundHelper.Play(SoundType.Success);
                 await MessageBox.Show(LabelInformation, LabelResultsSent, LeaveCallBack);
@@ -355,7 +358,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             }
         }
 
-        private async Task<SetStocktakingBufferResponse> SetStocktakingBuffer(ScannerApi api, int packageId, SetStocktakingBufferOperationType operation)
+        private async Task<SetStocktakingBufferResponse> SetStocktakingBuffer(ScannerApi api, List<int> packagesIds, SetStocktakingBufferOperationType operation)
         {
             return await api.SetStocktakingBuffer(new SetStocktakingBufferRequest
             {
@@ -365,7 +368,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                     user_login = Config.User,
                     device_id = Fenrorex.Mobile.Common.Device.Id,
                     operation = operation,
-                    packages_ids = new List<int> { packageId }
+                    packages_ids = packagesIds
                 }
             });
         }
