@@ -353,6 +353,24 @@ namespace Fenrorex.Mobile.Scanner.Tests
 				Assert.Equal(new[] { "SN-1003-B", "SN-1003-C" }, store.FindOrder("1003").Lines.Single(l => l.Product == 6).Serials);
 				Assert.Contains(store.PrintJobs, j => j.Item?.objectNumber == "1003" && j.Item.printScenarioAction == "set_all_serial_number");
 			}
+
+			// No product takes serials: refused. Each product needs one, opened by the parcel number: the order's line gets it.
+			await TheApp.Ui(() => assign.OrderId = "1001");
+			await TheApp.Tap(assign.OpenOrderCommand);
+			await Error(await TheApp.Ui(() => assign.LabelProductsEmpty("1001")));
+			await TheApp.Until(() => assign.IsNotBusy);
+			await TheApp.Ui(() => assign.OrderId = "GLS-1010");
+			await TheApp.Tap(assign.OpenOrderCommand, null, assign);
+			await TheApp.Ui(() => assign.ProductId = "5901234120098");
+			await TheApp.Tap(assign.ChangeProductCommand);
+			await TheApp.Ui(() => assign.SerialNumber = "SN-1010-A");
+			await TheApp.Tap(assign.ChangeSerialNumberCommand, null, assign);
+			await TheApp.Until(() => assign.IsIsAssignSerialNumberInfoVisible && !assign.IsAssignSerialNumberOpen);
+			lock (store)
+			{
+				Assert.Equal(new[] { "SN-1010-A" }, store.FindOrder("1010").Lines.Single().Serials);
+				Assert.Contains(store.PrintJobs, j => j.Item?.objectNumber == "1010" && j.Item.printScenarioAction == "set_all_serial_number");
+			}
 		}
 
 		[Fact]
@@ -363,7 +381,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
 			await TheApp.Tap(orders.VerifyOderCommand);
 			await CloseHelp();
 			var verify = await TheApp.Shown<VerifyOrderViewModel>();
-			await TheApp.Ui(() => verify.OrderId = "1009");
+			await TheApp.Ui(() => verify.OrderId = "TRACK1006");
 			await TheApp.Tap(verify.OpenOrderCommand, null, verify);
 
 			// No photos yet: browsing says so.
@@ -378,21 +396,30 @@ namespace Fenrorex.Mobile.Scanner.Tests
 			await TheApp.Tap(verify.MoreOptionsCommand);
 			verifyOptions = await TheApp.Shown<VerifyOrderOptionsViewModel>();
 			await TakePhoto(verifyOptions.TakePhotoCommand);
-			await Server(store, () => store.Images.Count(i => i.OrderSn == 1009) == 1);
+			await Server(store, () => store.Images.Count(i => i.OrderSn == 1006) == 1);
 			await TheApp.Until(() => verify.IsNotBusy);
+
+			// The verification ends; its print names the order's number.
+			await TheApp.Ui(() => { verify.ProductCount = "5"; verify.ProductId = "5901234120142"; });
+			await TheApp.Tap(verify.ChangeProductCommand);
+			await TheApp.Until(() => verify.IsVerificationInfoVisible && verify.IsNotBusy);
+			lock (store)
+			{
+				Assert.Contains(store.PrintJobs, j => j.Item?.objectNumber == "1006" && j.Item.printScenarioAction == "verify_order");
+			}
 			await TheApp.Ui(() => TheApp.Shell.Detail.Navigation.PopAsync());
 			await TheApp.Tap(orders.PackOrderCommand);
 			await CloseHelp();
 			var pack = await TheApp.Shown<PackageOrderViewModel>();
-			await TheApp.Ui(() => pack.OrderId = "1009");
+			await TheApp.Ui(() => pack.OrderId = "TRACK1006");
 			await TheApp.Tap(pack.OpenOrderCommand, null, pack);
 			await TheApp.Tap(pack.MoreOptionsCommand);
 			var packOptions = await TheApp.Shown<PackageOrderOptionsViewModel>();
 			await TakePhoto(packOptions.TakePhotoCommand);
-			await Server(store, () => store.Images.Count(i => i.OrderSn == 1009) == 2);
+			await Server(store, () => store.Images.Count(i => i.OrderSn == 1006) == 2);
 			lock (store)
 			{
-				Assert.All(store.Images.Where(i => i.OrderSn == 1009), i => Assert.False(string.IsNullOrEmpty(i.Base64)));
+				Assert.All(store.Images.Where(i => i.OrderSn == 1006), i => Assert.False(string.IsNullOrEmpty(i.Base64)));
 			}
 
 			// Browsed from the packing's options; the second photo is deleted.
@@ -402,6 +429,8 @@ namespace Fenrorex.Mobile.Scanner.Tests
 			await TheApp.Tap(packOptions.GetPhotoCommand);
 			var carousel = await TheApp.Shown<ImageCarouselViewModelCached>();
 			Assert.Equal(2, await TheApp.Ui(() => carousel.ImageList.Count));
+			// The first photo is loaded on opening.
+			await TheApp.Until(() => carousel.ImageList[0].IsLoaded && carousel.IsNotBusy);
 			// Swiped to the second photo.
 			await TheApp.Ui(() => Descendants(TheApp.Top).OfType<CarouselView.FormsPlugin.Abstractions.CarouselViewControl>().Single().Position = 1);
 			await TheApp.Until(() => carousel.ImageList[1].IsLoaded && carousel.IsNotBusy);
@@ -409,12 +438,12 @@ namespace Fenrorex.Mobile.Scanner.Tests
 			int second;
 			lock (store)
 			{
-				second = store.Images.Where(i => i.OrderSn == 1009).Max(i => i.Id);
+				second = store.Images.Where(i => i.OrderSn == 1006).Max(i => i.Id);
 				Assert.Equal(store.Images.Single(i => i.Id == second).Name, shown);
 			}
 			await TheApp.Tap(carousel.DeleteCommand);
 			await Yes();
-			await Server(store, () => store.Images.Count(i => i.OrderSn == 1009) == 1 && !store.Images.Any(i => i.Id == second));
+			await Server(store, () => store.Images.Count(i => i.OrderSn == 1006) == 1 && !store.Images.Any(i => i.Id == second));
 			await TheApp.Until(() => carousel.ImageList.Count == 1);
 		}
 	}

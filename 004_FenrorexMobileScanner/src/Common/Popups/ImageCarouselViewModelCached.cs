@@ -10,6 +10,7 @@ using Fenrorex.Mobile.Common.Localize;
 using Fenrorex.Mobile.Common.Mvvm.Commands;
 using Fenrorex.Mobile.Scanner.ViewModels;
 using Newtonsoft.Json;
+using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -69,6 +70,10 @@ namespace Fenrorex.Mobile.Scanner.Common.Popups
         public string LabelCancel => Loc.ByKeyDefault("Zamknij", "Zamknij") + FunctionKey(Keys.Exit);
         public string LabelQuestionDelete => Loc.ByKeyDefault("CzyNaPewnoChceszUsunacToZdjecie", "Czy na pewno chcesz usunąć to zdjęcie") + "?";
 
+        private CommandAsync<PopupPage> appearingCommand;
+        public ICommand AppearingCommand =>
+            appearingCommand ?? (appearingCommand = new CommandAsync<PopupPage>(AppearingProc, CanExecute));
+
         private CommandAsync cancelCommand;
         public ICommand CancelCommand => 
             cancelCommand ?? (cancelCommand = new CommandAsync(CancelProc, CanExecute));
@@ -100,6 +105,15 @@ namespace Fenrorex.Mobile.Scanner.Common.Popups
         }
 
         public ObservableCollection<ImageModelCached> ImageList { get; private set; }
+
+        /// <summary>
+        /// The carousel opens at its first position without a PositionSelected event, so the
+        /// photo shown (and the next one) is loaded here as a swipe loads it.
+        /// </summary>
+        private async Task AppearingProc(PopupPage page)
+        {
+            await PositionSelectedProc();
+        }
 
         private async Task PositionSelectedProc()
         {

@@ -310,7 +310,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                         return;                        
                     }
                    
-                    if (response.result.products == null || !response.result.products.Where(x => x.serial_number_config != Services.Models.Scanner.Common.SerialNumberStatuses.required).Any())
+                    if (response.result.products == null || !response.result.products.Where(x => x.serial_number_config == Services.Models.Scanner.Common.SerialNumberStatuses.required).Any())
                     {
                         await MessageBox.Show(LabelError, LabelProductsEmpty(this.OrderIdSend), MessageBoxTypes.Error, AssignSerialNumberCallBack);
                         return;                        
@@ -392,11 +392,10 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                         {
                             new SetSerialNumbersOrder()
                             {
-                                // The order number sent here is the text the user typed or
-                                // scanned, not the order_sn returned by the backend, so it must
-                                // parse as an int; any other text throws and ends in the
-                                // connection-error branch below.
-                                order_number = int.Parse(this.OrderIdSend),
+                                // The order number sent here is the order_sn returned by the
+                                // backend, held by the helper, since the text the user typed or
+                                // scanned may be a parcel number.
+                                order_number = int.Parse(Helper.DocumentNr),
                                 products = new System.Collections.Generic.List<SetSerialNumbersProduct>()
                                 {
                                     new SetSerialNumbersProduct()
@@ -456,7 +455,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                         // removed, because the serial numbers are already stored on the backend.
                         try
                         {
-                            await printerManager.PrintDocumentsFromPanel(OrderIdSend, PrinterScenario.set_all_serial_number, "order");
+                            await printerManager.PrintDocumentsFromPanel(Helper.DocumentNr, PrinterScenario.set_all_serial_number, "order");
                         }
                         catch (Exception e)
                         {

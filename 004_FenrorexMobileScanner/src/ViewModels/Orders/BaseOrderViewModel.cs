@@ -85,7 +85,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         /// Opens the photo carousel with the photos of the order; the photos themselves are fetched
         /// one by one while browsing.
         /// </summary>
-        protected async Task GetPhotoProc()
+        protected async Task GetPhotoProc(string orderNr)
         {
             if (!CanExecuteGetPhoto())
                 return;
@@ -97,7 +97,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                 var api = new OrdersImagesApi(new Session(Config.User, Config.Password, Config.PanelName, 60));
                 var response = await api.GetIds(new GetIdsRequest
                 {
-                    @params = new GetIdsParams { orderSerialNumber = int.Parse(OrderId) }
+                    @params = new GetIdsParams { orderSerialNumber = int.Parse(orderNr) }
                 });
 
                 if (response.errors?.faultCode > 0)
@@ -111,7 +111,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                 }
                 else
                 {
-                    string orderId = OrderId;
+                    string orderId = orderNr;
                     await PopupNavigation.Instance.PushAsync(new ImageCarousel
                     {
                         BindingContext = new ImageCarouselViewModelCached(

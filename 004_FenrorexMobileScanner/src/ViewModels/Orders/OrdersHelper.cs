@@ -1859,8 +1859,8 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                 OrdersImagesApi ordersImagesApi = new OrdersImagesApi(session);
 
                 InsertRequest insertRequest = new InsertRequest();
-                // int.Parse throws on a non-numeric order id, and the catch below reports that as
-                // a connection error.
+                // Callers pass the panel's order number (DocumentNr), which parses as an int even
+                // when the order was opened by a parcel number.
                 InsertParams insertParams = new InsertParams() 
                 { 
                     userName = config.UserName,

@@ -560,7 +560,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                     await TakePhotoProc();
                     break;
                 case PackageOrderOptionsCallBackTypes.GetPhoto:
-                    await GetPhotoProc();
+                    await GetPhotoProc(Helper.DocumentNr);
                     break;
                 case PackageOrderOptionsCallBackTypes.MarkAsPacked:
                     await NextOrder();
@@ -600,7 +600,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         async Task OnCameraFinished(byte[] imgSource)
         {
             IsBusy = true;
-            await Helper.SendProductsPackagePictureToDocumentsApi(OrderId, imgSource, LabelPhotoFileName + " " + OrderId + " ");
+            await Helper.SendProductsPackagePictureToDocumentsApi(Helper.DocumentNr, imgSource, LabelPhotoFileName + " " + OrderId + " ");
             IsBusy = false;
         }
 

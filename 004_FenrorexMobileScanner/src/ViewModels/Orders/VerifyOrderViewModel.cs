@@ -644,7 +644,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                     {
                         try
                         {
-                            await printerManager.PrintDocumentsFromPanel(this.OrderIdSend, PrinterScenario.verify_order, "order");
+                            await printerManager.PrintDocumentsFromPanel(Helper.DocumentNr, PrinterScenario.verify_order, "order");
                             SoundHelper.Play(SoundType.Success);
                             await this.ChangeCallBack(CallBackTypes.Ok);
                         }
@@ -828,7 +828,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             this.IsBusy = true;
 
             // Wysłanie zdjęcia zweryfikowanych towarów do dokumentów zamówienia
-            await helper.SendProductsPackagePictureToDocumentsApi(this.OrderId, imgSource, LabelPhotoFileName + " " + this.OrderId + " ");
+            await helper.SendProductsPackagePictureToDocumentsApi(helper.DocumentNr, imgSource, LabelPhotoFileName + " " + this.OrderId + " ");
 
             this.IsBusy = false;
         }
@@ -1371,7 +1371,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             }
             else if (callBackType == VerifyOrderOptionsCallBackTypes.GetPhoto)
             {
-                await GetPhotoProc();
+                await GetPhotoProc(Helper.DocumentNr);
             }
             else
             {
