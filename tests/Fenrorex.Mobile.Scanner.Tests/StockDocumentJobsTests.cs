@@ -62,19 +62,24 @@ namespace Fenrorex.Mobile.Scanner.Tests
             await TheApp.Tap(command(popup), null, popup);
         }
 
-        /// <summary>A code typed or scanned with its count (and price) and Enter; a code not yet on this device is looked up on-line.</summary>
-        static async Task Scan(StockDocumentsViewModel vm, string code, string count, string price = "")
+        /// <summary>
+        /// A code typed or scanned after its count (and price, set by fill) and Enter, then its answer: the code field
+        /// cleared, the result shown or a message on top; a code not yet on this device is looked up on-line.
+        /// </summary>
+        static async Task Enter(BaseStockViewModel vm, System.Windows.Input.ICommand enter, string code, Action fill)
         {
-            await TheApp.Ui(() => { vm.ProductCount = count; vm.ProductPrice = price; vm.ProductId = code; });
-            await TheApp.Ui(() => vm.ChangeProductCommand.Execute(null));
-            await Until(() => vm.IsNotBusy || TheApp.Top?.BindingContext is QuestionMessageViewModel);
+            await TheApp.Ui(() => { fill(); vm.ProductId = code; enter.Execute(null); });
+            await Until(() => TheApp.Top?.BindingContext is BaseMessageViewModel || vm.IsNotBusy && (vm.ProductId == "" || vm.IsResultVisible));
             var online = await TheApp.Ui(() => TheApp.Top.BindingContext as QuestionMessageViewModel);
             if (online != null)
             {
                 await TheApp.Tap(online.YesCommand, null, online);
-                await Until(() => vm.IsNotBusy || TheApp.Top?.BindingContext is ErrorMessageViewModel);
+                await Until(() => TheApp.Top?.BindingContext is ErrorMessageViewModel || vm.IsNotBusy && vm.ProductId == "");
             }
         }
+
+        static Task Scan(StockDocumentsViewModel vm, string code, string count, string price = "") =>
+            Enter(vm, vm.ChangeProductCommand, code, () => { vm.ProductCount = count; vm.ProductPrice = price; });
 
         /// <summary>
         /// Waits until a new document's screen has loaded (locations, scans kept on the device); gives the question
@@ -110,8 +115,11 @@ namespace Fenrorex.Mobile.Scanner.Tests
                 {
                     await TheApp.Ui(() => vm.WorkDocument.StockName = "Sklep");
                 }
-                await Scan(vm, code, "3", "12.5");
-                await Scan(vm, "2-32", "2", "20");
+                // The price is typed where the screen shows its field: PZ and PW.
+                var priced = await TheApp.Ui(() => vm.IsPriceVisible);
+                Assert.Equal(type == StockDocumentTypes.pz || type == StockDocumentTypes.pw, priced);
+                await Scan(vm, code, "3", priced ? "12.5" : "");
+                await Scan(vm, "2-32", "2", priced ? "20" : "");
                 await TheApp.Key("F1");
                 var options = await TheApp.Shown<SaveDocumentOptionsViewModel>();
                 await TheApp.Tap(options.CloseDocCommand);
@@ -137,12 +145,24 @@ namespace Fenrorex.Mobile.Scanner.Tests
             }
         }
 
+        /// <summary>F5, the RW's settings: the queue type chosen and kept in the draft (of the new RW or of the code's), then F1 back to the document.</summary>
+        static async Task Queue(StockDocumentQueueType queue, string code = null)
+        {
+            await TheApp.Key("F5");
+            var settings = await TheApp.Shown<StockDocumentSettingsViewModel>();
+            await TheApp.Ui(() => settings.QueueType = settings.QueueTypeOptions.Single(x => x.Value == queue));
+            await Kept(d => d.queueType == queue, SaveStateTypes.Rw, code);
+            await TheApp.Key("F1");
+            await TheApp.Shown<RwViewModel>();
+        }
+
         [Fact]
         public async Task NewDocumentIsKeptOpenThenDeleted()
         {
             var host = await Panel.Host;
             var vm = await NewDocument("F4");
             await Scan(vm, "10", "4");
+            await Queue(StockDocumentQueueType.lifo);
             await TheApp.Key("F1");
             await TheApp.Shown<SaveDocumentOptionsViewModel>();
             await TheApp.Key("F3");
@@ -152,14 +172,29 @@ namespace Fenrorex.Mobile.Scanner.Tests
             lock (host.Store)
             {
                 var d = host.Store.Documents.Single(x => x.Id == id);
-                Assert.Equal((StockDocumentTypes.rw, GetDocumentsResponseStatuses.open), (d.Type, d.Status));
+                Assert.Equal((StockDocumentTypes.rw, GetDocumentsResponseStatuses.open, StockDocumentQueueType.lifo), (d.Type, d.Status, d.QueueType));
                 Assert.Equal((10, 4m), (d.Lines.Single().Product, d.Lines.Single().Quantity));
             }
 
-            // "Edytuj dokument": the same document, now open for editing; its options delete it.
+            // "Edytuj dokument": the same document, now open for editing; FIFO and a scan kept open, then it reopens
+            // without the question of an unfinished edit, and its options delete it.
             await TheApp.Tap(vm.DocumentResultEditThisCommand);
             await Until(() => !vm.IsResultVisible && vm.IsNotBusy && vm.Helper != null);
             Assert.Equal(DocumentOperationTypes.Edit, vm.DocumentOperationType);
+            await Queue(StockDocumentQueueType.fifo, id.ToString());
+            await Scan(vm, "10", "1");
+            await TheApp.Key("F1");
+            await TheApp.Shown<SaveDocumentOptionsViewModel>();
+            await TheApp.Key("F3");
+            await Until(() => vm.IsResultVisible && vm.IsNotBusy);
+            await TheApp.Tap(vm.DocumentResultEditThisCommand);
+            await Until(() => !vm.IsResultVisible && vm.IsNotBusy && vm.Helper != null);
+            Assert.Null(await TheApp.Ui(() => TheApp.Top.BindingContext as QuestionMessageViewModel));
+            lock (host.Store)
+            {
+                var d = host.Store.Documents.Single(x => x.Id == id);
+                Assert.Equal((5m, StockDocumentQueueType.fifo), (d.Lines.Single().Quantity, d.QueueType));
+            }
             await TheApp.Key("F1");
             var options = await TheApp.Shown<SaveDocumentOptionsViewModel>();
             await TheApp.Tap(options.DeleteDocCommand);
@@ -288,11 +323,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
             return verify;
         }
 
-        static async Task Count(VerifyStockDocumentsViewModel vm, string code, string count)
-        {
-            await TheApp.Ui(() => { vm.ProductCount = count; vm.ProductId = code; });
-            await TheApp.Tap(vm.ChangeProductCommand, null, vm);
-        }
+        static Task Count(VerifyStockDocumentsViewModel vm, string code, string count) => Enter(vm, vm.ChangeProductCommand, code, () => vm.ProductCount = count);
 
         [Fact]
         public async Task DocumentIsVerifiedClosedOrDeleted()
@@ -379,33 +410,48 @@ namespace Fenrorex.Mobile.Scanner.Tests
                 Assert.Equal(before + 1, host.Store.FindSku(8, "M").In(1).Quantity);
             }
 
-            // MM 20 (1 -> 2) in stock 2: withdrawn to its source from the options (F1).
+            // MM 20 (1 -> 2) in stock 2: withdrawn to its source by a tap on the options' button; its goods go back.
+            lock (host.Store)
+            {
+                before = host.Store.FindSku(4, "uniw").In(1).Quantity;
+            }
             vm = await Verification("F3", "F4", "20", stock: 2);
             await TheApp.Key("F1");
             await TheApp.Shown<SaveDocumentOptionsViewModel>();
-            await TheApp.Key("F1");
+            await TheApp.Ui(() => ((Xamarin.Forms.IButtonController)Shown<Xamarin.Forms.Button>(TheApp.Top).Single(b => b.Text.Contains("wycofany"))).SendClicked());
             await Answer<QuestionMessageViewModel>(q => q.YesCommand);
             await Until(() => vm.IsResultVisible);
             Assert.Contains("wycofany</b> do magazynu <b>Magazyn główny", await TheApp.Ui(() => vm.DocumentResultMessage));
             lock (host.Store)
             {
                 Assert.Equal(GetDocumentsResponseStatuses.close_returned, host.Store.Documents.Single(x => x.Id == 20).Status);
+                Assert.Equal(before + 2, host.Store.FindSku(4, "uniw").In(1).Quantity);
             }
         }
 
-        /// <summary>The local draft of the new document's header of this type (SaveDocument), null when there is none.</summary>
-        static async Task<GetOpenedDocumentsDocument> Draft(SaveStateTypes type)
+        /// <summary>The elements of type T that a page shows (none under a hidden one).</summary>
+        static System.Collections.Generic.IEnumerable<T> Shown<T>(Xamarin.Forms.Element element) where T : Xamarin.Forms.Element
         {
-            var code = ((int)type * -100).ToString();
+            if (element is Xamarin.Forms.VisualElement v && !v.IsVisible)
+            {
+                return Enumerable.Empty<T>();
+            }
+            return (element is T t ? new[] { t } : new T[0]).Concat(((Xamarin.Forms.IElementController)element).LogicalChildren.SelectMany(Shown<T>));
+        }
+
+        /// <summary>The local draft of the header of this type (SaveDocument) of the new document or of the code's, null when there is none.</summary>
+        static async Task<GetOpenedDocumentsDocument> Draft(SaveStateTypes type, string code = null)
+        {
+            code = code ?? ((int)type * -100).ToString();
             var rows = await await TheApp.Ui(() => new SqlHelper<SaveDocument>().GetItemsAsync(x => x.Type == type && x.DocumentCode == code));
             return rows.Count == 0 ? null : JsonConvert.DeserializeObject<GetOpenedDocumentsDocument>(rows.Single().Extension);
         }
 
-        /// <summary>Waits until the new PZ's local draft holds the change, as a user's pace lets it.</summary>
-        static async Task Kept(Func<GetOpenedDocumentsDocument, bool> kept)
+        /// <summary>Waits until the local draft (of the new PZ, or as Draft finds it) holds the change, as a user's pace lets it.</summary>
+        static async Task Kept(Func<GetOpenedDocumentsDocument, bool> kept, SaveStateTypes type = SaveStateTypes.Pz, string code = null)
         {
-            var draft = await Draft(SaveStateTypes.Pz);
-            for (var until = DateTime.Now.AddSeconds(10); !(draft != null && kept(draft)) && DateTime.Now < until; draft = await Draft(SaveStateTypes.Pz))
+            var draft = await Draft(type, code);
+            for (var until = DateTime.Now.AddSeconds(10); !(draft != null && kept(draft)) && DateTime.Now < until; draft = await Draft(type, code))
             {
                 await Task.Delay(50);
             }

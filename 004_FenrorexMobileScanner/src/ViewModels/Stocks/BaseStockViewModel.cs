@@ -309,7 +309,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         }
 
         public bool IsPriceVisible => Config.ShopData.result.panelSettings.isKWSPEnabled &&
-            (DocumentType == StockDocumentTypes.pz || DocumentType == StockDocumentTypes.rw);
+            (DocumentType == StockDocumentTypes.pz || DocumentType == StockDocumentTypes.pw);
 
         public bool IsStockVisible => DocumentType == StockDocumentTypes.mm;
 

@@ -38,11 +38,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
         public bool IsVisibleSavDoc => documentOperationType == DocumentOperationTypes.VerifyAcceptance || documentOperationType == DocumentOperationTypes.Edit;
         public bool IsVisibleCloseDoc => true;
-        /// <summary>
-        /// Hidden under verify-acceptance, yet the F1 key below still raises DeleteDoc because key
-        /// handling does not check visibility.
-        /// </summary>
-        public bool IsVisibleDeleteDoc => documentOperationType != DocumentOperationTypes.VerifyAcceptance;
+        public bool IsVisibleDeleteDoc => true;
 
         public Func<SaveDocumentOptionsCallBackTypes, Task> CallBack;
 

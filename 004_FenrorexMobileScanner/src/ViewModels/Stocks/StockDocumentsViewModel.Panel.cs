@@ -75,7 +75,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                     @params = CreateUpdateDocumentParams()
                 });
 
-                await IsError(response.errors);
+                // Once the panel holds the header, the locally saved draft is no longer needed.
+                if (!await IsError(response.errors) && saveDocument != null)
+                    await DeleteStocktakingSave(saveDocument.Id);
             }
             catch (Exception e)
             {
