@@ -168,14 +168,14 @@ namespace Fenrorex.Mobile.Scanner.Tests
 			await TheApp.Until(() => check.ProductId == "" && check.IsNotBusy);
 		}
 
-		/// <summary>Scans the product on the assign location page, fills the location as the chosen way asks and sends it.</summary>
+		/// <summary>Scans the product on the assign location page, fills the location as the chosen way asks and sends it; a null type leaves the save mode as the page sets it.</summary>
 		static async Task Assign(AssignLocationViewModel page, string product, string how, string type, Func<Task> location)
 		{
 			await TheApp.Ui(() => page.ProductId = product);
 			await TheApp.Tap(page.ProductReturnCommand);
 			await YesIfAsked(() => page.IsLocationOpen);
 			await TheApp.Until(() => page.IsLocationOpen && page.IsNotBusy);
-			await TheApp.Ui(() => { page.LocationSetOption = TheApp.Config.MapLocationSetOptionName(how == "code" ? Common.LocationSetOption.SetByCode : how == "name" ? Common.LocationSetOption.SetByName : Common.LocationSetOption.SetFromList); page.LocationType = type; });
+			await TheApp.Ui(() => { page.LocationSetOption = TheApp.Config.MapLocationSetOptionName(how == "code" ? Common.LocationSetOption.SetByCode : how == "name" ? Common.LocationSetOption.SetByName : Common.LocationSetOption.SetFromList); if (type != null) page.LocationType = type; });
 			await location();
 			await TheApp.Tap(page.AssignLocationCommand);
 		}
@@ -216,6 +216,15 @@ namespace Fenrorex.Mobile.Scanner.Tests
 				Assert.Contains(12, store.FindSku(2, "32").Stocks[1].Extra);
 			}
 			Assert.Contains("M1\\B\\B-01", (await Local("2-32")).AdditionalLocationsOnStock);
+
+			// Linijka, with no location in stock 1, after that additional one: the save mode can't be changed, and A-01 is saved as its main location.
+			await Assign(page, "5901234126101", "code", null, () => TheApp.Ui(() => page.LocationId = "LA01"));
+			await TheApp.Until(() => page.IsAssignLocationInfoVisible && page.IsNotBusy);
+			lock (store)
+			{
+				Assert.Equal(10, store.FindSku(61, "uniw").Stocks[1].Location);
+				Assert.Empty(store.FindSku(61, "uniw").Stocks[1].Extra);
+			}
 
 			// Bluza M: main by the name (path) B\B-01.
 			await Assign(page, "5901234120111", "name", main, () => TheApp.Ui(() => page.LocationId = "B\\B-01"));

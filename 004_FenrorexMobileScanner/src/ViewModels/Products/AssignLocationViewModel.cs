@@ -48,6 +48,8 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Products
 
         public string LabelLocation => Loc.ByKeyDefault("LokalizacjaWMagazynie", "Lokalizacja w magazynie");
 
+        public string LabelStockLocation => Loc.ByKeyDefault("LokalizacjaTowarowWMagazynie", "Lokalizacja towarów w magazynie");
+
         public string LabelLocationSaveMode => Loc.ByKeyDefault("TrybZapisuUstawianejLokalizacji", "Tryb zapisu ustawianej lokalizacji");
 
         public string LabelStock => Loc.ByKeyDefault("Magazyn", "Magazyn");
@@ -225,6 +227,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Products
                 // MainLocationExistsInProduct is derived, so its change is raised here for
                 // bindings.
                 OnPropertyChanged("MainLocationExistsInProduct");
+                // Without a location in this stock the product can only be saved as its main
+                // location, as the disabled save-mode picker shows.
+                if (value == null) { LocationType = LabelLocationSetAsMain; }
             }
         }
 
