@@ -68,12 +68,12 @@ namespace Fenrorex.Mobile.Scanner.Tests
             var log = await Menu<EventLogViewModel>(MenuItemType.EventLog);
             await TheApp.Until(() => log.IsNotBusy && log.EventList.FirstOrDefault()?.Message == "T13 tenth");
             var all = (await Rows<EventLog>(e => e.PanelName == panel)).Count;
-            Assert.Contains($"{log.LabelNumberOfAllEvens}: {all}", await Shows());
+            Assert.Contains($"{log.LabelNumberOfAllEvens}: {all}", await TheApp.Shows());
             await TheApp.Ui(() => log.SelectedItem = log.EventList.First());
             var detail = await TheApp.Shown<EventDetailViewModel>();
             Assert.True(detail.IsSend);
             Assert.Equal(EventCode.scanner_app_warning, detail.EventCode);
-            Assert.Contains("T13 tenth", await Shows());
+            Assert.Contains("T13 tenth", await TheApp.Shows());
             await Back();
         }
 
@@ -83,7 +83,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
             var host = await Panel.Host;
             await TheApp.SignIn();
             var vm = await Menu<PrinterSettingsViewModel>(MenuItemType.PrinterSettings);
-            var shown = await Shows();
+            var shown = await TheApp.Shows();
             Assert.Contains("Kasa 1", shown);
             Assert.Contains("Biuro A4", shown);
             Assert.Contains("Etykiety", shown);
@@ -131,12 +131,12 @@ namespace Fenrorex.Mobile.Scanner.Tests
             }
 
             // Auto-printing off: kept in the config, and the printers are hidden.
-            var autoPrinting = await TheApp.Ui(() => Descendants<Switch>(TheApp.Top).Single());
+            var autoPrinting = await TheApp.Ui(() => TheApp.Descendants<Switch>(TheApp.Top).Single());
             try
             {
                 await TheApp.Ui(() => autoPrinting.IsToggled = false);
                 Assert.True(await TheApp.Ui(() => new AppConfig(new DbHelper()).IsAutoPrintingDisabled));
-                Assert.DoesNotContain("Kasa 1", await Shows());
+                Assert.DoesNotContain("Kasa 1", await TheApp.Shows());
             }
             finally
             {
@@ -158,12 +158,12 @@ namespace Fenrorex.Mobile.Scanner.Tests
             {
                 await TheApp.Ui(() =>
                 {
-                    foreach (var option in Descendants<Switch>(TheApp.Top))
+                    foreach (var option in TheApp.Descendants<Switch>(TheApp.Top))
                     {
                         option.IsToggled = !option.IsToggled;
                     }
-                    Descendants<Entry>(TheApp.Top).Single(e => e.Keyboard == Keyboard.Numeric).Text = before[9].Equals(9) ? "8" : "9";
-                    foreach (var choice in Descendants<Picker>(TheApp.Top).Skip(1))
+                    TheApp.Descendants<Entry>(TheApp.Top).Single(e => e.Keyboard == Keyboard.Numeric).Text = before[9].Equals(9) ? "8" : "9";
+                    foreach (var choice in TheApp.Descendants<Picker>(TheApp.Top).Skip(1))
                     {
                         choice.SelectedIndex = (choice.SelectedIndex + 1) % choice.Items.Count;
                     }
@@ -177,7 +177,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
                 await Menu<AboutViewModel>(MenuItemType.About);
                 Assert.Same(aboutPage, await TheApp.Ui(() => TheApp.Shell.Detail));
                 await Menu<SettingsViewModel>(MenuItemType.Settings);
-                await TheApp.Ui(() => Descendants<Picker>(TheApp.Top).First().SelectedItem = "Sklep");
+                await TheApp.Ui(() => TheApp.Descendants<Picker>(TheApp.Top).First().SelectedItem = "Sklep");
                 Assert.Equal(2, await TheApp.Ui(() => new AppConfig(new DbHelper()).StockId));
                 await Menu<AboutViewModel>(MenuItemType.About);
                 Assert.NotSame(aboutPage, await TheApp.Ui(() => TheApp.Shell.Detail));
@@ -244,7 +244,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
         {
             await TheApp.SignIn();
             var vm = await Menu<AboutViewModel>(MenuItemType.About);
-            var shown = await Shows();
+            var shown = await TheApp.Shows();
             Assert.Contains("GarveRel Scanner", shown);
             Assert.Contains(await TheApp.Ui(() => TheApp.Config.Version), shown);
             Assert.Contains(await TheApp.Ui(() => Fenrorex.Mobile.Common.Device.Id), shown);
@@ -265,8 +265,8 @@ namespace Fenrorex.Mobile.Scanner.Tests
 
             await Menu<DemoViewModel>(MenuItemType.Demo);
             var demo = await TheApp.Ui(() => (TabbedPage)TheApp.Top);
-            var search = await TheApp.Ui(() => Descendants<Fenrorex.Mobile.Common.Controls.AutoCompleteSearch>(demo.Children[0]).Single());
-            var list = await TheApp.Ui(() => Descendants<ListView>(search).Single());
+            var search = await TheApp.Ui(() => TheApp.Descendants<Fenrorex.Mobile.Common.Controls.AutoCompleteSearch>(demo.Children[0]).Single());
+            var list = await TheApp.Ui(() => TheApp.Descendants<ListView>(search).Single());
             await TheApp.Ui(() => search.GetEntry().Text = "kub");
             await TheApp.Until(() => list.ItemsSource?.Cast<ViewModels.Orders.GetOrderProductExtend>().Select(p => p.name).SequenceEqual(new[] { "Kubek" }) == true);
             await TheApp.Ui(() => search.GetEntry().Text = "nic takiego");
@@ -385,7 +385,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
                 Assert.True(await TheApp.Ui(() => cameraButton.IsVisible));
                 await TheApp.Ui(() => ((IButtonController)cameraButton).SendClicked());
                 await TheApp.Shown<ScannerViewModel>();
-                await TheApp.Ui(() => Descendants<ZXingScannerView>(TheApp.Top).Single().RaiseScanResult(new ZXing.Result("5901234120029", null, null, ZXing.BarcodeFormat.EAN_13)));
+                await TheApp.Ui(() => TheApp.Descendants<ZXingScannerView>(TheApp.Top).Single().RaiseScanResult(new ZXing.Result("5901234120029", null, null, ZXing.BarcodeFormat.EAN_13)));
                 var found = await TheApp.Shown<ProductDetailViewModel>();
                 Assert.Equal("5901234120029", await TheApp.Ui(() => vm.ProductId));
                 Assert.Equal((scanned.Product.id, scanned.Product.size_id), (found.Product.id, found.Product.size_id));
@@ -395,7 +395,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
                 // The back button: the page closes and nothing is looked up.
                 await TheApp.Ui(() => ((IButtonController)cameraButton).SendClicked());
                 await TheApp.Shown<ScannerViewModel>();
-                await TheApp.Ui(() => ((IButtonController)Descendants<ImageButton>(TheApp.Top).First()).SendClicked());
+                await TheApp.Ui(() => ((IButtonController)TheApp.Descendants<ImageButton>(TheApp.Top).First()).SendClicked());
                 await TheApp.Shown<SearchProductViewModel>();
                 await Task.Delay(300);
                 Assert.IsType<SearchProductPage>(await TheApp.Ui(() => TheApp.Top));
@@ -486,20 +486,6 @@ namespace Fenrorex.Mobile.Scanner.Tests
             List<T> rows = null;
             await TheApp.Ui(async () => { rows = await new SqlHelper<T>().GetItemsAsync(where); });
             return rows;
-        }
-
-        /// <summary>The text of the labels that the page on top shows.</summary>
-        static Task<string> Shows() => TheApp.Ui(() => string.Join("\n", Descendants<Label>(TheApp.Top, true).Select(l => l.FormattedText?.ToString() ?? l.Text)));
-
-        static IEnumerable<T> Descendants<T>(Element element, bool visibleOnly = false) where T : Element
-        {
-            if (visibleOnly && element is VisualElement v && !v.IsVisible)
-            {
-                return Enumerable.Empty<T>();
-            }
-            var own = element is T t ? new[] { t } : new T[0];
-            var title = element is Page page ? NavigationPage.GetTitleView(page) : null;
-            return own.Concat(((IElementController)element).LogicalChildren.Concat(title == null ? new Element[0] : new[] { title }).SelectMany(c => Descendants<T>(c, visibleOnly)));
         }
     }
 }

@@ -68,9 +68,6 @@ namespace Fenrorex.Mobile.Scanner.Tests
 			await TheApp.Tap(camera.AcceptCommand, null, camera);
 		}
 
-		static IEnumerable<Xamarin.Forms.Element> Descendants(Xamarin.Forms.Element element) =>
-			new[] { element }.Concat(((Xamarin.Forms.IElementController)element).LogicalChildren.SelectMany(Descendants));
-
 		[Fact]
 		public async Task ChangeStatusWithoutVerification()
 		{
@@ -432,7 +429,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
 			// The first photo is loaded on opening.
 			await TheApp.Until(() => carousel.ImageList[0].IsLoaded && carousel.IsNotBusy);
 			// Swiped to the second photo.
-			await TheApp.Ui(() => Descendants(TheApp.Top).OfType<CarouselView.FormsPlugin.Abstractions.CarouselViewControl>().Single().Position = 1);
+			await TheApp.Ui(() => TheApp.Descendants<CarouselView.FormsPlugin.Abstractions.CarouselViewControl>(TheApp.Top).Single().Position = 1);
 			await TheApp.Until(() => carousel.ImageList[1].IsLoaded && carousel.IsNotBusy);
 			var shown = await TheApp.Ui(() => carousel.ImageList[1].Name);
 			int second;

@@ -46,7 +46,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
                 Assert.Equal(SetReturnStatusOperations.verify_positive, r.Status);
                 Assert.Equal("jan", r.VerifiedBy);
             }
-            Assert.Contains("Zwrot nr TRACK77 został zweryfikowany pozytywnie.", await Shows());
+            Assert.Contains("Zwrot nr TRACK77 został zweryfikowany pozytywnie.", await TheApp.Shows());
 
             // Return 78: 2 of product 9 scanned, product 10 not; Home asks, then sends.
             await TheApp.Ui(() => vm.ReturnId = "RET78");
@@ -65,7 +65,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
                 Assert.Equal(SetReturnStatusOperations.verify_negative, r.Status);
                 Assert.Equal("jan", r.VerifiedBy);
             }
-            Assert.Contains("Zwrot nr RET78 został zweryfikowany negatywnie.", await Shows());
+            Assert.Contains("Zwrot nr RET78 został zweryfikowany negatywnie.", await TheApp.Shows());
         }
 
         [Fact]
@@ -85,7 +85,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
                 await TheApp.Ui(() => vm.ReturnId = code);
                 await TheApp.Tap(vm.ChangeStatusReturnCommand);
                 await TheApp.Until(() => vm.IsReturnStatusChangeInfoVisible && vm.IsNotBusy);
-                Assert.Contains($"Zwrot nr {code} otrzymał status Zwrot kompletny.", await Shows());
+                Assert.Contains($"Zwrot nr {code} otrzymał status Zwrot kompletny.", await TheApp.Shows());
             }
             lock (host.Store)
             {
@@ -114,19 +114,6 @@ namespace Fenrorex.Mobile.Scanner.Tests
             var error = await TheApp.Shown<ErrorMessageViewModel>();
             Assert.Contains(message, await TheApp.Ui(() => error.Message));
             await TheApp.Tap(error.CancelCommand, null, error);
-        }
-
-        /// <summary>The text of the labels that the page on top shows.</summary>
-        static Task<string> Shows() => TheApp.Ui(() => string.Join("\n", Labels(TheApp.Top)));
-
-        static System.Collections.Generic.IEnumerable<string> Labels(Element element)
-        {
-            if (element is VisualElement v && !v.IsVisible)
-            {
-                return Enumerable.Empty<string>();
-            }
-            var own = element is Label label ? new[] { label.FormattedText?.ToString() ?? label.Text } : new string[0];
-            return own.Concat(((IElementController)element).LogicalChildren.SelectMany(Labels));
         }
     }
 }

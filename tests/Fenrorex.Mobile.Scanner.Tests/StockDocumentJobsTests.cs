@@ -418,7 +418,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
             vm = await Verification("F3", "F4", "20", stock: 2);
             await TheApp.Key("F1");
             await TheApp.Shown<SaveDocumentOptionsViewModel>();
-            await TheApp.Ui(() => ((Xamarin.Forms.IButtonController)Shown<Xamarin.Forms.Button>(TheApp.Top).Single(b => b.Text.Contains("wycofany"))).SendClicked());
+            await TheApp.Ui(() => ((Xamarin.Forms.IButtonController)TheApp.Descendants<Xamarin.Forms.Button>(TheApp.Top, true).Single(b => b.Text.Contains("wycofany"))).SendClicked());
             await Answer<QuestionMessageViewModel>(q => q.YesCommand);
             await Until(() => vm.IsResultVisible);
             Assert.Contains("wycofany</b> do magazynu <b>Magazyn główny", await TheApp.Ui(() => vm.DocumentResultMessage));
@@ -427,16 +427,6 @@ namespace Fenrorex.Mobile.Scanner.Tests
                 Assert.Equal(GetDocumentsResponseStatuses.close_returned, host.Store.Documents.Single(x => x.Id == 20).Status);
                 Assert.Equal(before + 2, host.Store.FindSku(4, "uniw").In(1).Quantity);
             }
-        }
-
-        /// <summary>The elements of type T that a page shows (none under a hidden one).</summary>
-        static System.Collections.Generic.IEnumerable<T> Shown<T>(Xamarin.Forms.Element element) where T : Xamarin.Forms.Element
-        {
-            if (element is Xamarin.Forms.VisualElement v && !v.IsVisible)
-            {
-                return Enumerable.Empty<T>();
-            }
-            return (element is T t ? new[] { t } : new T[0]).Concat(((Xamarin.Forms.IElementController)element).LogicalChildren.SelectMany(Shown<T>));
         }
 
         /// <summary>The local draft of the header of this type (SaveDocument) of the new document or of the code's, null when there is none.</summary>

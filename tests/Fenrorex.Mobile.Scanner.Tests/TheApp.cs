@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -120,6 +121,21 @@ namespace Fenrorex.Mobile.Scanner.Tests
             var settings = await Ui(() => new SettingsViewModel());
             await Ui(() => settings.ShopDataProc());
             await Ui(() => Fenrorex.Mobile.Common.Settings.CloseAllPage());
+        }
+
+        /// <summary>The text of the labels that the page on top shows.</summary>
+        public static Task<string> Shows() => Ui(() => string.Join("\n", Descendants<Label>(Top, true).Select(l => l.FormattedText?.ToString() ?? l.Text)));
+
+        /// <summary>The elements of type T in the element and below it, with the title view of a page (only those shown, when visibleOnly).</summary>
+        public static IEnumerable<T> Descendants<T>(Element element, bool visibleOnly = false) where T : Element
+        {
+            if (visibleOnly && element is VisualElement v && !v.IsVisible)
+            {
+                return Enumerable.Empty<T>();
+            }
+            var own = element is T t ? new[] { t } : new T[0];
+            var title = element is Page page ? NavigationPage.GetTitleView(page) : null;
+            return own.Concat(((IElementController)element).LogicalChildren.Concat(title == null ? new Element[0] : new[] { title }).SelectMany(c => Descendants<T>(c, visibleOnly)));
         }
 
         static string Describe(Page page) => page == null ? "nothing" : $"{page.GetType().Name} ({page.BindingContext?.GetType().Name})";
