@@ -335,7 +335,32 @@ namespace Fenrorex.Mobile.Scanner.Tests
             Assert.Contains("Podana liczba przekracza liczbę towaru o kodzie 1-M", error.Message);
             await TheApp.Tap(error.CancelCommand, null, error);
             await Count(vm, "1-M", "5");
-            await Count(vm, "5901234120074", "10");
+            // Closed in the panel meanwhile: its refusal is shown, no result, and the counts stay on the device.
+            lock (host.Store)
+            {
+                host.Store.Documents.Single(x => x.Id == 15).Status = GetDocumentsResponseStatuses.close;
+            }
+            await TheApp.Ui(() => { vm.ProductCount = "10"; vm.ProductId = "5901234120074"; vm.ChangeProductCommand.Execute(null); });
+            var refusal = await TheApp.Shown<InformationMessageViewModel>();
+            Assert.Equal("Document 15 is closed", refusal.Message);
+            await TheApp.Tap(refusal.CancelCommand, null, refusal);
+            await Until(() => vm.IsNotBusy);
+            Assert.False(await TheApp.Ui(() => vm.IsResultVisible));
+            Assert.Equal(2, (await await TheApp.Ui(() => new SqlHelper<SaveState>().GetItemsAsync(x => x.Type == SaveStateTypes.PzVerify && x.DocumentCode == "15"))).Count);
+            lock (host.Store)
+            {
+                var d = host.Store.Documents.Single(x => x.Id == 15);
+                Assert.Null(d.VerificationUser);
+                d.Status = GetDocumentsResponseStatuses.open;
+            }
+            // Opened again, the kept counts are restored and cover the document, so it is sent at once.
+            await OpenType("F1");
+            await TheApp.Key("F3");
+            vm = await AfterHelp<VerifyStockDocumentsViewModel>();
+            await Until(() => vm.DocumentList?.Count > 0 && vm.IsNotBusy);
+            await TheApp.Ui(() => vm.DocumentId = "15");
+            await TheApp.Tap(vm.ChangeDocumentCommand);
+            await Answer<QuestionMessageViewModel>(q => q.YesCommand);
             await Until(() => vm.IsResultVisible);
             Assert.Contains("<b>15</b> został poprawnie zweryfikowany", await TheApp.Ui(() => vm.DocumentResultMessage));
             lock (host.Store)

@@ -344,10 +344,10 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             try
             {
                 IsBusy = true;
-                // The bool result of the send is not checked, so the local save is deleted and
-                // success is reported whatever IsError returned. Only an exception skips these
-                // steps.
-                await SendTransferVerifyRaw();
+                // A server error stops here, before the local save is deleted and before a
+                // result is shown; the finally block still clears IsBusy.
+                if (!await SendTransferVerifyRaw())
+                    return;
                 if (Helper != null)
                     await Helper.DeleteVerifySave();
                 SoundHelper.Play(SoundType.Success);
