@@ -310,8 +310,8 @@ namespace Fenrorex.Mobile.Scanner.Tests
             }
         }
 
-        /// <summary>Start -> Magazyn -> type -> a verification (key): the document with this code scanned and loaded.</summary>
-        static async Task<VerifyStockDocumentsViewModel> Verification(string typeKey, string key, string code, int stock = 1)
+        /// <summary>Start -> Magazyn -> type -> a verification (key): the document with this code scanned and loaded, its kept counts restored when asked (and sent, when they cover it).</summary>
+        static async Task<VerifyStockDocumentsViewModel> Verification(string typeKey, string key, string code, int stock = 1, bool restore = false)
         {
             await OpenType(typeKey, stock);
             await TheApp.Key(key);
@@ -319,7 +319,11 @@ namespace Fenrorex.Mobile.Scanner.Tests
             await Until(() => verify.DocumentList?.Count > 0 && verify.IsNotBusy);
             await TheApp.Ui(() => verify.DocumentId = code);
             await TheApp.Tap(verify.ChangeDocumentCommand);
-            await Until(() => verify.IsVerificationOpen && verify.IsNotBusy);
+            if (restore)
+            {
+                await Answer<QuestionMessageViewModel>(q => q.YesCommand);
+            }
+            await Until(() => (verify.IsVerificationOpen || verify.IsResultVisible) && verify.IsNotBusy);
             return verify;
         }
 
@@ -354,14 +358,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
                 d.Status = GetDocumentsResponseStatuses.open;
             }
             // Opened again, the kept counts are restored and cover the document, so it is sent at once.
-            await OpenType("F1");
-            await TheApp.Key("F3");
-            vm = await AfterHelp<VerifyStockDocumentsViewModel>();
-            await Until(() => vm.DocumentList?.Count > 0 && vm.IsNotBusy);
-            await TheApp.Ui(() => vm.DocumentId = "15");
-            await TheApp.Tap(vm.ChangeDocumentCommand);
-            await Answer<QuestionMessageViewModel>(q => q.YesCommand);
-            await Until(() => vm.IsResultVisible);
+            vm = await Verification("F1", "F3", "15", restore: true);
             Assert.Contains("<b>15</b> został poprawnie zweryfikowany", await TheApp.Ui(() => vm.DocumentResultMessage));
             lock (host.Store)
             {
