@@ -78,9 +78,9 @@ namespace Fenrorex.Mobile.Common.Controls
 		{
 			if (string.IsNullOrEmpty(HelpId))
 				return;
-			// The sender is the BindingContext typed as object, so subscribers must register with
-			// sender type object and this message name to receive the HelpId.
-			MessagingCenter.Send<object, string>(BindingContext, HelpMessageName, HelpId);
+			// The sender is the BindingContext (or this control when it is unset) typed as object, so
+			// subscribers must register with sender type object and this message name to receive the HelpId.
+			MessagingCenter.Send<object, string>(BindingContext ?? this, HelpMessageName, HelpId);
 		}
 
 		private void Image_Clicked(object sender, EventArgs e)
