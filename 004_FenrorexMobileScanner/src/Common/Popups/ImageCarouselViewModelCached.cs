@@ -141,12 +141,19 @@ namespace Fenrorex.Mobile.Scanner.Common.Popups
                     if (positionToLoad == SelectedPhotoIndex)
                     {
                         IsBusy = true;
-                        // If a preload for this photo is still running, awaits that task so the
-                        // same photo is not fetched twice.
-                        var loaded = imageModelCached.LoaderTask != null && !imageModelCached.LoaderTask.IsCompleted ?
-                            await imageModelCached.LoaderTask :
-                            await GetCachedImage(imageModelCached);
-                        IsBusy = false;
+                        bool loaded;
+                        try
+                        {
+                            // If a preload for this photo is still running, awaits that task so the
+                            // same photo is not fetched twice.
+                            loaded = imageModelCached.LoaderTask != null && !imageModelCached.LoaderTask.IsCompleted ?
+                                await imageModelCached.LoaderTask :
+                                await GetCachedImage(imageModelCached);
+                        }
+                        finally
+                        {
+                            IsBusy = false;
+                        }
 
                         if (loaded)
                         {
