@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Fenrorex.Mobile.Scanner.Controls
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StockVerifyProductCell : ContentView
     {
         #region Bindable Properties
