@@ -182,6 +182,9 @@ namespace Fenrorex.Mobile.Scanner.Tests
                 await Menu<AboutViewModel>(MenuItemType.About);
                 Assert.NotSame(aboutPage, await TheApp.Ui(() => TheApp.Shell.Detail));
                 Assert.Equal("M2", await TheApp.Ui(() => ((Fenrorex.Mobile.Common.Controls.Title)NavigationPage.GetTitleView(TheApp.Top)).StockName));
+                // The menu's Synchronization then builds the Start page again and asks.
+                var question = await Menu<QuestionMessageViewModel>(MenuItemType.Synchronization);
+                await TheApp.Tap(question.CancelCommand, null, question);
             }
             finally
             {

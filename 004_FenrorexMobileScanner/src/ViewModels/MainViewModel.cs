@@ -66,6 +66,10 @@ namespace Fenrorex.Mobile.Scanner.ViewModels
                     case MenuItemType.Start:
                         menuPages.Add(id, new NavigationPage(new StartPage()));
                         break;
+                    case MenuItemType.Synchronization:
+                        if (!menuPages.ContainsKey(MenuItemType.Start))
+                            menuPages.Add(MenuItemType.Start, new NavigationPage(new StartPage()));
+                        break;
                     case MenuItemType.About:
                         menuPages.Add(id, new NavigationPage(new AboutPage()));
                         break;
@@ -110,8 +114,8 @@ namespace Fenrorex.Mobile.Scanner.ViewModels
                 return;
             }
 
-            // Synchronization has no page of its own: it reuses the Start page, so Start must
-            // already be cached or this indexer throws KeyNotFoundException.
+            // Synchronization has no page of its own: it reuses the Start page, which the switch
+            // above creates when it is not cached yet.
             var newPage = menuPages[id == MenuItemType.Synchronization ? MenuItemType.Start : id];
             if (newPage != null && mainPage.Detail != newPage)
             {
