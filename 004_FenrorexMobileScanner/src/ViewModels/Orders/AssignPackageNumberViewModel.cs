@@ -231,9 +231,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                 {
                     if (response.packages != null && response.packages.Any())
                     {
-                        // A parcel whose error object is null also counts as failed here, because
-                        // null != 0 is true. Only parcels whose faultCode is 0 pass this test.
-                        var error = response.packages.FirstOrDefault(package => package.error?.faultCode != 0);
+                        // A parcel whose error object is null counts as error-free here. Only
+                        // parcels with an error object whose faultCode is not 0 fail this test.
+                        var error = response.packages.FirstOrDefault(package => package.error != null && package.error.faultCode != 0);
 
                         //[EN:error in a collection object] [PL:błąd w obiekcie kolekcji]
                         if (error != null)
