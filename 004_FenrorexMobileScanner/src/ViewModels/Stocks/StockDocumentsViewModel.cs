@@ -135,9 +135,10 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 DocumentOperationType = DocumentOperationTypes.Edit;
                 HelpId = StockOperationsViewModel.GetHelpMessageIdentForEdit(DocumentType);
 
-                // Assumes the newly created document appears in the reloaded list.
+                // Selects the newly created document when it appears in the reloaded list.
                 var idx = DocumentList.IndexOf(DocumentList.FirstOrDefault(doc => doc.id.ToString() == docId));
-                SelectedDocument = DocumentList[idx];
+                if (idx >= 0)
+                    SelectedDocument = DocumentList[idx];
 
                 OnPropertyChanged(nameof(LabelDocumentResultNext));
                 OnPropertyChanged(nameof(LabelDocumentResultBack));
