@@ -239,7 +239,7 @@ namespace Fenrorex.Mobile.Scanner.Views.Orders
 
             var productCell = new ProductCell();
             productCell.SetBinding(BindableObject.BindingContextProperty, "Helper.FirstProductOnListBefore");
-            productCell.SetBinding(VisualElement.IsVisibleProperty, new Binding("Helper.FirstProductOnListBefore", converter: boolNullOrEmptyConverter));
+            productCell.SetBinding(VisualElement.IsVisibleProperty, new Binding("BindingContext.Helper.FirstProductOnListBefore", converter: boolNullOrEmptyConverter, source: this));
             productCell.SetValue(ProductCell.PageProperty, ProductListPages.Before);
             productCell.SetBinding(ProductCell.ParentContextProperty, new Binding("BindingContext.Helper", source: this));
             productCell.SetValue(ProductCell.SeparatorIsVisieProperty, false);
