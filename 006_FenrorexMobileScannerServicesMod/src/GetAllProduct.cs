@@ -47,9 +47,9 @@ namespace Fenrorex.Mobile.Scanner.Services.Models.Scanner
         private string _code_producer;
         public string code_producer
         {
-            // ToLower throws NullReferenceException if the field was never set or came back null;
+            // Returns null if the field was never set or came back null;
             // the same holds for the other two codes.
-            get => _code_producer.ToLower();
+            get => _code_producer?.ToLower();
             set => SetProperty(ref _code_producer, value);
         }
 
@@ -61,7 +61,7 @@ namespace Fenrorex.Mobile.Scanner.Services.Models.Scanner
         {
             // Always lower-case, so it compares equal to CodeFenrorex on GetOrderProduct, which is
             // also lower-cased.
-            get => _code_fenrorex.ToLower();
+            get => _code_fenrorex?.ToLower();
             set => SetProperty(ref _code_fenrorex, value);
         }
 
@@ -71,7 +71,7 @@ namespace Fenrorex.Mobile.Scanner.Services.Models.Scanner
         private string _code_extern;
         public string code_extern
         {
-            get => _code_extern.ToLower();
+            get => _code_extern?.ToLower();
             set => SetProperty(ref _code_extern, value);
         }
 
