@@ -103,7 +103,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
         {
             await TheApp.SignIn();
             var host = await Panel.Host;
-            var note = "T7 unsent event " + Guid.NewGuid();
+            var note = "AccountJobs unsent event " + Guid.NewGuid();
             await TheApp.Ui(() => DependencyService.Get<IEventLogSqlHelper>().AddEvent(EventCode.scanner_app_warning, note, false));
             var bar = await TheApp.Ui(() =>
             {

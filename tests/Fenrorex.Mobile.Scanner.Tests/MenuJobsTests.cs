@@ -33,7 +33,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
             var host = await Panel.Host;
             await TheApp.SignIn();
             var events = await TheApp.Ui(() => DependencyService.Get<IEventLogSqlHelper>());
-            await TheApp.Ui(() => events.AddEvent(EventCode.scanner_app_warning, "T13 before the start", false));
+            await TheApp.Ui(() => events.AddEvent(EventCode.scanner_app_warning, "MenuJobs before the start", false));
 
             // At start (here after logging out of the panel): the panel login, then the loads, which flush the log.
             var panelLogin = await Menu<PanelLoginViewModel>(MenuItemType.LogoutFromPanel);
@@ -44,8 +44,8 @@ namespace Fenrorex.Mobile.Scanner.Tests
             await Task.Delay(1500);
             Assert.Contains(await TheApp.Ui(() => TheApp.ShellViewModel.LabelNoSubscriptionMessage),
                 await TheApp.Ui(() => PopupNavigation.Instance.PopupStack.Select(p => (p.BindingContext as ErrorMessageViewModel)?.Title).ToList()));
-            Assert.True((await Rows<EventLog>(e => e.Message == "T13 before the start")).Single().IsSend);
-            Assert.NotEqual(0, Sent(host, "T13 before the start"));
+            Assert.True((await Rows<EventLog>(e => e.Message == "MenuJobs before the start")).Single().IsSend);
+            Assert.NotEqual(0, Sent(host, "MenuJobs before the start"));
             await TheApp.SignIn();
 
             // Nothing goes while fewer than ten wait; the tenth sends them all in one package.
@@ -54,26 +54,26 @@ namespace Fenrorex.Mobile.Scanner.Tests
             for (var i = waiting; i < 9; i++)
             {
                 var n = i;
-                await TheApp.Ui(() => events.AddEvent(EventCode.scanner_app_warning, $"T13 waiting {n}", true));
+                await TheApp.Ui(() => events.AddEvent(EventCode.scanner_app_warning, $"MenuJobs waiting {n}", true));
             }
-            Assert.All(await Rows<EventLog>(e => e.Message.StartsWith("T13 waiting")), e => Assert.False(e.IsSend));
-            Assert.Equal(0, Sent(host, "T13 waiting"));
-            await TheApp.Ui(() => events.AddEvent(EventCode.scanner_app_warning, "T13 tenth", true));
-            var sent = await Rows<EventLog>(e => e.Message.StartsWith("T13 waiting") || e.Message == "T13 tenth");
+            Assert.All(await Rows<EventLog>(e => e.Message.StartsWith("MenuJobs waiting")), e => Assert.False(e.IsSend));
+            Assert.Equal(0, Sent(host, "MenuJobs waiting"));
+            await TheApp.Ui(() => events.AddEvent(EventCode.scanner_app_warning, "MenuJobs tenth", true));
+            var sent = await Rows<EventLog>(e => e.Message.StartsWith("MenuJobs waiting") || e.Message == "MenuJobs tenth");
             Assert.All(sent, e => Assert.True(e.IsSend));
             Assert.Single(sent.Select(e => e.PackageIdent).Distinct());
-            Assert.Equal(sent.Count, Sent(host, "T13 waiting") + Sent(host, "T13 tenth"));
+            Assert.Equal(sent.Count, Sent(host, "MenuJobs waiting") + Sent(host, "MenuJobs tenth"));
 
             // The list, newest first, and one event's details.
             var log = await Menu<EventLogViewModel>(MenuItemType.EventLog);
-            await TheApp.Until(() => log.IsNotBusy && log.EventList.FirstOrDefault()?.Message == "T13 tenth");
+            await TheApp.Until(() => log.IsNotBusy && log.EventList.FirstOrDefault()?.Message == "MenuJobs tenth");
             var all = (await Rows<EventLog>(e => e.PanelName == panel)).Count;
             Assert.Contains($"{log.LabelNumberOfAllEvens}: {all}", await TheApp.Shows());
             await TheApp.Ui(() => log.SelectedItem = log.EventList.First());
             var detail = await TheApp.Shown<EventDetailViewModel>();
             Assert.True(detail.IsSend);
             Assert.Equal(EventCode.scanner_app_warning, detail.EventCode);
-            Assert.Contains("T13 tenth", await TheApp.Shows());
+            Assert.Contains("MenuJobs tenth", await TheApp.Shows());
             await Back();
         }
 
@@ -201,16 +201,16 @@ namespace Fenrorex.Mobile.Scanner.Tests
             var vm = await Menu<SettingsViewModel>(MenuItemType.Settings);
             lock (host.Store)
             {
-                host.Store.Stocks.Single(s => s.Id == 2).Name = "Sklep T13";
-                host.Store.PrinterInstances["1"].documentPrinters.Single(p => p.id == 12).name = "Etykiety T13";
+                host.Store.Stocks.Single(s => s.Id == 2).Name = "Sklep MenuJobs";
+                host.Store.PrinterInstances["1"].documentPrinters.Single(p => p.id == 12).name = "Etykiety MenuJobs";
             }
             try
             {
                 await TheApp.Ui(() => TheApp.Config.Locations.Remove(1));
                 await TheApp.Tap(vm.ShopDataCommand);
                 await Close<InformationMessageViewModel>(vm.LabelShopData);
-                Assert.Contains("Sklep T13", await TheApp.Ui(() => vm.StocksAvailable));
-                Assert.Equal("Etykiety T13", await TheApp.Ui(() => TheApp.Config.GetUserPrinters()[PrinterType.CourierLabel].name));
+                Assert.Contains("Sklep MenuJobs", await TheApp.Ui(() => vm.StocksAvailable));
+                Assert.Equal("Etykiety MenuJobs", await TheApp.Ui(() => TheApp.Config.GetUserPrinters()[PrinterType.CourierLabel].name));
                 Assert.Contains("LA01", await TheApp.Ui(() => TheApp.Config.Locations[1].Select(l => l.locationCode).ToList()));
             }
             finally

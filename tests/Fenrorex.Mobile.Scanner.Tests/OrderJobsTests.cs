@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Fenrorex.Mobile.Scanner.Tests
 {
-	/// <summary>The jobs on orders (issue 9): change status, verify, pack, package and serial numbers, photos.</summary>
+	/// <summary>The jobs on orders: change status, verify, pack, package and serial numbers, photos.</summary>
 	public class OrderJobsTests
 	{
 		/// <summary>Start → Zamówienia, as the start page opens it.</summary>

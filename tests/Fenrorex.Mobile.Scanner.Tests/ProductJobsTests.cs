@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Fenrorex.Mobile.Scanner.Tests
 {
-	/// <summary>The jobs on products (issue 8): details, check a location, assign a location, products in a location.</summary>
+	/// <summary>The jobs on products: details, check a location, assign a location, products in a location.</summary>
 	public class ProductJobsTests
 	{
 		/// <summary>Start → Towary, then a choice of its menu, then the help closed as the user does.</summary>

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Fenrorex.Mobile.Scanner.Tests
 {
-    /// <summary>Jobs on stock documents (issue 11): Start -> Magazyn -> a document type.</summary>
+    /// <summary>Jobs on stock documents: Start -> Magazyn -> a document type.</summary>
     public class StockDocumentJobsTests
     {
         /// <summary>TheApp.Until, with the message of a popup on top in the failure.</summary>
