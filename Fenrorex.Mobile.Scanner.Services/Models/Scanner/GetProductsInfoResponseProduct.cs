@@ -164,10 +164,9 @@ namespace Fenrorex.Mobile.Scanner.Services.Models.Scanner
 
         /// <summary>
         /// Builds the scanner code from id and size. Example: id 15, size_id "M" gives "15-M";
-        /// size_id "0" or "uniw" gives just "15". The dash is removed at runtime, so the compared
-        /// literal is "uniw". A null size_id gives "15-".
+        /// size_id "0" or "uniw" gives just "15". A null size_id gives "15-".
         /// </summary>
-        public string code_fenrorex => id.ToString() + (size_id == "0" || size_id == "-uniw".Replace("-", "")
+        public string code_fenrorex => id.ToString() + (size_id == "0" || size_id == "uniw"
                                      ? ""
                                      : "-" + size_id);
     }

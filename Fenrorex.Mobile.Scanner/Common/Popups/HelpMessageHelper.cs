@@ -702,7 +702,7 @@ namespace Fenrorex.Mobile.Scanner.Common.Popups
         {
             // Id "22" is served only here. Adding it to the static dictionary would shadow this
             // branch, because GetHelpItem checks the dictionary first.
-            if (helpId == "22")
+            if (helpId == HelpMessageIdents.PackageOrder)
             {
                 // This requires an IConfig implementation registered with the Xamarin.Forms
                 // DependencyService. It is resolved on each call, so a change in configuration is

@@ -24,9 +24,6 @@ namespace Fenrorex.Mobile.Scanner.Common.Popups
     /// </summary>
     public class ImageCarouselViewModelCached : BaseScannerViewModel
     {
-        /// <summary>
-        /// Not read anywhere; the one-ahead preload comes from the "+ 1" in PositionSelectedProc.
-        /// </summary>
         private const int numberOfNextImageToCache = 1;
         private readonly IIsolatedStorageFile store = Xamarin.Forms.Device.PlatformServices.GetUserStoreForApplication();
 
@@ -124,7 +121,7 @@ namespace Fenrorex.Mobile.Scanner.Common.Popups
 
             // Loads the selected photo and the one after it. With 5 photos and index 4 the upper
             // bound is clamped to 4, so only the last photo is loaded.
-            var maxPositionToLoad = SelectedPhotoIndex + 1;
+            var maxPositionToLoad = SelectedPhotoIndex + numberOfNextImageToCache;
             if (ImageList.Count <= maxPositionToLoad)
             {
                 maxPositionToLoad = ImageList.Count - 1;

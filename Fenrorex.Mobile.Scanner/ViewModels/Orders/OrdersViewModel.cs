@@ -8,6 +8,7 @@ using Fenrorex.Mobile.Common.Localize;
 using Fenrorex.Mobile.Common.Mvvm.Commands;
 using Fenrorex.Mobile.Common.Services.Models.StocksDocuments;
 using Fenrorex.Mobile.Scanner.Common;
+using Fenrorex.Mobile.Scanner.Common.Popups;
 using Events = Fenrorex.Mobile.Common.Events;
 using Fenrorex.Mobile.Scanner.Services.Models.Scanner;
 using Fenrorex.Mobile.Scanner.Sql.Models;
@@ -467,7 +468,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             // invokes the callback, the screen stays busy.
             IsBusy = true;
             // The help id passed here matches the HelpId given to the screen that is opened next.
-            await MessageBox.Help("10", AssignPackageNumberCallBack);
+            await MessageBox.Help(HelpMessageIdents.OrderPackage, AssignPackageNumberCallBack);
         }
 
         public async Task VerifyOderProc()
@@ -478,7 +479,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             }
 
             IsBusy = true;
-            await MessageBox.Help("9", VerifyOderCallBack);
+            await MessageBox.Help(HelpMessageIdents.OrderVerify, VerifyOderCallBack);
         }
 
         public async Task AssignSerialNumbersProc()
@@ -489,7 +490,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             }
 
             IsBusy = true;
-            await MessageBox.Help("19", AssignSerialNumbersCallBack);
+            await MessageBox.Help(HelpMessageIdents.SetOrdersSerialNumbers, AssignSerialNumbersCallBack);
         }
 
         public async Task PackOrderProc()
@@ -500,7 +501,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             }
 
             IsBusy = true;
-            await MessageBox.Help("22", PackageOrderCallBack);
+            await MessageBox.Help(HelpMessageIdents.PackageOrder, PackageOrderCallBack);
         }
 
         async Task AssignPackageNumberCallBack(CallBackTypes callBack)
@@ -514,7 +515,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         {
             await detailPage.Navigation.PushAsync(new VerifyOrderPage()
             {
-                BindingContext = new VerifyOrderViewModel { HelpId = "9",
+                BindingContext = new VerifyOrderViewModel { HelpId = HelpMessageIdents.OrderVerify,
                     OrderStatus = SetOrderStatuses.@false 
                 }
             }, Settings.WithAnimatePage);
@@ -528,7 +529,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                 BindingContext = new PackageOrderViewModel
                 {
                     Title = packedStatusTitleMapping[Config.PackedStatus], 
-                    HelpId = "22",
+                    HelpId = HelpMessageIdents.PackageOrder,
                     Status = Config.PackedStatus
                 }
             }, Settings.WithAnimatePage);
@@ -539,7 +540,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         {
             await detailPage.Navigation.PushAsync(new AssignSerialNumberPage()
             {
-                BindingContext = new AssignSerialNumberViewModel { HelpId = "19" }
+                BindingContext = new AssignSerialNumberViewModel { HelpId = HelpMessageIdents.SetOrdersSerialNumbers }
             }, Settings.WithAnimatePage);
             IsBusy = false;
         }

@@ -2,6 +2,7 @@ using Fenrorex.Mobile.Common.Events;
 using Fenrorex.Mobile.Common.Services.Models.StocksDocuments.Common;
 using Fenrorex.Mobile.Common.Mvvm.Commands;
 using Fenrorex.Mobile.Scanner.Common;
+using Fenrorex.Mobile.Scanner.Common.Popups;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -125,22 +126,22 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             switch (documentType)
             {
                 case StockDocumentTypes.mm:
-                    return "25";
+                    return HelpMessageIdents.MMNew;
 
                 case StockDocumentTypes.pw:
-                    return "28";
+                    return HelpMessageIdents.PWNew;
 
                 case StockDocumentTypes.px:
-                    return "34";
+                    return HelpMessageIdents.PXNew;
 
                 case StockDocumentTypes.pz:
-                    return "14";
+                    return HelpMessageIdents.PZNew;
 
                 case StockDocumentTypes.rw:
-                    return "31";
+                    return HelpMessageIdents.RWNew;
 
                 case StockDocumentTypes.rx:
-                    return "37";
+                    return HelpMessageIdents.RXNew;
 
                 default:
                     return string.Empty;
@@ -157,22 +158,22 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             switch (documentType)
             {
                 case StockDocumentTypes.mm:
-                    return "26";
+                    return HelpMessageIdents.MMEdit;
 
                 case StockDocumentTypes.pw:
-                    return "29";
+                    return HelpMessageIdents.PWEdit;
 
                 case StockDocumentTypes.px:
-                    return "35";
+                    return HelpMessageIdents.PXEdit;
 
                 case StockDocumentTypes.pz:
-                    return "15";
+                    return HelpMessageIdents.PZEdit;
 
                 case StockDocumentTypes.rw:
-                    return "32";
+                    return HelpMessageIdents.RWEdit;
 
                 case StockDocumentTypes.rx:
-                    return "38";
+                    return HelpMessageIdents.RXEdit;
 
                 default:
                     return string.Empty;
@@ -189,22 +190,22 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             switch (documentType)
             {
                 case StockDocumentTypes.mm:
-                    return "23";
+                    return HelpMessageIdents.MMVerifyIssuance;
 
                 case StockDocumentTypes.pw:
-                    return "27";
+                    return HelpMessageIdents.PWVerify;
 
                 case StockDocumentTypes.px:
-                    return "33";
+                    return HelpMessageIdents.PXVerify;
 
                 case StockDocumentTypes.pz:
-                    return "16";
+                    return HelpMessageIdents.PZVerify;
 
                 case StockDocumentTypes.rw:
-                    return "30";
+                    return HelpMessageIdents.RWVerify;
 
                 case StockDocumentTypes.rx:
-                    return "36";
+                    return HelpMessageIdents.RXVerify;
 
                 default:
                     return string.Empty;
@@ -264,7 +265,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             IsBusy = true;
 
             // This is the same help identifier that GetHelpMessageIdentForVerify returns for MM.
-            await Common.MessageBox.Help("23", VerifyIssuanceCallBack);
+            await Common.MessageBox.Help(HelpMessageIdents.MMVerifyIssuance, VerifyIssuanceCallBack);
         }
 
         /// <summary>
@@ -277,7 +278,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
             IsBusy = true;
 
-            await Common.MessageBox.Help("24", VerifyAcceptanceCallBack);
+            await Common.MessageBox.Help(HelpMessageIdents.MMVerifyAcceptance, VerifyAcceptanceCallBack);
         }
 
         private async Task NewDocumentCallBack(CallBackTypes callBack)
@@ -333,7 +334,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             var viewModel = new VerifyStockDocumentsViewModel()
             {
-                HelpId = "23",
+                HelpId = HelpMessageIdents.MMVerifyIssuance,
                 DocumentTypeSet = StockDocumentTypes.mm,
                 DocumentWay = StockDocumentWay.Issuance,
                 DocumentOperationType = DocumentOperationTypes.VerifyIssuance
@@ -351,7 +352,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             var viewModel = new VerifyStockDocumentsViewModel()
             {
-                HelpId = "24",
+                HelpId = HelpMessageIdents.MMVerifyAcceptance,
                 DocumentTypeSet = StockDocumentTypes.mm,
                 DocumentWay = StockDocumentWay.Acceptance,
                 DocumentOperationType = DocumentOperationTypes.VerifyAcceptance

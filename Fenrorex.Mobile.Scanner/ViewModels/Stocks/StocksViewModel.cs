@@ -4,6 +4,7 @@ using Fenrorex.Mobile.Common.Mvvm.Commands;
 using Fenrorex.Mobile.Common.Services;
 using Fenrorex.Mobile.Common.Services.Models.StocksDocuments.Common;
 using Fenrorex.Mobile.Scanner.Common;
+using Fenrorex.Mobile.Scanner.Common.Popups;
 using Fenrorex.Mobile.Scanner.Services.Api;
 using Fenrorex.Mobile.Scanner.Services.Models.Scanner;
 using Fenrorex.Mobile.Scanner.Sql;
@@ -218,7 +219,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             // IsBusy stays true after this await because the dialog answer arrives through
             // StocktakingCallBack, and that callback clears it. This keeps the other menu options
             // blocked while the question is open.
-            await MessageBox.Help("18", StocktakingCallBack);
+            await MessageBox.Help(HelpMessageIdents.Stocktaking, StocktakingCallBack);
         }
 
         public async Task LocationSkuProc()
@@ -228,7 +229,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 return;
             }
             IsBusy = true;
-            await detailPage.Navigation.PushAsync(new LocationSkuPage() { BindingContext = new LocationSkuViewModel() { HelpId = "39" } }, Settings.WithAnimatePage);
+            await detailPage.Navigation.PushAsync(new LocationSkuPage() { BindingContext = new LocationSkuViewModel() { HelpId = HelpMessageIdents.LocationSku } }, Settings.WithAnimatePage);
             IsBusy = false;
         }
 
@@ -242,7 +243,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             if(callBack == CallBackTypes.Ok && StocktakingResult != null)
             {
-                await detailPage.Navigation.PushAsync(new StocktakingPage() { BindingContext = new StocktakingViewModel() { HelpId = "18", StocktakingResult = StocktakingResult } }, Settings.WithAnimatePage);
+                await detailPage.Navigation.PushAsync(new StocktakingPage() { BindingContext = new StocktakingViewModel() { HelpId = HelpMessageIdents.Stocktaking, StocktakingResult = StocktakingResult } }, Settings.WithAnimatePage);
             }
 
             IsBusy = false;
@@ -270,7 +271,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                         await MessageBox.Show(LabelQuestion, LabelNewStocktakingQuestion, MessageBoxTypes.Question, GetStocktakingCallBack);
                         return;
                     }
-                    await detailPage.Navigation.PushAsync(new StocktakingPage() { BindingContext = new StocktakingViewModel() { HelpId = "18", StocktakingResult = StocktakingResult } }, Settings.WithAnimatePage);
+                    await detailPage.Navigation.PushAsync(new StocktakingPage() { BindingContext = new StocktakingViewModel() { HelpId = HelpMessageIdents.Stocktaking, StocktakingResult = StocktakingResult } }, Settings.WithAnimatePage);
                 }
                 else
                     await MessageBox.Show(LabelError, response.errors.faultString, MessageBoxTypes.Error);
