@@ -71,7 +71,7 @@ namespace Fenrorex.Mobile.Common.Mvvm.ViewModels {
                 // messages whose sender is not this instance, so only the chosen binding context
                 // reacts.
                 MessagingCenter.Subscribe<object, KeyFenrorexEventArgs> (this, "KeyFenrorexEventArgs_MessagingKeyDownName", async (sender, e) => {
-                    await InvokeKeyPress ((object)sender, e);
+                    await InvokeKeyPress (sender, e);
                 });
             }
 

@@ -89,7 +89,7 @@ namespace Fenrorex.Mobile.Common.Services.Api
             else
             {
                 // Any other request type is rejected before anything is sent.
-                throw new ArgumentFenrorexException($"{_ArgumentExceptionMsg}", typeof(T).Name);
+                throw new ArgumentFenrorexException(_ArgumentExceptionMsg, typeof(T).Name);
             }
 
             var content = new StringContent(JsonConvert.SerializeObject(request, Newtonsoft.Json.Formatting.None, SettingsDefault), Encoding.UTF8, "application/json");

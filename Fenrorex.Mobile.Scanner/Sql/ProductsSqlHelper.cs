@@ -76,8 +76,7 @@ namespace Fenrorex.Mobile.Scanner.Sql
                 // Only products modified since the last completed sync are requested. This is the
                 // default date on a first run.
                 askForUpDatesRequest.@params.fromModificationDate = this.config.LastProductSynchronization;
-                var productResponse = await scannerApi.GetAllProducts(askForUpDatesRequest);
-                this.ProductsResponse = productResponse;
+                this.ProductsResponse = await scannerApi.GetAllProducts(askForUpDatesRequest);
                 this.ProductsPageAll = this.ProductsResponse?.result?.page_all;
 
                 if (this.ProductsResponse.errors?.faultCode != 0  || this.ProductsResponse.result?.products == null)

@@ -520,7 +520,6 @@ namespace Fenrorex.Mobile.Scanner.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    var msg = ex.InnerException?.Message ?? ex.Message;
                     await eventHelper.AddEvent(EventCode.scanner_app_error, ex.ToString(), true);
                 }
             }

@@ -219,7 +219,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels
             // created.
             if (menuPage != null)
             {
-                if ((menuPage.BindingContext as MenuViewModel) is MenuViewModel viewModel)
+                if (menuPage.BindingContext is MenuViewModel viewModel)
                     viewModel.Refresh();
             }
         }

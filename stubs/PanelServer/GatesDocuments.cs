@@ -71,7 +71,7 @@ namespace PanelServer
 			var page = Math.Max(0, p.results_page ?? 0);
 			var limit = (p.results_limit ?? 0) > 0 ? p.results_limit.Value : 500;
 			var pages = (d.Lines.Count + limit - 1) / limit;
-			var r = new GetProductsFromDocumentResponse
+			return new GetProductsFromDocumentResponse
 			{
 				errors = Ok(),
 				results_page = page,
@@ -104,7 +104,6 @@ namespace PanelServer
 					};
 				}).ToList()
 			};
-			return r;
 		}
 
 		/// <summary>A new open document; its id comes back.</summary>

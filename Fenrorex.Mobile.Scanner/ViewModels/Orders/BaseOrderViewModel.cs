@@ -111,11 +111,10 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                 }
                 else
                 {
-                    string orderId = orderNr;
                     await PopupNavigation.Instance.PushAsync(new ImageCarousel
                     {
                         BindingContext = new ImageCarouselViewModelCached(
-                            response.result.images.Select(image => (IUniqueImageIdentifier)new UniqueImageIdentifier { OrderId = orderId, ImageId = image.id }),
+                            response.result.images.Select(image => (IUniqueImageIdentifier)new UniqueImageIdentifier { OrderId = orderNr, ImageId = image.id }),
                             "orders", GetImage, DeleteImage)
                     }, Settings.WithAnimatePage);
                 }

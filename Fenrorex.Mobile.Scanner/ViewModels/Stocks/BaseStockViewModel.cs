@@ -1222,7 +1222,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         /// </summary>
         protected virtual DocumentModel CreateNewDocumentHeader()
         {
-            var document = new DocumentModel
+            return new DocumentModel
                                    {
                                        saleDocumentCreationDate = DateTime.Now,
                                        priceType = StockDocumentPriceType.netto,
@@ -1232,8 +1232,6 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                                        purchaseDocument = new StockDocumentPurchaseDocument() { type = StockDocumentPurchaseDocumentTypes.national_VAT_invoice },
                                        DocumentType = this.DocumentType
                 };
-
-            return document;
         }
         #endregion
 

@@ -13,16 +13,12 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
         protected override CreateDocumentParams CreateCreateDocumentParams()
         {
-            CreateDocumentParams result = base.CreateCreateDocumentParams();
-
-            return result;
+            return base.CreateCreateDocumentParams();
         }
 
         protected override UpdateDocumentParams CreateUpdateDocumentParams()
         {
-            UpdateDocumentParams result = base.CreateUpdateDocumentParams();
-
-            return result;
+            return base.CreateUpdateDocumentParams();
         }
     }
 }

@@ -374,11 +374,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
                 var response = await api.CreateDocument(request);
 
-                CreateDocumentResponse createDocumentResponse = response;
-
                 // A positive faultCode means the panel rejected the request. Its text is logged
                 // and shown to the user.
-                if (createDocumentResponse.errors?.faultCode > 0)
+                if (response.errors?.faultCode > 0)
                 {
                     await eventHelper.AddEvent(Mobile.Scanner.Sql.Models.EventCode.scanner_app_warning, response.errors.faultString, true);
                     await Scanner.Common.MessageBox.Show(LabelError, response.errors.faultString!, MessageBoxTypes.Error, CreateNewDocumentCallBack);
@@ -387,15 +385,15 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
                 // A missing or negative id is treated as a failed create, even when no error was
                 // reported.
-                if (createDocumentResponse.id == null || createDocumentResponse.id < 0)
+                if (response.id == null || response.id < 0)
                 {
                     await Scanner.Common.MessageBox.Show(LabelError, LabelEmpty, MessageBoxTypes.Error, CreateNewDocumentCallBack);
                     return false;
                 }
                 else
                 {
-                    DocumentId = createDocumentResponse.id.ToString();
-                    DocumentNumber = createDocumentResponse.id.ToString();
+                    DocumentId = response.id.ToString();
+                    DocumentNumber = response.id.ToString();
                     await CreateNewDocumentCallBack(CallBackTypes.Ok);
 
                     // Once the document exists in the panel, the locally saved draft is no longer
@@ -442,9 +440,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             IsBusy = true;
 
-            var helperList = await Helper.GetSave();
-
-            var stockProducts = helperList;
+            var stockProducts = await Helper.GetSave();
 
             // With nothing scanned, the success message is shown right away and no request is
             // made.

@@ -1209,9 +1209,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 return;
             }
 
-            var items = await GetSaveAll();
-
-            var stockProducts = items;
+            var stockProducts = await GetSaveAll();
             // ForEach with an async lambda does not await the individual deletes. Task.Run
             // completes once they have been started, so the rows may still be deleting when
             // StockProducts is cleared below.
@@ -1375,7 +1373,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
             LastScannedProduct = new SaveStateExtend(stockProductSaveState);
             StockProducts.Add(LastScannedProduct);
-            LastProduct = stockProductSaveState.Code.ToString();
+            LastProduct = stockProductSaveState.Code;
             // LastProductAllQuantityCount filters on this code: saved rows by their Fenrorex code,
             // and document rows by Code.
             lastProductByFenrorexCode = product.CodeFenrorex;

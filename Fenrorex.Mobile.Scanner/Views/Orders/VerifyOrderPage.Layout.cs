@@ -17,7 +17,6 @@ namespace Fenrorex.Mobile.Scanner.Views.Orders
     /// </summary>
     public partial class VerifyOrderPage : ContentPage
     {
-        private VerifyOrderPage VerifyOrderPageName;
         private ScanEntry OrderId;
         private NumericEntry ProductCount;
         private ScanEntry ProductId;
@@ -34,8 +33,6 @@ namespace Fenrorex.Mobile.Scanner.Views.Orders
             var decimalToStringConverter = (IValueConverter)resources["decimalToStringConverter"];
             var boolNullOrEmptyConverter = (IValueConverter)resources["boolNullOrEmptyConverter"];
             var boolNullOrEmptyConverterInvert = (IValueConverter)resources["boolNullOrEmptyConverterInvert"];
-
-            VerifyOrderPageName = this;
 
             this.Title = " ";            
 
