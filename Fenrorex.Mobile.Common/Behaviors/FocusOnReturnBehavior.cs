@@ -61,13 +61,13 @@ namespace Fenrorex.Mobile.Common.Behaviors
             Entry entry = null;
 
             // A FocusOn of any other element type, or null, leaves focus unchanged.
-            if (FocusOn is Entry entryOnSender)
+            if (FocusOn is Entry focusEntry)
             {
-                entry = entryOnSender;
+                entry = focusEntry;
             }
-            else if (FocusOn is ICustomFenrorexEntry entryInsideSender)
+            else if (FocusOn is ICustomFenrorexEntry focusEntryContainer)
             {
-                entry = entryInsideSender.GetEntry();
+                entry = focusEntryContainer.GetEntry();
             }
 
             entry?.Focus();

@@ -35,10 +35,8 @@ namespace Fenrorex.Mobile.Scanner.Common
 
             try
             {
-                // Despite its name, this holds the zero-based page index sent as resultsPage.
-                // resultsLimitTmp is the page size.
-                var resultsLimit = 0;
-                var resultsLimitTmp = 100;
+                var resultsPage = 0;
+                var resultsLimit = 100;
                 // A null stockIdParameter falls back to the configured stock.
                 var stockId = stockIdParameter ?? config.StockId;
                 ObservableCollection<GetLocations> data = null;
@@ -51,7 +49,7 @@ namespace Fenrorex.Mobile.Scanner.Common
                         return new ObservableCollection<GetLocations>(config.Locations[stockId])
                         {
                             GetUndefinedLocation(),
-                            GetLClearLocation()
+                            GetClearLocation()
                         };
                     }
 
@@ -81,8 +79,8 @@ namespace Fenrorex.Mobile.Scanner.Common
                             @params = new GetParams()
                             {
                                 stockId = stockId,
-                                resultsLimit = resultsLimitTmp,
-                                resultsPage = resultsLimit
+                                resultsLimit = resultsLimit,
+                                resultsPage = resultsPage
                             }
                         };
 
@@ -119,7 +117,7 @@ namespace Fenrorex.Mobile.Scanner.Common
                         nextPage = page < numberPage;
                         if (nextPage)
                         {
-                            resultsLimit++;
+                            resultsPage++;
                         }
                     }
                     while (nextPage);
@@ -133,7 +131,7 @@ namespace Fenrorex.Mobile.Scanner.Common
                         return new ObservableCollection<GetLocations>(config.Locations[stockId])
                         {
                             GetUndefinedLocation(),
-                            GetLClearLocation()
+                            GetClearLocation()
                         };
                     }
 
@@ -177,7 +175,7 @@ namespace Fenrorex.Mobile.Scanner.Common
         /// <summary>
         /// Id 0 marks the clear entry, which IsClearLocation checks for.
         /// </summary>
-        private static GetLocations GetLClearLocation()
+        private static GetLocations GetClearLocation()
         {
             return new GetLocations()
             {

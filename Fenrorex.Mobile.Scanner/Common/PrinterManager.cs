@@ -169,12 +169,12 @@ namespace Fenrorex.Mobile.Scanner.Common
 		/// </summary>
 		public async Task PrintTestCourierLabel()
 		{
-			var fiscalPrintData = new MakePrintDocument
+			var printData = new MakePrintDocument
 			{
 				DocumentType = "PrintTestLabelDocument",
 			};
 
-			await PrintTest(PrinterType.CourierLabel, fiscalPrintData, LabelNotFoundCourierLabelPrinter);
+			await PrintTest(PrinterType.CourierLabel, printData, LabelNotFoundCourierLabelPrinter);
 
 		}
 
@@ -183,12 +183,12 @@ namespace Fenrorex.Mobile.Scanner.Common
 		/// </summary>
 		public async Task PrintTestSalesDocument()
 		{
-			var fiscalPrintData = new MakePrintDocument
+			var printData = new MakePrintDocument
 			{
 				DocumentType = "PrintTestDocument",
 			};
 
-			await PrintTest(PrinterType.SalesDocument, fiscalPrintData, LabelNotFoundDocumentlPrinter);
+			await PrintTest(PrinterType.SalesDocument, printData, LabelNotFoundDocumentlPrinter);
 		}
 
 		/// <summary>
@@ -198,7 +198,7 @@ namespace Fenrorex.Mobile.Scanner.Common
 		/// <param name="orderStatus">Status na jaki zmieniane jest zamówienie</param>
 		public async Task PrintDocumentsFromPanel(string objectNumber, SetOrderStatuses orderStatus, bool withVerification)
 		{
-			var printerScenario = MapOperationPrinterName(orderStatus, withVerification);
+			var printerScenario = MapPrinterScenario(orderStatus, withVerification);
 			await PrintDocumentsFromPanel(objectNumber, printerScenario);
 		}
 
@@ -338,7 +338,7 @@ namespace Fenrorex.Mobile.Scanner.Common
 		/// <summary>
 		/// Mapowanie zmiany statusu zamowienia na wykonana operacje
 		/// </summary>
-		public static PrinterScenario MapOperationPrinterName(SetOrderStatuses orderStatus, bool withVerification)
+		public static PrinterScenario MapPrinterScenario(SetOrderStatuses orderStatus, bool withVerification)
 		{
 			switch (orderStatus)
 			{

@@ -99,8 +99,8 @@ namespace Fenrorex.Mobile.Scanner.Controls
 		/// </summary>
 		private static void OnPageChanged(BindableObject bindable, object oldValue, object newValue)
 		{
-			var page = bindable as StockVerifyProductCell;
-			page.Page = page.Page;
+			var cell = bindable as StockVerifyProductCell;
+			cell.Page = cell.Page;
 		}
 
 		public static readonly BindableProperty TypeProperty =
@@ -121,8 +121,8 @@ namespace Fenrorex.Mobile.Scanner.Controls
 		/// </summary>
 		private static void OnTypeChanged(BindableObject bindable, object oldValue, object newValue)
 		{
-			var page = bindable as StockVerifyProductCell;
-			page.Type = page.Type;
+			var cell = bindable as StockVerifyProductCell;
+			cell.Type = cell.Type;
 		}
 
 		public StockVerifyProductCell()

@@ -286,7 +286,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels
             // next call through the callback tries them without RememberCredentials.
             isUserAskedForLogin = true;
 
-            var vm = this
+            var openLoginPages = this
                 .mainPage
                 .Navigation
                 .ModalStack
@@ -294,7 +294,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels
 
             // A login form that is already open on the modal stack is not pushed again, which
             // avoids stacked duplicates when this runs repeatedly.
-            if (!vm.Any())
+            if (!openLoginPages.Any())
             {
                 var login = new LoginPage();
                 if (login.BindingContext is LoginViewModel loginVm)

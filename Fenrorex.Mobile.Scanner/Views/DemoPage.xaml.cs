@@ -16,7 +16,7 @@ namespace Fenrorex.Mobile.Scanner.Views
     {
         #region public fields
 
-        public static List<ProductFull> xxx;
+        public static List<ProductFull> cachedProducts;
 
         #endregion
 
@@ -48,14 +48,14 @@ namespace Fenrorex.Mobile.Scanner.Views
 
             // Static cache shared by every DemoPage instance: the first search loads the catalogue
             // for the current PanelName and later searches reuse it, so a PanelName change or new
-            // product data is not seen until xxx is set back to null.
-            if (xxx == null)
-                xxx = await productsSqlHelper.GetItemsAsync(x => x.PanelName == panelName);
+            // product data is not seen until cachedProducts is set back to null.
+            if (cachedProducts == null)
+                cachedProducts = await productsSqlHelper.GetItemsAsync(x => x.PanelName == panelName);
 
             // Case-insensitive by upper-casing both sides; an empty or whitespace query leaves
             // queryText empty, which Contains matches, so the first 100 named products in name
             // order come back. Products with no NameLanguage never appear.
-            var items = xxx.Where(x => !string.IsNullOrWhiteSpace(x.NameLanguage) && x.NameLanguage.ToUpper().Contains(queryText)).OrderBy(x => x.NameLanguage).Take(100);
+            var items = cachedProducts.Where(x => !string.IsNullOrWhiteSpace(x.NameLanguage) && x.NameLanguage.ToUpper().Contains(queryText)).OrderBy(x => x.NameLanguage).Take(100);
             var responseItem = new List<GetOrderProductExtend>();
             foreach (var item in items)
             {

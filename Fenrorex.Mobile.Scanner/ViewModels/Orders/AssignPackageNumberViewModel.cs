@@ -233,12 +233,12 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
                     {
                         // A parcel whose error object is null counts as error-free here. Only
                         // parcels with an error object whose faultCode is not 0 fail this test.
-                        var error = response.packages.FirstOrDefault(package => package.error != null && package.error.faultCode != 0);
+                        var failedPackage = response.packages.FirstOrDefault(package => package.error != null && package.error.faultCode != 0);
 
                         //[EN:error in a collection object] [PL:błąd w obiekcie kolekcji]
-                        if (error != null)
+                        if (failedPackage != null)
                         {
-                            await MessageBox.Show(LabelPackageError(OrderId), error.error.faultString, MessageBoxTypes.Error, GetPackageOrderCallBack);
+                            await MessageBox.Show(LabelPackageError(OrderId), failedPackage.error.faultString, MessageBoxTypes.Error, GetPackageOrderCallBack);
                             return;
                         }
 

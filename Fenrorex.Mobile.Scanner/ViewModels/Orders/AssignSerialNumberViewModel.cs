@@ -30,7 +30,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
 
         private bool isIsAssignSerialNumberInfoVisible;
 
-        private bool isVerificationOpen;
+        private bool isAssignSerialNumberOpen;
         
         private bool isSerialNumberOpen;
 
@@ -181,8 +181,8 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
 
         public bool IsAssignSerialNumberOpen
         {
-            get => this.isVerificationOpen;
-            set => SetProperty(ref this.isVerificationOpen, value);
+            get => this.isAssignSerialNumberOpen;
+            set => SetProperty(ref this.isAssignSerialNumberOpen, value);
         }
 
         public bool IsSerialNumberOpen

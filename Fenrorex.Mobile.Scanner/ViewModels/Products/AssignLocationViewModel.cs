@@ -233,7 +233,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Products
             }
         }
 
-        #region MyRegion
+        #region Commands
 
         public ICommand AppearingCommand
         {
@@ -352,15 +352,15 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Products
             if (product == null && isFirst)
             {
                 var dt = Config.LastProductSynchronization;
-                var tmp_dt = LabelNoData;
+                var lastSynchronization = LabelNoData;
                 // Zero ticks means no synchronization has been recorded, so the "no data" label is
                 // shown instead of a date.
                 if (dt.Ticks > 0)
                 {
-                    tmp_dt = dt.ToShortDateString() + " " + dt.ToLongTimeString();
+                    lastSynchronization = dt.ToShortDateString() + " " + dt.ToLongTimeString();
                 }
-                var tmp_message = LabelLastProductSynchronization(tmp_dt) + Environment.NewLine + Environment.NewLine + LabelWantSynchronization(ProductId);
-                await MessageBox.Show(LabelProductNotFoundTitle, tmp_message, MessageBoxTypes.Question, CheckProductCallBack);
+                var message = LabelLastProductSynchronization(lastSynchronization) + Environment.NewLine + Environment.NewLine + LabelWantSynchronization(ProductId);
+                await MessageBox.Show(LabelProductNotFoundTitle, message, MessageBoxTypes.Question, CheckProductCallBack);
             }
             else if (product == null)
             {
@@ -415,7 +415,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Products
 
         #endregion NewProductProc
 
-        #region AssignProductReturAssignLocationProctProc
+        #region AssignLocationProc
 
         public async Task AssignLocationProc()
         {
@@ -610,7 +610,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Products
             }
         }
 
-        #endregion AssignProductReturAssignLocationProctProc
+        #endregion AssignLocationProc
 
         #region ScanningProc
 

@@ -623,7 +623,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             return saveDocument != null;
         }
 
-        public async Task DeleteStocktakingSave(int id)
+        public async Task DeleteWorkDocumentSave(int id)
         {
             await sqlSaveDocumentHelper.DeleteItemAsync(id);
             saveDocument = null;
@@ -708,10 +708,10 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                         {
                             // Fault code 2 is shown as a warning-style question; any other fault
                             // is shown as an error. Either way the callback leaves the screen.
-                            var faultCode = response.errors.faultCode == 2 ? MessageBoxTypes.Question : MessageBoxTypes.Error;
-                            var faultCodeTitle = response.errors.faultCode == 2 ? LabelWarning : LabelError;
+                            var messageType = response.errors.faultCode == 2 ? MessageBoxTypes.Question : MessageBoxTypes.Error;
+                            var messageTitle = response.errors.faultCode == 2 ? LabelWarning : LabelError;
                             await eventHelper.AddEvent(EventCode.scanner_app_warning, response.errors.faultString, true);
-                            await MessageBox.Show(faultCodeTitle, response.errors.faultString, faultCode, GetDocumentsApiErrorCallback);
+                            await MessageBox.Show(messageTitle, response.errors.faultString, messageType, GetDocumentsApiErrorCallback);
                             return;
                         }
 
@@ -887,7 +887,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                         return;
                     }
                     if (saveDocument != null)
-                        await DeleteStocktakingSave(saveDocument.Id);
+                        await DeleteWorkDocumentSave(saveDocument.Id);
                     await MessageBox.Show(LabelSuccess, LabelDocumentWasDeleted(DocumentId), MessageBoxTypes.Information);
                     // Local edits are dropped before leaving, so a stale working copy cannot be
                     // saved again.
@@ -962,7 +962,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         {
             const int resultLimit = 500;
             var resultPage = 0;
-            List<GetProductsFromDocumentProducts> allDocuments = new List<GetProductsFromDocumentProducts>();
+            List<GetProductsFromDocumentProducts> allProducts = new List<GetProductsFromDocumentProducts>();
 
             try
             {
@@ -992,7 +992,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                         }
 
                         if (response.products != null)
-                            allDocuments.AddRange(response.products);
+                            allProducts.AddRange(response.products);
 
                         if (response.results_page + 1 < response.results_number_page)
                         {
@@ -1006,7 +1006,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                     
                     // The collection is replaced in one step so the bound view refreshes once. The
                     // subclass then finishes the load in GetDocumentProductListEnd.
-                    ProductDocuments = new ObservableCollection<GetProductsFromDocumentProducts>(allDocuments);
+                    ProductDocuments = new ObservableCollection<GetProductsFromDocumentProducts>(allProducts);
                     await GetDocumentProductListEnd();
                 }
             }

@@ -28,7 +28,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
         private StockHelper helper;
         private ObservableCollection<GetLocations> locationList;
         private GetLocations selectedLocation;
-        private bool isLocationAutoCompleteVisible;
+        private bool isLocationScanEntryVisible;
         /// <summary>
         /// Holds the localized display name of the option, not the option value; every comparison
         /// goes through Config.MapLocationSetOptionName.
@@ -90,8 +90,8 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
         public bool IsLocationScanEntryVisible
         {
-            get { return isLocationAutoCompleteVisible; }
-            set { SetProperty(ref isLocationAutoCompleteVisible, value); }
+            get { return isLocationScanEntryVisible; }
+            set { SetProperty(ref isLocationScanEntryVisible, value); }
         }
 
         public string LocationSetOption

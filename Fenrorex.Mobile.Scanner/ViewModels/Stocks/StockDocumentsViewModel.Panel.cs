@@ -77,7 +77,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
                 // Once the panel holds the header, the locally saved draft is no longer needed.
                 if (!await IsError(response.errors) && saveDocument != null)
-                    await DeleteStocktakingSave(saveDocument.Id);
+                    await DeleteWorkDocumentSave(saveDocument.Id);
             }
             catch (Exception e)
             {

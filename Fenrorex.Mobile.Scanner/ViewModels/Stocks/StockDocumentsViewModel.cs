@@ -326,7 +326,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 await Helper.DeleteStockSave();
                 if (saveDocument != null)
                 {
-                    await DeleteStocktakingSave(saveDocument.Id);
+                    await DeleteWorkDocumentSave(saveDocument.Id);
 
                     BackToOriginalDocument();
                 }
@@ -400,7 +400,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                     // needed and is deleted.
                     if (saveDocument != null)
                     {
-                        await DeleteStocktakingSave(saveDocument.Id);
+                        await DeleteWorkDocumentSave(saveDocument.Id);
                     }
 
                     return true;
@@ -673,7 +673,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 await Helper.DeleteStockSave();
                 if (saveDocument != null)
                 {
-                    await DeleteStocktakingSave(saveDocument.Id);
+                    await DeleteWorkDocumentSave(saveDocument.Id);
 
                     BackToOriginalDocument();
                 }

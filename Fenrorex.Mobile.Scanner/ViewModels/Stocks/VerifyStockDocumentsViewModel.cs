@@ -415,9 +415,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 return;
 
             // Text that does not parse as a number is checked as quantity 0 instead of throwing.
-            var qua = decimal.TryParse(ProductCount, out var cou) ? cou : 0;
-            var verify = await Helper.Verify(ProductId, qua);
-            await Verify(verify);
+            var quantity = decimal.TryParse(ProductCount, out var parsed) ? parsed : 0;
+            var result = await Helper.Verify(ProductId, quantity);
+            await Verify(result);
         }
 
         protected override object GetHelper() => Helper;
