@@ -54,8 +54,8 @@ namespace Fenrorex.Mobile.Scanner.Common
             // signs out.
             if (lastUserInteractionTime.AddMinutes(autoLogoutMinutes) < DateTime.Now)
             {
-                var t = (Application.Current?.MainPage as MasterDetailPage)?.BindingContext;
-                if (t is MainViewModel mvm)
+                var bindingContext = (Application.Current?.MainPage as MasterDetailPage)?.BindingContext;
+                if (bindingContext is MainViewModel mvm)
                     Device.BeginInvokeOnMainThread(async () => await mvm.Logout());
             }
             else lastUserInteractionTime = DateTime.Now;

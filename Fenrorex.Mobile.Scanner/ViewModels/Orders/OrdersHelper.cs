@@ -1846,7 +1846,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             return false;
         }
 
-        public async Task<bool> SendProductsPackagePictureToDocumentsApi(string orderId, byte[] imgSource, string fileNamePrefix)
+        public async Task<bool> SendProductsPackagePictureToOrdersImagesApi(string orderId, byte[] imgSource, string fileNamePrefix)
         {
             Error error = null;
             IConfig config = DependencyService.Get<IConfig>();

@@ -600,7 +600,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         async Task OnCameraFinished(byte[] imgSource)
         {
             IsBusy = true;
-            await Helper.SendProductsPackagePictureToDocumentsApi(Helper.DocumentNr, imgSource, LabelPhotoFileName + " " + OrderId + " ");
+            await Helper.SendProductsPackagePictureToOrdersImagesApi(Helper.DocumentNr, imgSource, LabelPhotoFileName + " " + OrderId + " ");
             IsBusy = false;
         }
 

@@ -828,7 +828,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
             this.IsBusy = true;
 
             // Wysłanie zdjęcia zweryfikowanych towarów do dokumentów zamówienia
-            await helper.SendProductsPackagePictureToDocumentsApi(helper.DocumentNr, imgSource, LabelPhotoFileName + " " + this.OrderId + " ");
+            await helper.SendProductsPackagePictureToOrdersImagesApi(helper.DocumentNr, imgSource, LabelPhotoFileName + " " + this.OrderId + " ");
 
             this.IsBusy = false;
         }

@@ -938,9 +938,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                 // so a different tab opens first.
                 if (productsPage is TabbedPage page && (DocumentOperationType == DocumentOperationTypes.Verify || DocumentOperationType == DocumentOperationTypes.VerifyAcceptance || DocumentOperationType == DocumentOperationTypes.VerifyIssuance))
                 {
-                    var obj = page.Children[0];
-                    page.Children.Remove(obj);
-                    page.Children.Add(obj);
+                    var firstTab = page.Children[0];
+                    page.Children.Remove(firstTab);
+                    page.Children.Add(firstTab);
                 }
                 await detailPage.Navigation.PushAsync(productsPage, Settings.WithAnimatePage);
 

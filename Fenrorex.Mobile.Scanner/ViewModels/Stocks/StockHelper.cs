@@ -1170,14 +1170,14 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
                 foreach (var stockProd in StockProducts)
                 {
-                    var by = productLocation
+                    var location = productLocation
                         .Where(x => x.Item1 == stockProd.ProductExtensions.ProductId && x.Item2 == stockProd.ProductExtensions.SizeId)
                         .Select(x => x.Item3)
                         .FirstOrDefault();
 
-                    stockProd.LocationId = by?.Item1;
-                    stockProd.LocationCode = by?.Item2;
-                    stockProd.LocationPath = by?.Item3;
+                    stockProd.LocationId = location?.Item1;
+                    stockProd.LocationCode = location?.Item2;
+                    stockProd.LocationPath = location?.Item3;
                 }
             }
 
@@ -1330,22 +1330,22 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             {
                 if (_type == Scanner.Sql.Models.SaveStateTypes.Pz || _type == Scanner.Sql.Models.SaveStateTypes.Pw)
                 {
-                    foreach (var doc in StockProducts.Where(x => x.ProductExtensions.ProductId == product.ProductID && x.ProductExtensions.SizeId == product.SizeID))
+                    foreach (var stockProduct in StockProducts.Where(x => x.ProductExtensions.ProductId == product.ProductID && x.ProductExtensions.SizeId == product.SizeID))
                     {
-                        doc.ProductExtensions.PriceNet = price;
-                        doc.ProductExtensions.PriceGross = price;
-                        doc.Extension = JsonConvert.SerializeObject(doc.ProductExtensions, Formatting.None, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore });
+                        stockProduct.ProductExtensions.PriceNet = price;
+                        stockProduct.ProductExtensions.PriceGross = price;
+                        stockProduct.Extension = JsonConvert.SerializeObject(stockProduct.ProductExtensions, Formatting.None, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore });
                     }
                 }
             }
 
             if (location != null && IsLocationAssignEnable)
             {
-                foreach (var product1 in StockProducts.Where(x => x.ProductExtensions.ProductId == product.ProductID && x.ProductExtensions.SizeId == product.SizeID))
+                foreach (var stockProduct in StockProducts.Where(x => x.ProductExtensions.ProductId == product.ProductID && x.ProductExtensions.SizeId == product.SizeID))
                 {
-                    product1.LocationId = location.locationId;
-                    product1.LocationCode = location.locationCode;
-                    product1.LocationPath = LocationHelper.IsUndefinedLocation(location.locationId) ? string.Empty : location.locationPath;
+                    stockProduct.LocationId = location.locationId;
+                    stockProduct.LocationCode = location.locationCode;
+                    stockProduct.LocationPath = LocationHelper.IsUndefinedLocation(location.locationId) ? string.Empty : location.locationPath;
                 }
             }
 
@@ -1354,7 +1354,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             // stored row keeps null until CheckStockSave regroups locations.
             if (location == null && IsLocationAssignEnable)
             {
-                var product1 = AllStockProducts
+                var existingProduct = AllStockProducts
                     .Where(x => x.ProductExtensions.ProductId == product.ProductID && x.ProductExtensions.SizeId == product.SizeID)
                     .GroupBy(x => new { x.ProductExtensions.ProductId, x.ProductExtensions.SizeId })
                     .Select(g => new SaveStateExtend(new Scanner.Sql.Models.SaveState()
@@ -1366,9 +1366,9 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
                     }))
                     .FirstOrDefault();
 
-                stockProductSaveState.LocationId = product1?.LocationId;
-                stockProductSaveState.LocationCode = product1?.LocationCode;
-                stockProductSaveState.LocationPath = product1?.LocationPath;
+                stockProductSaveState.LocationId = existingProduct?.LocationId;
+                stockProductSaveState.LocationCode = existingProduct?.LocationCode;
+                stockProductSaveState.LocationPath = existingProduct?.LocationPath;
             }
 
             LastScannedProduct = new SaveStateExtend(stockProductSaveState);
