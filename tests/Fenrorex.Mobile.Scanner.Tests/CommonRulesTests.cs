@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Fenrorex.Mobile.Scanner.Tests
 {
-    /// <summary>The wire forms, texts and paging of parts 001 and 002 that every panel call rests on.</summary>
+    /// <summary>The wire forms, texts and paging of Fenrorex.Mobile.Common and Fenrorex.Mobile.Common.Mvvm that every panel call rests on.</summary>
     public class CommonRulesTests
     {
         public enum Flag { y, n }

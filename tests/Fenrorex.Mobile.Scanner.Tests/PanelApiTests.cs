@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Fenrorex.Mobile.Scanner.Tests
 {
-    /// <summary>The rules that every panel call of parts 003 and 006 rests on.</summary>
+    /// <summary>The rules that every panel call of Fenrorex.Mobile.Common.Services and Fenrorex.Mobile.Scanner.Services rests on.</summary>
     public class PanelApiTests
     {
         class ForeignRequest : IBaseRequest { }
