@@ -56,19 +56,17 @@ namespace Fenrorex.Mobile.Scanner.ViewModels
             if (menuPages.Count <= 0)
                 menuPages.Add(MenuItemType.ProcesData, (NavigationPage)mainPage.Detail);
 
-            if (!menuPages.ContainsKey(id))
+            // Synchronization has no page of its own: it reuses the Start page.
+            var pageId = id == MenuItemType.Synchronization ? MenuItemType.Start : id;
+            if (!menuPages.ContainsKey(pageId))
             {
-                switch (id)
+                switch (pageId)
                 {
                     case MenuItemType.ProcesData:
                         menuPages.Add(id, new NavigationPage(new ProcesDataPage()));
                         break;
                     case MenuItemType.Start:
-                        menuPages.Add(id, new NavigationPage(new StartPage()));
-                        break;
-                    case MenuItemType.Synchronization:
-                        if (!menuPages.ContainsKey(MenuItemType.Start))
-                            menuPages.Add(MenuItemType.Start, new NavigationPage(new StartPage()));
+                        menuPages.Add(pageId, new NavigationPage(new StartPage()));
                         break;
                     case MenuItemType.About:
                         menuPages.Add(id, new NavigationPage(new AboutPage()));
@@ -114,9 +112,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels
                 return;
             }
 
-            // Synchronization has no page of its own: it reuses the Start page, which the switch
-            // above creates when it is not cached yet.
-            var newPage = menuPages[id == MenuItemType.Synchronization ? MenuItemType.Start : id];
+            var newPage = menuPages[pageId];
             if (newPage != null && mainPage.Detail != newPage)
             {
                 mainPage.Detail = newPage;
