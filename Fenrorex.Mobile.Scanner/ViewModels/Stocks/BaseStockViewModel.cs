@@ -1023,7 +1023,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
         /// <summary>
         /// The scanner page is closed first. An empty result means the scan was cancelled and
-        /// nothing happens. Note that a scanned document code also goes through ChangeProductProc.
+        /// nothing happens. A scanned document code is looked up as a typed one, by ChangeDocumentProc.
         /// </summary>
         private async Task ScanningDocumentFinish(string result)
         {
@@ -1037,7 +1037,7 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
             await RunOnUIThread(async () =>
             {
                 DocumentId = result;
-                await ChangeProductProc();
+                await ChangeDocumentProc();
             });
         }
 
