@@ -195,8 +195,29 @@ namespace Fenrorex.Mobile.Scanner.Tests
                 var d = host.Store.Documents.Single(x => x.Id == id);
                 Assert.Equal((5m, StockDocumentQueueType.fifo), (d.Lines.Single().Quantity, d.QueueType));
             }
+            // With the panel out of reach, the delete shows the connection error and leaves the document as it was.
             await TheApp.Key("F1");
             var options = await TheApp.Shown<SaveDocumentOptionsViewModel>();
+            await TheApp.Tap(options.DeleteDocCommand);
+            var panel = await TheApp.Ui(() => TheApp.Config.PanelName);
+            await TheApp.Ui(() => TheApp.Config.PanelName = "localhost:1");
+            try
+            {
+                await Answer<QuestionMessageViewModel>(q => q.YesCommand);
+                var unreachable = await TheApp.Shown<InformationMessageViewModel>();
+                await TheApp.Tap(unreachable.CancelCommand, null, unreachable);
+            }
+            finally
+            {
+                await TheApp.Ui(() => TheApp.Config.PanelName = panel);
+            }
+            await Until(() => vm.IsNotBusy && TheApp.Top.BindingContext == vm);
+            lock (host.Store)
+            {
+                Assert.Contains(host.Store.Documents, x => x.Id == id);
+            }
+            await TheApp.Key("F1");
+            options = await TheApp.Shown<SaveDocumentOptionsViewModel>();
             await TheApp.Tap(options.DeleteDocCommand);
             await Answer<QuestionMessageViewModel>(q => q.YesCommand);
             var info = await TheApp.Shown<InformationMessageViewModel>();

@@ -860,39 +860,48 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Stocks
 
         /// <summary>
         /// This deletes the document on the server and then deletes its local save, if there is one.
-        /// It expects DocumentId to be numeric; otherwise the parse throws, and nothing here
-        /// catches it.
+        /// It expects DocumentId to be numeric; a failed parse or request is shown as a connection
+        /// error.
         /// </summary>
         protected async Task RemoveDocumentCallBack(CallBackTypes type)
         {
             if (type == CallBackTypes.Ok)
             {
                 IsBusy = true;
-                Session session = new Session(Config.User, Config.Password, Config.PanelName);
-                using (StocksDocumentsApi stocksDocumentsApi = new StocksDocumentsApi(session))
+                try
                 {
-                    RemoveOpenedDocumentRequest request = new RemoveOpenedDocumentRequest()
+                    Session session = new Session(Config.User, Config.Password, Config.PanelName);
+                    using (StocksDocumentsApi stocksDocumentsApi = new StocksDocumentsApi(session))
                     {
-                        @params = new RemoveOpenedDocumentParams()
+                        RemoveOpenedDocumentRequest request = new RemoveOpenedDocumentRequest()
                         {
-                            id = int.Parse(DocumentId),
-                            type = DocumentType
-                        }
-                    };
+                            @params = new RemoveOpenedDocumentParams()
+                            {
+                                id = int.Parse(DocumentId),
+                                type = DocumentType
+                            }
+                        };
 
-                    RemoveOpenedDocumentResponse response = await stocksDocumentsApi.RemoveOpenDocument(request);
-                    if (await IsError(response.errors))
-                    {
-                        IsBusy = false;
-                        return;
+                        RemoveOpenedDocumentResponse response = await stocksDocumentsApi.RemoveOpenDocument(request);
+                        if (await IsError(response.errors))
+                        {
+                            IsBusy = false;
+                            return;
+                        }
+                        if (saveDocument != null)
+                            await DeleteWorkDocumentSave(saveDocument.Id);
+                        await MessageBox.Show(LabelSuccess, LabelDocumentWasDeleted(DocumentId), MessageBoxTypes.Information);
+                        // Local edits are dropped before leaving, so a stale working copy cannot be
+                        // saved again.
+                        BackToOriginalDocument();
+                        await BackProc();
                     }
-                    if (saveDocument != null)
-                        await DeleteWorkDocumentSave(saveDocument.Id);
-                    await MessageBox.Show(LabelSuccess, LabelDocumentWasDeleted(DocumentId), MessageBoxTypes.Information);
-                    // Local edits are dropped before leaving, so a stale working copy cannot be
-                    // saved again.
-                    BackToOriginalDocument();
-                    await BackProc();
+                }
+                catch (Exception ex)
+                {
+                    IsBusy = false;
+                    await eventHelper.AddEvent(Sql.Models.EventCode.scanner_app_error, ex.InnerException?.Message ?? ex.Message, true);
+                    await MessageBox.Show(LabelConnectionError, ex.InnerException?.Message ?? ex.Message);
                 }
             }
         }
