@@ -393,22 +393,22 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         Dictionary<SetOrderStatuses, string> packedStatusTitleMapping;
 
         /// <summary>
-        /// Only this constructor fills packedStatusTitleMapping. PackageOrderCallBack reads from
-        /// it.
+        /// The constructor that takes the config fills packedStatusTitleMapping, so both do.
+        /// PackageOrderCallBack reads from it.
         /// </summary>
         public OrdersViewModel() : this(DependencyService.Get<Common.IConfig>())
         {
+        }
+
+        public OrdersViewModel(Common.IConfig config)
+        {
+            Config = config;
             packedStatusTitleMapping = new Dictionary<SetOrderStatuses, string>
             {
                 { SetOrderStatuses.packed, LabelChangeStatusToPacked },
                 { SetOrderStatuses.ready, LabelChangeStatusToReady },
                 { SetOrderStatuses.finished, LabelChangeStatusToSend }
             };
-        }
-
-        public OrdersViewModel(Common.IConfig config)
-        {
-            Config = config;
         }
 
         /// <summary>
