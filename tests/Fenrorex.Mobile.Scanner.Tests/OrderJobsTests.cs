@@ -49,6 +49,24 @@ namespace Fenrorex.Mobile.Scanner.Tests
 			await TheApp.Tap(question.YesCommand);
 		}
 
+		/// <summary>Answers Yes to the question shown while the panel is out of reach: the connection error, then the screen is free again.</summary>
+		static async Task Unreachable(Fenrorex.Mobile.Common.Mvvm.ViewModels.BaseViewModel screen)
+		{
+			var question = await TheApp.Shown<QuestionMessageViewModel>();
+			var panel = await TheApp.Ui(() => TheApp.Config.PanelName);
+			await TheApp.Ui(() => TheApp.Config.PanelName = "localhost:1");
+			try
+			{
+				await TheApp.Tap(question.YesCommand);
+				await Error("");
+			}
+			finally
+			{
+				await TheApp.Ui(() => TheApp.Config.PanelName = panel);
+			}
+			await TheApp.Until(() => screen.IsNotBusy);
+		}
+
 		/// <summary>Waits until the unfinished verification of an order kept in SQLite fits.</summary>
 		static async Task Saved(string order, Func<List<SaveState>, bool> fits)
 		{
@@ -90,6 +108,11 @@ namespace Fenrorex.Mobile.Scanner.Tests
 				Assert.Contains(store.PrintJobs, j => j.Item?.objectNumber == "1006" && j.Item.printScenarioAction == "unverify_ready");
 			}
 			Assert.True(await TheApp.Ui(() => search.IsVerificationInfoVisible && search.OrderIdSend == "TRACK1006" && search.OrderId == ""));
+
+			// The same status again, and the panel out of reach when the question is answered: the connection error.
+			await TheApp.Ui(() => search.OrderId = "1006");
+			await TheApp.Tap(search.ChangeStatusOrderCommand);
+			await Unreachable(search);
 
 			// The same status again: asked first, then sent forced.
 			await TheApp.Ui(() => search.OrderId = "1006");
@@ -208,6 +231,15 @@ namespace Fenrorex.Mobile.Scanner.Tests
 				Assert.Contains(store.PrintJobs, j => j.Item?.objectNumber == "1008" && j.Item.printScenarioAction == "verify_packed");
 			}
 			Assert.True(await TheApp.Ui(() => !verify.IsVerificationOpen && verify.OrderId == ""));
+
+			// Verified again: it has the status already, and the panel is out of reach when the second question is answered.
+			await TheApp.Ui(() => verify.OrderId = "1008");
+			await TheApp.Tap(verify.OpenOrderCommand);
+			await Yes();
+			await TheApp.Until(() => verify.IsVerificationOpen && verify.IsNotBusy);
+			await TheApp.Ui(() => verify.ProductId = "USB-C-1M");
+			await TheApp.Tap(verify.ChangeProductCommand);
+			await Unreachable(verify);
 		}
 
 		[Fact]
@@ -272,9 +304,11 @@ namespace Fenrorex.Mobile.Scanner.Tests
 			// With the list hidden in the settings, the page shows none.
 			await TheApp.Ui(() => TheApp.Config.HidePackageList = true);
 			await TheApp.Ui(() => TheApp.Shell.Detail.Navigation.PopAsync());
-			await TheApp.Tap(orders.PackOrderCommand);
+			// Here the menu's view model is made with the config handed to it.
+			await TheApp.Tap((await TheApp.Ui(() => new OrdersViewModel(TheApp.Config))).PackOrderCommand);
 			await CloseHelp();
 			var hidden = await TheApp.Shown<PackageOrderViewModel>();
+			Assert.Equal(await TheApp.Ui(() => orders.LabelChangeStatusToReady), await TheApp.Ui(() => hidden.Title));
 			await Task.Delay(300);
 			Assert.True(await TheApp.Ui(() => !hidden.IsOrderListVisible && hidden.OrdersPacked == null));
 			await TheApp.Ui(() => { TheApp.Config.HidePackageList = false; TheApp.Config.PackedStatus = SetOrderStatuses.packed; });

@@ -228,13 +228,23 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         }
 
         /// <summary>
-        /// Yes repeats the request with the force flag already set; any other answer just ends the
-        /// flow.
+        /// Yes repeats the request with the force flag already set, and a failure of it is shown as
+        /// in ChangeStatusOrderProc; any other answer just ends the flow.
         /// </summary>
         private async Task ChangeStatusOrderProcCallBack(CallBackTypes callBack)
         {
             if (callBack == CallBackTypes.Ok)
-                await ChangeStatusOrderProcPrivate();
+            {
+                try
+                {
+                    await ChangeStatusOrderProcPrivate();
+                }
+                catch (Exception ex)
+                {
+                    await eventHelper.AddEvent(EventCode.scanner_app_error, ex.InnerException?.Message ?? ex.Message, true);
+                    await MessageBox.Show(LabelConnectionError, ex.InnerException?.Message ?? ex.Message, MessageBoxTypes.Error, ChangeCallBack);
+                }
+            }
             else
                 await ChangeCallBack(callBack);
         }

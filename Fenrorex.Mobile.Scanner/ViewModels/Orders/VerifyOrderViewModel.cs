@@ -843,7 +843,15 @@ namespace Fenrorex.Mobile.Scanner.ViewModels.Orders
         {
             if (callBack == CallBackTypes.Ok)
             {
-                await ChangeStatusOrderProcPrivate();
+                try
+                {
+                    await ChangeStatusOrderProcPrivate();
+                }
+                catch (Exception ex)
+                {
+                    await eventHelper.AddEvent(EventCode.scanner_app_error, ex.InnerException?.Message ?? ex.Message, true);
+                    await MessageBox.Show(LabelConnectionError, ex.InnerException?.Message ?? ex.Message, MessageBoxTypes.Error, ChangeCallBack);
+                }
             }
             else
             {
