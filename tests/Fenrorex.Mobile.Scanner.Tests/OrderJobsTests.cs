@@ -52,18 +52,8 @@ namespace Fenrorex.Mobile.Scanner.Tests
 		/// <summary>Answers Yes to the question shown while the panel is out of reach: the connection error, then the screen is free again.</summary>
 		static async Task Unreachable(Fenrorex.Mobile.Common.Mvvm.ViewModels.BaseViewModel screen)
 		{
-			var question = await TheApp.Shown<QuestionMessageViewModel>();
-			var panel = await TheApp.Ui(() => TheApp.Config.PanelName);
-			await TheApp.Ui(() => TheApp.Config.PanelName = "localhost:1");
-			try
-			{
-				await TheApp.Tap(question.YesCommand);
-				await Error("");
-			}
-			finally
-			{
-				await TheApp.Ui(() => TheApp.Config.PanelName = panel);
-			}
+			await TheApp.Shown<QuestionMessageViewModel>();
+			await TheApp.Unreachable(Yes);
 			await TheApp.Until(() => screen.IsNotBusy);
 		}
 

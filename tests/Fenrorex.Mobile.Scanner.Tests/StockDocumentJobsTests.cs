@@ -199,18 +199,7 @@ namespace Fenrorex.Mobile.Scanner.Tests
             await TheApp.Key("F1");
             var options = await TheApp.Shown<SaveDocumentOptionsViewModel>();
             await TheApp.Tap(options.DeleteDocCommand);
-            var panel = await TheApp.Ui(() => TheApp.Config.PanelName);
-            await TheApp.Ui(() => TheApp.Config.PanelName = "localhost:1");
-            try
-            {
-                await Answer<QuestionMessageViewModel>(q => q.YesCommand);
-                var unreachable = await TheApp.Shown<InformationMessageViewModel>();
-                await TheApp.Tap(unreachable.CancelCommand, null, unreachable);
-            }
-            finally
-            {
-                await TheApp.Ui(() => TheApp.Config.PanelName = panel);
-            }
+            await TheApp.Unreachable(() => Answer<QuestionMessageViewModel>(q => q.YesCommand));
             await Until(() => vm.IsNotBusy && TheApp.Top.BindingContext == vm);
             lock (host.Store)
             {

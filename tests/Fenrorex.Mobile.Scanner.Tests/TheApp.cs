@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Fenrorex.Mobile.Common.Mvvm.ViewModels;
 using Fenrorex.Mobile.Scanner.Common;
+using Fenrorex.Mobile.Scanner.Common.Popups;
 using Fenrorex.Mobile.Scanner.Host.Platform;
 using Fenrorex.Mobile.Scanner.ViewModels;
 using Rg.Plugins.Popup.Services;
@@ -121,6 +122,28 @@ namespace Fenrorex.Mobile.Scanner.Tests
             var settings = await Ui(() => new SettingsViewModel());
             await Ui(() => settings.ShopDataProc());
             await Ui(() => Fenrorex.Mobile.Common.Settings.CloseAllPage());
+        }
+
+        /// <summary>
+        /// Runs the steps with the panel out of reach (a closed port on this machine): they end at the connection error
+        /// that the app shows, which is closed; then the app points at the panel again.
+        /// </summary>
+        public static async Task Unreachable(Func<Task> steps)
+        {
+            var panel = await Ui(() => Config.PanelName);
+            await Ui(() => Config.PanelName = "localhost:1");
+            try
+            {
+                await steps();
+                await Until(() => Top?.BindingContext is BaseMessageViewModel && !(Top.BindingContext is QuestionMessageViewModel));
+                var error = await Ui(() => (BaseMessageViewModel)Top.BindingContext);
+                Xunit.Assert.Equal(await Ui(() => ShellViewModel.LabelConnectionError), error.Title);
+                await Tap(error.CancelCommand, null, error);
+            }
+            finally
+            {
+                await Ui(() => Config.PanelName = panel);
+            }
         }
 
         /// <summary>The text of the labels that the page on top shows.</summary>
